@@ -1,0 +1,137 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+
+namespace PriteNor
+{
+	/// <summary>
+	/// Summary description for Canon XF Utilities.
+	/// </summary>
+	internal class CanonXFUtilities : VolumeUtilities
+	{
+		#region Initialization
+		public CanonXFUtilities() {
+		}
+		
+		static public CanonXFUtilities Utility() {
+			CanonXFUtilities utility = new CanonXFUtilities();
+			return utility;
+		}
+		
+		#endregion
+		
+		#region Public Properties
+		//-----------------------------------------------------------------------------
+		public override string VolumeTitle {
+			get { return "Canon XF"; }
+		}
+
+		//-----------------------------------------------------------------------------
+		public override VolumeType VolumeType {
+			get { return VolumeType.CANON_XF; }
+		}
+
+		#endregion
+		
+		#region Public Methods
+		//-----------------------------------------------------------------------------
+		public override bool VolumeDriveHasVideoFiles(string drivePath)
+		{
+			// Only .MXF files under a \CONTENTS\CLIPS path count as video for this card type.
+			bool volumeHasFiles = DirectoryUtilities.RemovableDriveHasFilesContainingSubPath(drivePath, "\\CONTENTS\\CLIPS", false, ".MXF");
+			return volumeHasFiles;
+		}
+
+		//-----------------------------------------------------------------------------
+		public override bool FilePathMatchesVolumeStructure(string filePath)
+		{
+			string fileName = filePath.ToUpper();
+			
+			// Canon+XF  sec/vid/mov files are under a directory called /CONTENTS/CLIPS
+			if (fileName.Contains("\\CONTENTS\\CLIPS") == false) {
+				return false;
+			}
+			
+			// Canon+XF  video ends in .MXF
+			if (fileName.EndsWith(".MXF") == false) {
+				return false;
+			}
+			
+			FileInfo fileInfo = new FileInfo(filePath);
+			// The file name itself must also contain XF. Unlike the path tests, this one is
+			// case-sensitive because it uses the original name.
+			if (fileInfo.Name.Contains("XF") == false) {
+				return false;
+			}
+			
+			return true;
+		}
+
+		//-----------------------------------------------------------------------------
+		public override bool DriveMatchesVolumeStructure(DriveInfo drive)
+		{	
+			// Check to see if directory /CONTENTS exists under root
+			if (Directory.Exists(String.Format("{0}CONTENTS", drive.Name)) == false) {
+				return false;
+			}
+			
+			DirectoryInfo contentsDirectory = new DirectoryInfo(String.Format("{0}CONTENTS", drive.Name));
+			bool clipsFolderExists = false;
+			// Only direct children of CONTENTS are checked, and any whose name contains CLIPS
+			// qualifies, for example CLIPS001.
+			foreach (DirectoryInfo childFolder in contentsDirectory.GetDirectories("*", SearchOption.TopDirectoryOnly)) {
+				if (childFolder.Name.Contains("CLIPS")) {
+					clipsFolderExists = true;
+					break;
+				}
+			}
+			return clipsFolderExists;
+		}
+
+		//-----------------------------------------------------------------------------
+		public override string DataFilePathForVideoFile(string videoFilePath)
+		{
+			FileInfo videoFile = new FileInfo(videoFilePath);
+			DirectoryInfo parentDirectory = videoFile.Directory;
+			
+			// The side file is searched for among siblings only: another file whose whole name
+			// appears inside the video file's name.
+			foreach (FileInfo childFile in parentDirectory.GetFiles()) {
+				if (childFile.Name.Equals(videoFile.Name) == false) {
+					if (videoFile.Name.Contains(childFile.Name)) {
+						if (childFile.Extension.ToUpper().Equals("XML")) {
+							if (File.Exists(childFile.FullName)) {
+								return childFile.FullName;
+							}
+						}
+					}
+				}
+			}
+			
+			// null when no sibling qualifies.
+			return (string)null;
+		}
+
+		//-----------------------------------------------------------------------------
+		public override GraphFilter VideoFileSourceFilter()
+		{
+			GraphFilter filter = (GraphFilter)null;
+			
+			return filter;
+		}
+
+		//-----------------------------------------------------------------------------
+		public override List<GraphFilter> FiltersForVideoPlayback()
+		{
+			List<GraphFilter> filters = new List<GraphFilter>();
+			return filters;
+		}
+
+		//-----------------------------------------------------------------------------
+		public override List<GraphFilter> FiltersForAudioPlayback()
+		{
+			return null;
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,190 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using System.Collections.Generic;
+
+
+
+namespace PriteNor
+{
+	/// <summary>
+	/// Helpers for HH:MM:SS:FF timecode strings, exactly 11 characters long.
+	/// </summary>
+	public class TimecodeUtilities
+	{
+        public static string genericTimecode = "00:00:00:00";
+
+        /// <summary>
+        /// Pads to two digits: 5 becomes "05". A negative value is returned unpadded.
+        /// </summary>
+        public static string CreateSMTPFormattedTime(int time)
+        {
+            if (time < 10)
+            {
+                return string.Format("0{0}", time.ToString());
+            }
+            return time.ToString();
+        }
+
+
+        /// <summary>
+        /// startIndex is 0, 3, 6 or 9 for hours, minutes, seconds or frames. Any string not 11
+        /// characters long yields 0.
+        /// </summary>
+        public static int FindTimecodeComponent(string timeCode, int startIndex)
+        {
+            if (timeCode.Length != 11)
+                return 0;
+
+            string returnString = timeCode.Substring(startIndex, 2);
+            return int.Parse(returnString);
+        }
+
+
+        /// <summary>
+        /// Returns the generic timecode for malformed input. Only the frame field is scaled and the
+        /// result is truncated: at 30 to 24 fps, frame 29 becomes 23, and the seconds are left
+        /// unchanged.
+        /// </summary>
+        public static string AdjustTimecode(string timecode, double currentRate, double newRate)
+        {
+            if (! IsTimecodeSMTPFormatted(timecode))
+            {
+                return genericTimecode;
+            }
+
+            if (currentRate == newRate)
+                return timecode;
+
+            double rateShift = newRate / currentRate;
+
+            string hours = CreateSMTPFormattedTime(FindTimecodeComponent(timecode, 0));
+            string minutes = CreateSMTPFormattedTime(FindTimecodeComponent(timecode, 3));
+            string seconds = CreateSMTPFormattedTime(FindTimecodeComponent(timecode, 6));
+            int currentFrames = FindTimecodeComponent(timecode, 9);
+
+            int newFrames = (int)((double)(currentFrames) * rateShift);
+
+            return string.Format("{0}:{1}:{2}:{3}", hours, minutes, seconds,
+                                 CreateSMTPFormattedTime(newFrames));
+        }
+
+
+        public static List<string> TimecodeSeries(string startTimecode, double durationInSeconds, 
+            double durationBuffer, double frameRate)
+        {
+            if (!IsTimecodeSMTPFormatted(startTimecode))
+                return null;
+
+            List<string> returnList = new List<string>();
+
+            // For example, 10 s plus a 0.5 s buffer at 29.97 fps gives (int)314.685 = 314 entries.
+            int totalFrames = (int)((durationInSeconds + durationBuffer) * frameRate);
+            int framesPerSecond = (int)(Math.Round(frameRate));
+            
+            int hours = FindTimecodeComponent(startTimecode, 0);
+            int minutes = FindTimecodeComponent(startTimecode, 3);
+            int seconds = FindTimecodeComponent(startTimecode, 6);
+            int frames = FindTimecodeComponent(startTimecode, 9);
+
+            for (int i = 0; i < totalFrames; i++)
+            {
+                // Frames are counted from the loop index, so the series always starts at frame 00
+                // whatever frame the start timecode had; a ';' separator is written back as ':'.
+                frames = i % framesPerSecond;
+                if ((frames == 0) && (i != 0))
+                {
+                    seconds++;
+
+                    if (seconds >= 60)
+                    {
+                        seconds = 0;
+                        minutes++;
+                        
+                        if (minutes >= 60)
+                        {
+                            minutes = 0;
+                            // Hours are not wrapped at 24.
+                            hours++;
+                        }
+                    }
+                }
+
+                string hrString = CreateSMTPFormattedTime(hours);
+                string minString = CreateSMTPFormattedTime(minutes);
+                string secString = CreateSMTPFormattedTime(seconds);
+                string framesString = CreateSMTPFormattedTime(frames);
+
+                returnList.Add(string.Format("{0}:{1}:{2}:{3}", hrString, minString, secString, framesString));
+            }
+
+            // A zero or negative total frame count gives null rather than an empty list.
+            if (returnList.Count < 1)
+                return null;
+
+            return returnList;
+        }
+
+
+        public static bool IsTimecodeSMTPFormatted(string timecode)
+        {
+            string validCharacters = "0123456789";
+
+            if (timecode.Length != 11)
+                return false;
+
+            // Position 8 may be ';' as well as ':', and the loop below skips separator positions.
+            if (timecode[2] != ':' || timecode[5] != ':')
+                return false;
+
+            if ((timecode[8] != ':') && (timecode[8] != ';'))
+                return false;
+
+            for (int i = 0; i < timecode.Length; i++)
+            {
+                switch (i)
+                {
+                    case 2:
+                        continue;
+                    case 5:
+                        continue;
+                    case 8:
+                        continue;
+                    default:
+                        break;
+                }
+                char digit = timecode[i];
+
+                // note that this relies on 3.5 .NET or above
+                if (!validCharacters.Contains(digit))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+
+        /// <summary>
+        /// Pads only strings shorter than 2 characters, so "7" becomes "07" and an empty string
+        /// becomes "0".
+        /// </summary>
+        public static string CreateSMTPFormattedTime(string time)
+        {
+            if (time.Length < 2)
+            {
+                time = string.Format("0{0}", time);
+            }
+
+            return time;
+        }
+
+
+        public static string TimecodeRepresentationForDate(DateTime time)
+        {
+            // The frame field is always 00.
+            return string.Format("{0}:{1}:{2}:00", CreateSMTPFormattedTime(time.Hour),
+                                 CreateSMTPFormattedTime(time.Minute), CreateSMTPFormattedTime(time.Second));
+        }
+	}
+}
