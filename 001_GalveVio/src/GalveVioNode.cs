@@ -278,6 +278,37 @@ namespace GalveVio
             return retval;
         }
         
+        /// <summary>
+        /// A deep copy of this node and its subtree, each copy with its own children, parent link
+        /// and destinations (mirrored like AddDestination makes them); file infos are shared.
+        /// </summary>
+        public GalveVioNode Copy()
+        {
+            GalveVioNode copy = (GalveVioNode)MemberwiseClone();
+            copy.children = new List<ELBEROFileSystemNode>();
+            copy.destinations = new List<ELBERODestinationNode>();
+            foreach (ELBERODestinationNode desto in destinations)
+            {
+                ELBERODestinationNode newDesto = new ELBERODestinationNode(desto.FullPath);
+                newDesto.ReplicationNode = desto.ReplicationNode == null ? null : copy;
+                newDesto.ChecksumValue = desto.ChecksumValue;
+                newDesto.StatusValue = desto.StatusValue;
+                copy.destinations.Add(newDesto);
+            }
+            foreach (GalveVioNode child in children)
+            {
+                GalveVioNode childCopy = child.Copy();
+                childCopy.parent = copy;
+                copy.children.Add(childCopy);
+                for (int i = 0; i < childCopy.destinations.Count && i < copy.destinations.Count; i++)
+                {
+                    copy.destinations[i].Children.Add(childCopy.destinations[i]);
+                    childCopy.destinations[i].Parent = copy.destinations[i];
+                }
+            }
+            return copy;
+        }
+
         public static GalveVioSplitNode SplitTreeInOrderAtNode(GalveVioNode rootOfTree, GalveVioNode nodeToSplitOn)
         {
             GalveVioNode treeOne = rootOfTree.Copy();
