@@ -570,7 +570,7 @@ namespace PriteNor
 
         public static String FindStartTimeCode(string xmlFile)
         {
-            return "00:00:00:00";
+            return FindXmlTagInnerText(xmlFile, "StartTimecode");
         }
 
         public static String FindXmlTagInnerText(String xmlFile, String xmlTag)
@@ -1012,7 +1012,7 @@ namespace PriteNor
         }
 
         /// <summary>
-        /// Keeps pictures by position within a repeating block. ABCDE uses a block of 10 keeping 0,
+        /// Keeps pictures by position within a repeating block. AAABBCCCDD uses a block of 10 keeping 0,
         /// 3, 5, 8, i.e. 4 of 10. AAABBCCCDDEE uses a block of 12 and also keeps 10, i.e. 5 of 12.
         /// Files are taken in GetFiles order, not numeric order.
         /// </summary>
@@ -1030,7 +1030,7 @@ namespace PriteNor
                 indicesToKeep.Add(5);
                 indicesToKeep.Add(8);
 
-                if (pattern == DuplicatePattern.ABCDE_PATTERN)
+                if (pattern == DuplicatePattern.AAABBCCCDD_PATTERN)
                 {
                     patternBaseValue = 10;
                 }

@@ -220,6 +220,23 @@ namespace PriteNor
             return AVCHDUtilities.ReformatAVCHD(drive);
         }
 
+        /// <summary>
+        /// Deletes a format's folder on the card with everything in it; false when it is missing
+        /// or cannot be deleted.
+        /// </summary>
+        protected static bool DeleteFormatFolder(string folderPath)
+        {
+            try
+            {
+                Directory.Delete(folderPath, true);
+            }
+            catch
+            {
+                return false;
+            }
+            return true;
+        }
+
         #region CANON
 
         /// <summary>

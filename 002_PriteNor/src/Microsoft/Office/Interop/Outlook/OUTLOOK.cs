@@ -100,6 +100,15 @@ namespace Microsoft.Office.Interop.Outlook {
     }
     
     /// <summary>
+    /// The attachment that Attachments.Add returns; no member of it is called.
+    /// </summary>
+    [ComImport()]
+    [TypeIdentifier]
+    [Guid("00063007-0000-0000-C000-000000000046")]
+    public interface Attachment {
+    }
+    
+    /// <summary>
     /// Only Resolve is declared; it is enough to check an added recipient against the address book.
     /// </summary>
     [ComImport()]
