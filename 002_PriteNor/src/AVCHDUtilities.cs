@@ -162,7 +162,7 @@ namespace PriteNor
         public static FileInfo FindAVCHDClipFile(FileInfo videoFile)
         {
             // Both tests are case-sensitive, and a non-matching path returns null.
-            if (!videoFile.FullName.Contains("\\BDMV\\STREAM\\") || !videoFile.FullName.Contains(".MTS"))
+            if (!videoFile.FullName.Replace(Path.DirectorySeparatorChar, '\\').Contains("\\BDMV\\STREAM\\") || !videoFile.FullName.Contains(".MTS"))
             {
                 return null;
             }
@@ -172,7 +172,7 @@ namespace PriteNor
             // .../AVCHD/BDMV/STREAM/00068.MTS
             // .../AVCHD/BDMV/CLIPINF/00068.CPI
             dataFilePath = dataFilePath.Replace(".MTS", ".CPI");
-            dataFilePath = dataFilePath.Replace("\\BDMV\\STREAM\\", "\\BDMV\\CLIPINF\\");
+            dataFilePath = dataFilePath.Replace(string.Format("{0}BDMV{0}STREAM{0}", Path.DirectorySeparatorChar), string.Format("{0}BDMV{0}CLIPINF{0}", Path.DirectorySeparatorChar));
 
             return new FileInfo(dataFilePath);
         }

@@ -205,8 +205,8 @@ public class DSPlaybackGraph : ISampleGrabberCB {
         foreach(string inPin in inputPins) {
             foreach(string outPin in outputPins) {
                 try {
-                    hr = this.graphBuilder.ConnectDirect(DirectShowInterface.GetPin(inputFilter,  inPin),
-                        DirectShowInterface.GetPin(outputFilter, outPin), null);
+                    hr = this.graphBuilder.ConnectDirect(DirectShowInterface.GetPin(outputFilter, outPin),
+                        DirectShowInterface.GetPin(inputFilter,  inPin), null);
                     this.CheckHrForErrors(hr, null);
                 }
 

@@ -1607,7 +1607,7 @@ namespace PriteNor
             }
 
             string aviFile = string.Format("{0}\\watermarkAvs.avs", inputFile.Directory.FullName);
-            string watermarkImageFile = string.Format("{0}\\overlay.png", inputFile.Directory.FullName);
+            string watermarkImageFile = Path.Combine(inputFile.Directory.FullName, "overlay.png");
             // The image is saved next to the input because the script refers to the image by path.
             WatermarkImage.Save(watermarkImageFile);
 
@@ -1729,8 +1729,7 @@ namespace PriteNor
 
             else if (fileType == VolumeType.CANON_5D)
             {
-                // The result is discarded, so Canon 5D always falls through to the zero timecode.
-                Canon5DUtilities.StartTimecodeFromVideoFile(sourceFile);
+                return Canon5DUtilities.StartTimecodeFromVideoFile(sourceFile);
             }
 
 			return "00:00:00:00";

@@ -1,9 +1,10 @@
 // Stand-in for the DirectShowLib library (the .NET wrapper of Windows DirectShow), which is not
 // served here and whose COM objects do not exist off Windows. It holds only the types and members
 // that PriteNor's DSPlaybackGraph, DirectShowInterface, GraphFilter and GoProUtilities use. Its
-// filter graph keeps the filters and connections it is given, its device list is empty (no
-// capture devices or codecs are installed), and DsError.ThrowExceptionForHR throws for a negative
-// HRESULT. Nothing is rendered.
+// filter graph keeps the filters and connections it is given (a connection whose pins face the
+// wrong way is refused, as DirectShow does), its device list is empty (no capture devices or
+// codecs are installed), and DsError.ThrowExceptionForHR throws for a negative HRESULT. Nothing
+// is rendered.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -255,6 +256,7 @@ namespace DirectShowLib
     {
         const int E_POINTER = unchecked((int)0x80004003);
         const int E_FAIL = unchecked((int)0x80004005);
+        const int VFW_E_INVALID_DIRECTION = unchecked((int)0x80040208);
 
         readonly List<IBaseFilter> filters = new List<IBaseFilter>();
         readonly List<KeyValuePair<IPin, IPin>> connections = new List<KeyValuePair<IPin, IPin>>();
@@ -293,6 +295,13 @@ namespace DirectShowLib
             if (ppinOut == null || ppinIn == null)
             {
                 return E_POINTER;
+            }
+            PinInfo outInfo, inInfo;
+            ppinOut.QueryPinInfo(out outInfo);
+            ppinIn.QueryPinInfo(out inInfo);
+            if (outInfo.dir != PinDirection.Output || inInfo.dir != PinDirection.Input)
+            {
+                return VFW_E_INVALID_DIRECTION;
             }
             connections.Add(new KeyValuePair<IPin, IPin>(ppinOut, ppinIn));
             return 0;

@@ -1,0 +1,224 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Text;
+using PriteNor;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Points FFmpegUtilities at the ffmpeg stand-in, puts the AVCHDReader stand-in on PATH and
+    /// makes a 2 s clip (grey 320x240 at 25 fps with a tone) through the code's own ffmpeg runner.
+    /// </summary>
+    public class MediaFixture : IDisposable
+    {
+        public readonly string Root = Path.Combine(Path.GetTempPath(), "media-" + Guid.NewGuid().ToString("N"));
+        public readonly FileInfo Clip;
+
+        public MediaFixture()
+        {
+            string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs"));
+            FFmpegUtilities.ChangeFFmpegLocation(Path.Combine(stubs, "ffmpeg", "ffmpeg"));
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(stubs, "AVCHDReader") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            Clip = new FileInfo(Path.Combine(Folder("clip"), "clip.mov"));
+            FFmpegUtilities.RunFFmpegCommand(string.Format("-f lavfi -i color=c=gray:s=320x240:r=25:d=2 -f lavfi -i sine=d=2 -vcodec mpeg4 -acodec libmp3lame -y \"{0}\"", Clip.FullName));
+        }
+
+        public string Folder(params string[] names)
+        {
+            string path = Path.Combine(Root, Path.Combine(names));
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(Root, true);
+        }
+    }
+
+    public class MediaTests : IClassFixture<MediaFixture>
+    {
+        readonly MediaFixture media;
+        readonly Rectangle watermarkArea = new Rectangle(105, 55, 30, 10);
+        readonly Rectangle timecodeArea = new Rectangle(10, 150, 240, 50);
+
+        public MediaTests(MediaFixture media)
+        {
+            this.media = media;
+        }
+
+        static void AssertLastsTwoSeconds(FileInfo movie, double slack = 0.2)
+        {
+            Assert.InRange(FFmpegUtilities.FFmpegDurationToSeconds(FFmpegUtilities.FFmpegFileValueForCriteria(movie, "Duration:")), 1.95, 2 + slack);
+        }
+
+        FFmpegUtilities Writer(string folder)
+        {
+            FFmpegUtilities writer = new FFmpegUtilities();
+            writer.tempDirectory = media.Folder(folder, "temp");
+            writer.outputDirectory = Path.Combine(media.Root, folder, "out");
+            Bitmap watermark = new Bitmap(40, 20);
+            using (Graphics g = Graphics.FromImage(watermark)) g.Clear(Color.Blue);
+            writer.WatermarkImage = watermark;
+            writer.WatermarkLocation = new PointF(100, 50);
+            writer.TimeCodeLocation = new PointF(10, 150);
+            writer.TimecodeColor = Color.Red;
+            return writer;
+        }
+
+        /// <summary>Counts the pixels of one still (frame 10) of the movie that match, within the area.</summary>
+        int CountPixels(FileInfo movie, Rectangle area, Func<Color, bool> match)
+        {
+            string stills = media.Folder("stills", Guid.NewGuid().ToString("N"));
+            FFmpegUtilities.CreateImagesFromMovie(movie.FullName, stills, "png", null);
+            int count = 0;
+            using (Bitmap still = new Bitmap(Path.Combine(stills, "image0000010.png")))
+            {
+                for (int x = area.Left; x < area.Right; x++)
+                    for (int y = area.Top; y < area.Bottom; y++)
+                        count += match(still.GetPixel(x, y)) ? 1 : 0;
+            }
+            return count;
+        }
+
+        static bool Blue(Color c) { return c.B > 180 && c.R < 80 && c.G < 80; }
+
+        static bool Red(Color c) { return c.R > 180 && c.G < 80 && c.B < 80; }
+
+        [Fact]
+        public void ProbeReadsDurationDimensionsAndFrameRate()
+        {
+            string text = Path.Combine(media.Folder("probe"), "notes.txt");
+            File.WriteAllText(text, "not a movie");
+
+            AssertLastsTwoSeconds(media.Clip);
+            Assert.Equal("320X240", FFmpegUtilities.FFmpegDimensionsForFile(media.Clip));
+            Assert.Equal(25, FFmpegUtilities.FFmpegFrameRateForFile(media.Clip));
+            Assert.True(FFmpegUtilities.FileCanBeProcessedByFFmpeg(media.Clip));
+            Assert.False(FFmpegUtilities.FileCanBeProcessedByFFmpeg(new FileInfo(text)));
+        }
+
+        [Fact]
+        public void StaticTranscodesWriteTheCodecAndTheAudioFile()
+        {
+            string folder = media.Folder("transcode");
+            string flash = Path.Combine(folder, "clip.flv");
+            string sound = Path.Combine(folder, "clip.mp3");
+
+            Assert.True(FFmpegUtilities.TranscodeFileUsingCodec(media.Clip, flash, CompressionCodec.FLASH_CODEC));
+            FFmpegUtilities.CreateFFMpegMovieAudioFile(media.Clip.FullName, sound);
+
+            Assert.StartsWith(" FLV", FFmpegUtilities.FFmpegFileValueForCriteria(new FileInfo(flash), "Video:"));
+            Assert.Equal(" 22050 HZ", FFmpegUtilities.FFmpegFileValueForCriteria(new FileInfo(flash), "Audio: mp3,"));
+            Assert.StartsWith(" MP3", FFmpegUtilities.FFmpegFileValueForCriteria(new FileInfo(sound), "Audio:"));
+            AssertLastsTwoSeconds(new FileInfo(sound));
+        }
+
+        [Fact]
+        public void ProxyIsMadeThroughTheInstanceFlow()
+        {
+            FFmpegUtilities writer = Writer("proxy");
+            List<double> reported = new List<double>();
+            writer.percentageCompleteFunction = (percentage, instance) => reported.Add(percentage);
+            writer.VideoCompressionCodec = CompressionCodec.MPEG4;
+            writer.SetFrameWidth(160);
+            writer.SetFrameHeight(120);
+            writer.outputFile = Path.Combine(writer.outputDirectory, "clip_proxy.mp4");
+            writer.sourceFileType = VolumeType.APPLE_QUICKTIME;
+            writer.SetSourceInfo(media.Clip);
+
+            Assert.True(writer.CreateProxyDirectories());
+            Assert.True(writer.CreateProxyUsingFFmpeg());
+
+            FileInfo proxy = new FileInfo(writer.outputFile);
+            Assert.Equal(new[] { 0.05, 0.35, 0.75, 1 }, reported);
+            Assert.Equal("160X120", FFmpegUtilities.FFmpegDimensionsForFile(proxy));
+            AssertLastsTwoSeconds(proxy);
+        }
+
+        [Fact]
+        public void P2IntermediateJoinsTheCardsVideoAndAudioAtTheClipsFrameRate()
+        {
+            string contents = media.Folder("p2", "CONTENTS");
+            FileInfo video = new FileInfo(Path.Combine(media.Folder("p2", "CONTENTS", "VIDEO"), "0001AB.MXF"));
+            string audio = Path.Combine(media.Folder("p2", "CONTENTS", "AUDIO"), "0001AB00.MXF");
+            File.WriteAllText(Path.Combine(media.Folder("p2", "CONTENTS", "CLIP"), "0001AB.XML"),
+                "<P2Main><ClipContent><EssenceList><Video><FrameRate>29.97i</FrameRate></Video></EssenceList></ClipContent></P2Main>");
+            FFmpegUtilities.RunFFmpegCommand(string.Format("-i \"{0}\" -an -vcodec mpeg2video -f mxf -y \"{1}\"", media.Clip.FullName, video.FullName));
+            FFmpegUtilities.RunFFmpegCommand(string.Format("-i \"{0}\" -vn -acodec pcm_s16le -ar 48000 -f mxf_opatom -y \"{1}\"", media.Clip.FullName, audio));
+
+            FileInfo intermediate = P2FFmpegUtilities.CreateP2IntermediateVideoFile(video, contents);
+
+            Assert.Equal(30, FFmpegUtilities.FFmpegFrameRateForFile(intermediate));
+            Assert.Equal(" 48000 HZ", FFmpegUtilities.FFmpegFileValueForCriteria(intermediate, "Audio: mp2,"));
+            AssertLastsTwoSeconds(intermediate);
+        }
+
+        [Fact]
+        public void OverlaysAreBurnedThroughAviSynthScripts()
+        {
+            FFmpegUtilities writer = Writer("avs");
+            writer.IncludeTimecode = true;
+            writer.BurnWatermark = true;
+            FileInfo input = new FileInfo(Path.Combine(media.Folder("avs", "work"), "clip.mov"));
+            media.Clip.CopyTo(input.FullName);
+
+            FileInfo burned = writer.CreateFullCompressionWithOverlays(input, false);
+
+            // -copyts carries the 0.5 s start of the watermark pass's MPEG into the timecode pass.
+            AssertLastsTwoSeconds(burned, 0.6);
+            Assert.Equal(watermarkArea.Width * watermarkArea.Height, CountPixels(burned, watermarkArea, Blue));
+            Assert.True(CountPixels(burned, timecodeArea, Red) > 100);
+            Assert.Equal(0, CountPixels(media.Clip, timecodeArea, Red));
+        }
+
+        [Fact]
+        public void OverlaysAreDrawnOnStillsAndAssembledIntoAMovie()
+        {
+            FFmpegUtilities writer = Writer("pictures");
+            writer.IncludeTimecode = true;
+            writer.BurnWatermark = true;
+            string pictures = media.Folder("pictures", "stills");
+            FileInfo movie = new FileInfo(Path.Combine(media.Root, "pictures", "burned.mp4"));
+
+            FFmpegUtilities.CreateImagesFromMovie(media.Clip.FullName, pictures, "jpg", null);
+            FFmpegUtilities.InsertOverlaysIntoPictureSequence(pictures, "jpg", writer);
+            FFmpegUtilities.AssemblePicturesIntoMovie(movie.FullName, pictures, "jpg");
+
+            AssertLastsTwoSeconds(movie);
+            Assert.True(CountPixels(movie, watermarkArea, Blue) > 250);
+            Assert.True(CountPixels(movie, timecodeArea, Red) > 100);
+        }
+
+        [Fact]
+        public void AvchdStartTimecodeIsReadFromTheClipInformationFile()
+        {
+            FileInfo stream = new FileInfo(Path.Combine(media.Folder("avchd", "PRIVATE", "AVCHD", "BDMV", "STREAM"), "00001.MTS"));
+            File.WriteAllText(stream.FullName, "");
+            // Header, SequenceInfo at 40 (one STC sequence starting at 01:02:03 + 10 frames of
+            // 29.97 fps on the 45 kHz clock), ProgramInfo at 66 (one H.264 1080i 29.97 stream).
+            List<byte> cpi = new List<byte>(Encoding.ASCII.GetBytes("HDMV0100"));
+            Action<long, int> add = (value, length) => { for (int i = length - 1; i >= 0; i--) cpi.Add((byte)(value >> (8 * i))); };
+            add(40, 4); add(66, 4); add(0, 24);
+            add(22, 4); add(1, 2); add(0, 4); add(0x100, 2); add(0x1001, 2); add(0, 4); add(3723 * 45000 + 15000, 4); add(0, 4);
+            add(18, 4); add(1, 2); add(0, 4); add(0x100, 2); add(0x100, 2); add(0x1011, 2); add(0x051B, 2); add(0x4430, 2); add(0, 2);
+            File.WriteAllBytes(Path.Combine(media.Folder("avchd", "PRIVATE", "AVCHD", "BDMV", "CLIPINF"), "00001.CPI"), cpi.ToArray());
+
+            Assert.Equal("01:02:03:10", FFmpegUtilities.FindStartTimeCode(VolumeType.PANASONIC_AVCHD, stream));
+        }
+
+        [Fact]
+        public void Canon5DStartTimecodeComesFromTheThumbnailDate()
+        {
+            string folder = media.Folder("eos", "DCIM", "100CANON");
+            FileInfo movie = new FileInfo(Path.Combine(folder, "MVI_0001.MOV"));
+            File.WriteAllText(movie.FullName, "");
+            File.WriteAllText(Path.Combine(folder, "MVI_0001.THM"), "Exif 2009:05:16 08:56:58");
+
+            Assert.Equal("08:56:58:00", FFmpegUtilities.FindStartTimeCode(VolumeType.CANON_5D, movie));
+        }
+    }
+}
