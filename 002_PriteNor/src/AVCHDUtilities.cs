@@ -43,7 +43,7 @@ namespace PriteNor
         public override bool VolumeDriveHasVideoFiles(string drivePath)
         {
             // do we have any MTS files at Root?
-            return DirectoryUtilities.RemovableDriveHasFilesContainingSubPath(drivePath, "\\AVCHD\\BDMV\\STREAM\\", true, ".MTS");
+            return DirectoryUtilities.RemovableDriveHasFilesContainingSubPath(drivePath, "\\AVCHD\\BDMV\\STREAM", true, ".MTS");
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace PriteNor
         public override bool FilePathMatchesVolumeStructure(string filePath)
         {
             FileInfo file = new FileInfo(filePath);
-            string fileUpperPath = file.FullName.ToUpper();
+            string fileUpperPath = file.FullName.ToUpper().Replace(Path.DirectorySeparatorChar, '\\');
             if (!fileUpperPath.Contains(string.Format("\\AVCHD\\BDMV\\STREAM\\{0}", file.Name.ToUpper())))
             {
                 return false;

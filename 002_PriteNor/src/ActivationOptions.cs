@@ -266,8 +266,8 @@ namespace PriteNor
         {
             // Closing this dialog ends the whole application unless a launch mode was chosen
             // first, so every Close() that continues into the program must set launchAsDemo or
-            // launchAsFull before it.
-            if (!launchAsDemo && !launchAsFull)
+            // launchAsFull before it. A close that Application.Exit itself raises is not exited again.
+            if (!launchAsDemo && !launchAsFull && e.CloseReason != CloseReason.ApplicationExitCall)
             {
                 Application.Exit();
             }

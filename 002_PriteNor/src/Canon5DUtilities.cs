@@ -45,9 +45,8 @@ namespace PriteNor
 		//-----------------------------------------------------------------------------
 		public override bool FilePathMatchesVolumeStructure(string filePath)
 		{
-			// Upper-casing makes both tests case-insensitive. The folder test only matches paths
-			// that use backslash separators.
-			string fileName = filePath.ToUpper();
+			// Upper-casing makes both tests case-insensitive.
+			string fileName = filePath.ToUpper().Replace(Path.DirectorySeparatorChar, '\\');
 			
 			// Canon+5D  sec/vid/mov files are under a directory called /DCIM
 			if (fileName.Contains("\\DCIM\\") == false) {

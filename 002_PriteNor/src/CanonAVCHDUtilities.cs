@@ -39,7 +39,7 @@ namespace PriteNor
 			// invalid path string.
 			FileInfo filePathInfo = new FileInfo(filePath);
 			
-			string fileName = filePathInfo.FullName.ToUpper();
+			string fileName = filePathInfo.FullName.ToUpper().Replace(Path.DirectorySeparatorChar, '\\');
 			
 			// AVCHD  sec/vid/mov files are under a directory called /PRIVATE/AVCHD/BDMV/STREAM
 			if (fileName.Contains("\\PRIVATE\\AVCHD\\BDMV\\STREAM") == false) {

@@ -45,7 +45,7 @@ namespace PriteNor
 		//-----------------------------------------------------------------------------
 		public override bool FilePathMatchesVolumeStructure(string filePath)
 		{
-			string fileName = filePath.ToUpper();
+			string fileName = filePath.ToUpper().Replace(Path.DirectorySeparatorChar, '\\');
 			
 			// Canon+XF  sec/vid/mov files are under a directory called /CONTENTS/CLIPS
 			if (fileName.Contains("\\CONTENTS\\CLIPS") == false) {
@@ -94,12 +94,12 @@ namespace PriteNor
 			FileInfo videoFile = new FileInfo(videoFilePath);
 			DirectoryInfo parentDirectory = videoFile.Directory;
 			
-			// The side file is searched for among siblings only: another file whose whole name
-			// appears inside the video file's name.
+			// The side file is searched for among siblings only: another file whose name, without
+			// its extension, appears inside the video file's name.
 			foreach (FileInfo childFile in parentDirectory.GetFiles()) {
 				if (childFile.Name.Equals(videoFile.Name) == false) {
-					if (videoFile.Name.Contains(childFile.Name)) {
-						if (childFile.Extension.ToUpper().Equals("XML")) {
+					if (videoFile.Name.Contains(FileUtilities.FileNameSansFileExtension(childFile))) {
+						if (childFile.Extension.ToUpper().Equals(".XML")) {
 							if (File.Exists(childFile.FullName)) {
 								return childFile.FullName;
 							}

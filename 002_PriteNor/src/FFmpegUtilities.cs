@@ -1729,8 +1729,7 @@ namespace PriteNor
 
             else if (fileType == VolumeType.CANON_5D)
             {
-                // The result is discarded, so Canon 5D always falls through to the zero timecode.
-                Canon5DUtilities.StartTimecodeFromVideoFile(sourceFile);
+                return Canon5DUtilities.StartTimecodeFromVideoFile(sourceFile);
             }
 
 			return "00:00:00:00";

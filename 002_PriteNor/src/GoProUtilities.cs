@@ -69,7 +69,7 @@ namespace PriteNor
             {
                 return false;
             }
-            if (!filePath.Contains(string.Format("\\DCIM\\{0}\\{1}", directory.Name, info.Name)))
+            if (!filePath.Replace(Path.DirectorySeparatorChar, '\\').Contains(string.Format("\\DCIM\\{0}\\{1}", directory.Name, info.Name)))
             {
                 return false;
             }

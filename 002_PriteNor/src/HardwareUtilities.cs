@@ -33,11 +33,11 @@ namespace PriteNor
                 return "";
             }
 
-            // This needs at least 12 hex digits, so 3 to 11 of them throw. The two chars are added
-            // as numbers, not joined, and then converted.
+            // This needs at least 12 hex digits, so 3 to 11 of them throw. Each pair of hex digits
+            // is written as its decimal value.
             for (int offset = 0; offset < 12; offset += 2)
             {
-                decimalString += Convert.ToInt32(hexString[offset] + hexString[offset + 1]);
+                decimalString += Convert.ToInt32(hexString.Substring(offset, 2), 16);
             }
             return decimalString;
         }

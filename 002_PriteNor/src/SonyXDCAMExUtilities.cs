@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace PriteNor
@@ -49,12 +48,6 @@ namespace PriteNor
         public override bool DriveMatchesVolumeStructure(DriveInfo drive)
         {
             return VolumeUtilities.IsDriveXDCAMEx(drive);
-        }
-
-        public override List<FileInfo> OrderVolumeVideoFiles(List<FileInfo> videoFiles)
-        {
-            // Clip names are numbered, such as 339_0001_01.MP4, so numeric order is recording order.
-            return FileUtilities.OrderFilePathsByAscendingNumericValue(videoFiles);
         }
 
         /// <summary>

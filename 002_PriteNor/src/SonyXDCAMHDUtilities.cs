@@ -56,7 +56,7 @@ namespace PriteNor
         {
             // The folder test is case-sensitive, so "\clip\" does not match, while the extension
             // test below ignores case.
-            if (!filePath.Contains(@"\Clip\"))
+            if (!filePath.Replace(Path.DirectorySeparatorChar, '\\').Contains(@"\Clip\"))
                 return false;
 
             if (filePath.ToUpper().EndsWith(".MXF"))
@@ -81,8 +81,8 @@ namespace PriteNor
         public string ProxyPathForFullResolutionFile(string fullResPath)
         {
             FileInfo fullResFileInfo = new FileInfo(fullResPath);
-            // Every "\Clip\" in the folder path is swapped for "\Sub\", not only the last one.
-            string proxyDirectoryPath = fullResFileInfo.Directory.FullName.Replace(@"\Clip\", @"\Sub\");
+            // Proxies sit in the "Sub" folder beside the clip's "Clip" folder.
+            string proxyDirectoryPath = Path.Combine(fullResFileInfo.Directory.Parent.FullName, "Sub");
 
             if (! Directory.Exists(proxyDirectoryPath))
                 return null;
@@ -131,7 +131,7 @@ namespace PriteNor
         {
             FileInfo xmlFile = null;
 
-            if (! (videoFile.FullName.Contains(@"\Clip\") && videoFile.FullName.Contains(".MXF")) )
+            if (! (videoFile.FullName.Replace(Path.DirectorySeparatorChar, '\\').Contains(@"\Clip\") && videoFile.FullName.Contains(".MXF")) )
                 return null;
 
             DirectoryInfo parentOfVideoFile = new DirectoryInfo(videoFile.DirectoryName);

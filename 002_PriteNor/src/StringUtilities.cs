@@ -30,8 +30,7 @@ namespace PriteNor
 
         /// <summary>
         /// Keeps digits and dots and parses the result, so "29.97p" gives 29.97. An input with no
-        /// digits, or with two dots, throws, and the parse follows the current culture's decimal
-        /// separator.
+        /// digits, or with two dots, throws; the dot is the decimal point whatever the culture.
         /// </summary>
         public static double RemoveNonNumericsFromStringWithDecimalPlace(string str)
         {
@@ -45,7 +44,7 @@ namespace PriteNor
                     returnStr += aChar;
             }
 
-            return double.Parse(returnStr);
+            return double.Parse(returnStr, System.Globalization.CultureInfo.InvariantCulture);
         }
 
 

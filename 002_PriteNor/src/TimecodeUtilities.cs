@@ -85,13 +85,12 @@ namespace PriteNor
             int hours = FindTimecodeComponent(startTimecode, 0);
             int minutes = FindTimecodeComponent(startTimecode, 3);
             int seconds = FindTimecodeComponent(startTimecode, 6);
-            int frames = FindTimecodeComponent(startTimecode, 9);
+            int startFrames = FindTimecodeComponent(startTimecode, 9);
 
             for (int i = 0; i < totalFrames; i++)
             {
-                // Frames are counted from the loop index, so the series always starts at frame 00
-                // whatever frame the start timecode had; a ';' separator is written back as ':'.
-                frames = i % framesPerSecond;
+                // Frames count on from the start frame; a ';' separator is written back as ':'.
+                int frames = (startFrames + i) % framesPerSecond;
                 if ((frames == 0) && (i != 0))
                 {
                     seconds++;

@@ -467,7 +467,7 @@ namespace PriteNor
             FileInfo file = new FileInfo(filePath);
             // Requires the file to sit directly in CONTENTS\\VIDEO and the name to contain ".MXF"
             // in upper case.
-            if (filePath.Contains(string.Format("\\CONTENTS\\VIDEO\\{0}", file.Name)) && file.Name.Contains(".MXF"))
+            if (filePath.Replace(Path.DirectorySeparatorChar, '\\').Contains(string.Format("\\CONTENTS\\VIDEO\\{0}", file.Name)) && file.Name.Contains(".MXF"))
             {
                 return true;
             }
@@ -723,10 +723,10 @@ namespace PriteNor
         /// </summary>
         public static VolumeType FindTypeOfFile(string filePath, string fileName)
         {
-            string upperPath = filePath.ToUpper();
-            // Paths starting with '.' return UNDEFINED; an empty path throws an index exception
-            // here.
-            if (upperPath[0] == '.')
+            string upperPath = filePath.ToUpper().Replace(Path.DirectorySeparatorChar, '\\');
+            // File names starting with '.' (AppleDouble "._" files) return UNDEFINED; an empty name
+            // throws an index exception here.
+            if (fileName[0] == '.')
             {
                 // Filter out AppleFiles for playback!
                 return VolumeType.UNDEFINED;
