@@ -374,7 +374,7 @@ namespace GalveVio
                                 dest.BytesCopied += (ulong)bytesRead;
                                 if (operatingOnRawVolume)
                                 {
-                                    string dirPath = Path.GetDirectoryName(dest.FullPath);
+                                    string dirPath = dest.FullPath.Substring(0, dest.FullPath.LastIndexOfAny(new char[] { '\\', '/' }));
                                     ELBERODestinationNode destVol;
                                     if (raw_destvol.TryGetValue(dirPath, out destVol))
                                     {
@@ -417,8 +417,13 @@ namespace GalveVio
                             first = false;
                         }
                     }
-                    WaitHandle.WaitAll(waitHandles);
-                    WaitHandle.WaitAll(sourceWaitHandles);
+                    // Before the first chunk (a cancel, or a source that could not be read) no
+                    // writer or verifier was started, so there is nothing to wait for.
+                    if (!first)
+                    {
+                        WaitHandle.WaitAll(waitHandles);
+                        WaitHandle.WaitAll(sourceWaitHandles);
+                    }
                     s.Stop();
                     // Duration leaves out time spent paused, because the stopwatch is stopped
                     // around each pauseEvent wait.
@@ -433,7 +438,7 @@ namespace GalveVio
                         node.SourceChecksumValue = node.NodeFileInfo.Length.ToString() + " Bytes";
                     }
                     
-                    node.Stream.Close();
+                    node.Stream?.Close();
 
                     foreach (ELBERODestinationNode destNode in node.DestinationList)
                     {
@@ -591,7 +596,9 @@ namespace GalveVio
                     continue;
                 }
 
-                currentNode.StatusValue = ReplicationStatus.FILE_VERIFYING;
+                // A raw volume keeps an error from an earlier frame.
+                if (currentNode.StatusValue != ReplicationStatus.FILE_ERROR)
+                    currentNode.StatusValue = ReplicationStatus.FILE_VERIFYING;
                 Stopwatch s = new Stopwatch();
                 s.Start();
                 int waitHandleCount = node.DestinationCount;
@@ -633,6 +640,7 @@ namespace GalveVio
                             else if (node.VerificationAlgorithm == VerificationType.FILE_SIZE)
                             {
                                 dest.StatusValue = ReplicationStatus.FILE_VERIFIED;
+                                dest.VerificationThread = new GalveVioVerifier(node.VerificationAlgorithm, dest);
                                 dest.VerificationThread.ChecksumValue = dest.FileSize + " Bytes";
                                 dest.EventTrigger.Set();
                             }
@@ -653,6 +661,7 @@ namespace GalveVio
                     catch
                     {   //this is a very broad catch statements...
                         dest.StatusValue = ReplicationStatus.FILE_ERROR;
+                        dest.EventTrigger.Set();
                         waitHandles[currentWaitHandlePosition] = dest.EventTrigger.WaitHandle;
                         currentWaitHandlePosition++;
                     }
@@ -665,7 +674,8 @@ namespace GalveVio
                 bool failed = false;
                 foreach (ELBERODestinationNode destination in node.DestinationList)
                 {
-                    destination.ChecksumValue = destination.VerificationThread.ChecksumValue;
+                    if (destination.VerificationThread != null)
+                        destination.ChecksumValue = destination.VerificationThread.ChecksumValue;
                     ReplicationStatus status;
                     // Size-only and no-verification destinations compare the same way, so the
                     // source value from the copy pass has to match the string stored for the
@@ -687,10 +697,11 @@ namespace GalveVio
 
                     destination.StatusValue = status;
                     ELBERODestinationNode destVol;
-                    string dirPath = Path.GetDirectoryName(destination.FullPath);
+                    string dirPath = destination.FullPath.Substring(0, destination.FullPath.LastIndexOfAny(new char[] { '\\', '/' }));
                     if (raw_destvol.TryGetValue(dirPath, out destVol))
                     {
-                        destVol.StatusValue = status;
+                        if (ELBEROFileSystemCopyNode.HigherPriority(status, destVol.StatusValue))
+                            destVol.StatusValue = status;
                         destVol.BytesVerified += destination.BytesVerified;
                     }
                 }

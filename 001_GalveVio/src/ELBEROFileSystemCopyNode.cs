@@ -284,11 +284,11 @@ namespace GalveVio
                 StatusValue = newStatus;
 
             //get the status values
-            if (childrenVerified == Children.Count && canAchieveVerified && newStatus == ReplicationStatus.FILE_VERIFIED)
+            if (childrenVerified >= Children.Count && canAchieveVerified && newStatus == ReplicationStatus.FILE_VERIFIED)
             {//now it's verified!
                 StatusValue = ReplicationStatus.FILE_VERIFIED;
             }
-            else if (childrenVerified == Children.Count && !canAchieveVerified && newStatus == ReplicationStatus.FILE_VERIFIED)
+            else if (childrenVerified >= Children.Count && !canAchieveVerified && newStatus == ReplicationStatus.FILE_VERIFIED)
             {//now it's partially verified!
                 StatusValue = ReplicationStatus.PARTIAL_VERIFY;
             }

@@ -34,7 +34,7 @@ namespace GalveVio
             isLeaf = true;
             Extension = extension;
             FolderName = Path.GetFileName(parent.FullPath);
-            nameMatchExp = new Regex("^" + FolderName +"_\\d{7}." + Extension + "$");
+            nameMatchExp = new Regex("^" + Regex.Escape(FolderName) +"_\\d{7}." + Extension + "$");
             StartFileNumber = Int32.MaxValue;
             EndFileNumber = Int32.MinValue;
             FrameSize = 0;

@@ -119,6 +119,7 @@ namespace GalveVio
                 // added after the files and before the subfolders, it sits among the leaves.
                 if(rawNode.FileCount > 0)
                 {
+                    totalFolderSize += rawNode.TotalSize;
                     children.Add(rawNode);
                 }
                 
@@ -309,11 +310,48 @@ namespace GalveVio
             return copy;
         }
 
+        /// <summary>
+        /// Splits the tree in the order the copy pass walks it (AllLeavesWithEmptyDirectory): the left
+        /// copy holds the leaves before nodeToSplitOn, the right copy holds nodeToSplitOn and the
+        /// leaves after it. A folder to split on counts from its first leaf.
+        /// </summary>
         public static GalveVioSplitNode SplitTreeInOrderAtNode(GalveVioNode rootOfTree, GalveVioNode nodeToSplitOn)
         {
             GalveVioNode treeOne = rootOfTree.Copy();
             GalveVioNode treeTwo = rootOfTree.Copy();
-            return null;
+            int splitIndex = rootOfTree.AllLeavesWithEmptyDirectory().IndexOf(nodeToSplitOn.AllLeavesWithEmptyDirectory()[0]);
+            treeOne.RemoveLeaves(treeOne.AllLeavesWithEmptyDirectory().Skip(splitIndex).ToList());
+            treeTwo.RemoveLeaves(treeTwo.AllLeavesWithEmptyDirectory().Take(splitIndex).ToList());
+
+            GalveVioSplitNode split = new GalveVioSplitNode();
+            split.LeftNode = treeOne;
+            split.RightNode = treeTwo;
+            return split;
+        }
+
+        /// <summary>
+        /// Takes the leaves out of this tree with their destinations; a folder left empty goes too,
+        /// and the folder sizes above shrink by what was taken out.
+        /// </summary>
+        private void RemoveLeaves(List<GalveVioNode> leaves)
+        {
+            foreach (GalveVioNode leaf in leaves)
+            {
+                GalveVioNode node = leaf;
+                while (node.parent != this && node.Parent.Children.Count == 1)
+                {
+                    node = (GalveVioNode)node.parent;
+                }
+                node.Parent.Children.Remove(node);
+                foreach (ELBERODestinationNode desto in node.destinations)
+                {
+                    desto.Parent.Children.Remove(desto);
+                }
+                for (GalveVioNode folder = (GalveVioNode)node.parent; folder != null; folder = (GalveVioNode)folder.parent)
+                {
+                    folder.totalFolderSize -= node.TotalSize;
+                }
+            }
         }
 
         public ulong Duration

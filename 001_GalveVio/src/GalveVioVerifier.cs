@@ -87,22 +87,30 @@ namespace GalveVio
 
             if (target != null)
             {   
-                using (target.Stream = ELBEROSafeFileHandling.fileStreamForPath(target.FullPath, FileMode.Open, FileAccess.Read))
+                try
                 {
-                    byte[] b = new Byte[verificationBufferSize];
-                    int readBlock = 0;
-
-                    while ((readBlock = target.Stream.Read(b, 0, b.Length)) > 0)
+                    using (target.Stream = ELBEROSafeFileHandling.fileStreamForPath(target.FullPath, FileMode.Open, FileAccess.Read))
                     {
-                        if (target.StatusValue == ReplicationStatus.CANCELED)
-                            break;
+                        byte[] b = new Byte[verificationBufferSize];
+                        int readBlock = 0;
 
-                        hasher.TransformBlock(b, 0, readBlock, b, 0);
-                        target.BytesVerified += (UInt64)readBlock;
+                        while ((readBlock = target.Stream.Read(b, 0, b.Length)) > 0)
+                        {
+                            if (target.StatusValue == ReplicationStatus.CANCELED)
+                                break;
+
+                            hasher.TransformBlock(b, 0, readBlock, b, 0);
+                            target.BytesVerified += (UInt64)readBlock;
+                        }
+
+                        hasher.TransformFinalBlock(b, 0, 0);
+                        finalVerification = HashToString(hasher.Hash);                    
                     }
-
-                    hasher.TransformFinalBlock(b, 0, 0);
-                    finalVerification = HashToString(hasher.Hash);                    
+                }
+                catch
+                {
+                    // A copy that can't be opened or read keeps no checksum, so it fails verification.
+                    Console.WriteLine("Could not verify " + target.FullPath);
                 }
             }
             else if (buffer != null)
