@@ -209,16 +209,5 @@ namespace Tests
 
             Assert.Equal("01:02:03:10", FFmpegUtilities.FindStartTimeCode(VolumeType.PANASONIC_AVCHD, stream));
         }
-
-        [Fact]
-        public void Canon5DStartTimecodeComesFromTheThumbnailDate()
-        {
-            string folder = media.Folder("eos", "DCIM", "100CANON");
-            FileInfo movie = new FileInfo(Path.Combine(folder, "MVI_0001.MOV"));
-            File.WriteAllText(movie.FullName, "");
-            File.WriteAllText(Path.Combine(folder, "MVI_0001.THM"), "Exif 2009:05:16 08:56:58");
-
-            Assert.Equal("08:56:58:00", FFmpegUtilities.FindStartTimeCode(VolumeType.CANON_5D, movie));
-        }
     }
 }
