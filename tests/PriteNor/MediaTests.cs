@@ -110,11 +110,13 @@ namespace Tests
 
             Assert.True(FFmpegUtilities.TranscodeFileUsingCodec(media.Clip, flash, CompressionCodec.FLASH_CODEC));
             FFmpegUtilities.CreateFFMpegMovieAudioFile(media.Clip.FullName, sound);
+            FileInfo intermediate = FFmpegUtilities.CreateLowQualityIntermediateFile(media.Clip.FullName, Path.Combine(folder, "clip_low.mov"), 160, 120, 25);
 
             Assert.StartsWith(" FLV", FFmpegUtilities.FFmpegFileValueForCriteria(new FileInfo(flash), "Video:"));
             Assert.Equal(" 22050 HZ", FFmpegUtilities.FFmpegFileValueForCriteria(new FileInfo(flash), "Audio: mp3,"));
             Assert.StartsWith(" MP3", FFmpegUtilities.FFmpegFileValueForCriteria(new FileInfo(sound), "Audio:"));
             AssertLastsTwoSeconds(new FileInfo(sound));
+            Assert.Equal("160X120", FFmpegUtilities.FFmpegDimensionsForFile(intermediate));
         }
 
         [Fact]
