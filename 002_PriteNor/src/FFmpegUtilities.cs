@@ -695,6 +695,7 @@ namespace PriteNor
             int min = FFmpegUtilities.FindTimeCodeComponent(writer.startTimeCode, 3);
             int sec = FFmpegUtilities.FindTimeCodeComponent(writer.startTimeCode, 6);
             int frame = FFmpegUtilities.FindTimeCodeComponent(writer.startTimeCode, 9);
+            int startFrame = frame;
 
             int i2 = 0;
             string divider = ":";
@@ -727,10 +728,9 @@ namespace PriteNor
 
                 Graphics g = Graphics.FromImage(scaledImage);
 
-                // The frame field is derived only from the picture index, so the start frame is
-                // dropped. Seconds advance each time the index wraps the rate. For example, at 30
-                // fps picture 30 shows SS+1 and frame 00.
-                frame = i2 % (writer.frameRate);
+                // Frames count on from the start frame; seconds advance each time they wrap the
+                // rate. For example, at 30 fps from frame 00, picture 30 shows SS+1 and frame 00.
+                frame = (startFrame + i2) % (writer.frameRate);
                 // Hours are never wrapped, so they can pass 23.
                 if ((frame == 0) && (i2 != 0))
                 {
@@ -860,6 +860,7 @@ namespace PriteNor
             int min = FFmpegUtilities.FindTimeCodeComponent(startTimeCode, 3);
             int sec = FFmpegUtilities.FindTimeCodeComponent(startTimeCode, 6);
             int frame = FFmpegUtilities.FindTimeCodeComponent(startTimeCode, 9);
+            int startFrame = frame;
 
             int i2 = 0;
             string divider = ":";
@@ -878,7 +879,7 @@ namespace PriteNor
 
                 Graphics g = Graphics.FromImage(scaledImage);
 
-                frame = i2 % (framesPerSecond);
+                frame = (startFrame + i2) % (framesPerSecond);
                 if ((frame == 0) && (i2 != 0))
                 {
                     sec += 1;

@@ -195,6 +195,31 @@ namespace Tests
             Assert.True(CountPixels(movie, timecodeArea, Red) > 100);
         }
 
+        /// <summary>Both picture routes burn a timecode that counts on from the start frame.</summary>
+        [Fact]
+        public void BurnedTimecodeOnStillsKeepsTheStartFrame()
+        {
+            Func<string, string, Action<string, string>, byte[]> burn = (route, start, draw) =>
+            {
+                string stills = media.Folder("startframe", route + start.Replace(":", ""));
+                using (Bitmap blank = new Bitmap(320, 240)) blank.Save(Path.Combine(stills, "image0000001.png"));
+                draw(stills, start);
+                return File.ReadAllBytes(Path.Combine(stills, "image0000001.png"));
+            };
+            Action<string, string> staticRoute = (stills, start) =>
+                FFmpegUtilities.InsertTimeCodeIntoPictureSequence(stills, "png", start, 25, 30, 240, new PointF(10, 150), Color.Red);
+            Action<string, string> writerRoute = (stills, start) =>
+            {
+                FFmpegUtilities writer = Writer("startframe");
+                writer.IncludeTimecode = true;
+                writer.SetStartTimeCode(start);
+                FFmpegUtilities.InsertOverlaysIntoPictureSequence(stills, "png", writer);
+            };
+
+            Assert.NotEqual(burn("static", "00:00:00:00", staticRoute), burn("static", "00:00:00:20", staticRoute));
+            Assert.NotEqual(burn("writer", "00:00:00:00", writerRoute), burn("writer", "00:00:00:20", writerRoute));
+        }
+
         [Fact]
         public void AvchdStartTimecodeIsReadFromTheClipInformationFile()
         {
