@@ -266,8 +266,8 @@ namespace PriteNor
         {
             // Closing this dialog ends the whole application unless a launch mode was chosen
             // first, so every Close() that continues into the program must set launchAsDemo or
-            // launchAsFull before it.
-            if (!launchAsDemo && !launchAsFull)
+            // launchAsFull before it. The close that Application.Exit makes is that end already.
+            if (!launchAsDemo && !launchAsFull && e.CloseReason != CloseReason.ApplicationExitCall)
             {
                 Application.Exit();
             }

@@ -246,6 +246,7 @@ namespace ShotPut_Pro_5
         private void checkBoxAddPrefix_CheckedChanged(object sender, EventArgs e)
         {
             currentPreset.PrefixName.IsActive = checkBoxAddPrefix.Checked;
+            prefixNamingConventions.Visible = prefixNamePanel.Visible = checkBoxAddPrefix.Checked;
             UpdateSample();
         }
 
@@ -253,6 +254,7 @@ namespace ShotPut_Pro_5
         private void checkBoxAddSuffix_CheckedChanged(object sender, EventArgs e)
         {
             currentPreset.SuffixName.IsActive = checkBoxAddSuffix.Checked;
+            suffixNamingConventions.Visible = suffixNamePanel.Visible = checkBoxAddSuffix.Checked;
             UpdateSample();
         }
 
@@ -356,9 +358,10 @@ namespace ShotPut_Pro_5
             currentPreset.PresetName = textBoxPresetName.Text;
             SPPresetDatabase.SharedInstance.SavePreset(currentPreset);
             Hide();
-            // Closing is cancelled, so this one instance stays alive and is reused for the next
-            // preset. Everything below still runs on every close, including Esc.
-            e.Cancel = true; // Don't actually close, as that might cause more pain
+            // A user's close (the close box or Esc) is cancelled, so this one instance stays alive
+            // and is reused for the next preset; other closes, such as the program's exit, go
+            // through. Everything below still runs on every close.
+            e.Cancel = (e.CloseReason == CloseReason.UserClosing);
 
             // LoadPresetIntoForm appends rows without clearing the grid, so the rows must be
             // emptied here or the next preset would show this preset's destinations too.
@@ -773,6 +776,7 @@ namespace ShotPut_Pro_5
             this.prefixNamePanel.StartValue = 1;
             this.prefixNamePanel.Subname = null;
             this.prefixNamePanel.TabIndex = 12;
+            this.prefixNamePanel.Visible = false;
             // 
             // suffixNamePanel
             // 
@@ -785,6 +789,7 @@ namespace ShotPut_Pro_5
             this.suffixNamePanel.StartValue = 1;
             this.suffixNamePanel.Subname = null;
             this.suffixNamePanel.TabIndex = 13;
+            this.suffixNamePanel.Visible = false;
             // 
             // SPEditPresetForm
             // 

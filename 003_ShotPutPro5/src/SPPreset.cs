@@ -43,8 +43,8 @@ namespace ShotPut_Pro_5
           
           // store desktop as the default dest
           String desktopPath = Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
-         // A new preset always has the desktop as one active destination. Import clears this list
-         // before deserializing.
+         // A new preset always has the desktop as one active destination. Import removes it again
+         // after deserializing.
          SPPresetDestination d = new SPPresetDestination(desktopPath, true);
          destinationRoots.Add(d);
       }
@@ -62,16 +62,19 @@ namespace ShotPut_Pro_5
         public SPPresetSubname OriginalName
         {
             get { return originalName; }
+            set { originalName = value; }
         }
 
         public SPPresetSubname PrefixName
         {
             get { return prefixName; }
+            set { prefixName = value; }
         }
 
         public SPPresetSubname SuffixName
         {
             get { return suffixName; }
+            set { suffixName = value; }
         }
 
       public bool IsActive
@@ -373,6 +376,9 @@ namespace ShotPut_Pro_5
               // The instance created above is replaced here. Only the deserialized object is
               // returned.
               preset = (SPPreset)serializer.Deserialize(xmlReader);
+              // The serializer adds the file's destinations after the desktop one that the
+              // constructor gave, so that one goes.
+              preset.DestinationRoots.RemoveAt(0);
               xmlReader.Close();
               streamReader.Close();
               // The key is reset so an imported preset is treated as new and not tied to an

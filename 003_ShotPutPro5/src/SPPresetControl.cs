@@ -35,7 +35,7 @@ namespace ShotPut_Pro_5
 			selectCheckbox.Checked = this.preset.IsActive;
 			presetNameLabel.Text = preset.PresetName;
 
-			editPresetButton.Image = SPMainForm.ResizeImage(System.Drawing.Image.FromFile(@"Images\pencil.png"), 24, 24, false);
+			editPresetButton.Image = SPMainForm.ResizeImage(System.Drawing.Image.FromFile(System.IO.Path.Combine("Images", "pencil.png")), 24, 24, false);
 		}
 
 		#endregion

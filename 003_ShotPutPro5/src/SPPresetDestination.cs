@@ -10,6 +10,10 @@ namespace ShotPut_Pro_5
       protected String destination;
       protected bool isActive;
 
+      public SPPresetDestination()
+      {
+      }
+
       public SPPresetDestination(String destination, bool isActive)
       {
          this.destination = destination;

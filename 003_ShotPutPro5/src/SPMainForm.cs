@@ -1,0 +1,290 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using IMGInterfaceLibrary;
+using PriteNor;
+
+namespace ShotPut_Pro_5
+{
+    /// <summary>
+    /// The main window. On the left the presets, one SPPresetControl per stored preset, with the
+    /// buttons to add, delete, export and import one; the rest of the window is kept for the
+    /// offload queue, the preferences, the offload history and manual verify.
+    /// </summary>
+    public class SPMainForm : IMGForm
+    {
+        /// <summary>
+        /// The licence dialog that let the program start; demo offloads are counted through it.
+        /// </summary>
+        protected ActivationOptions activationOptions;
+        protected bool isDemo;
+
+        /// <summary>
+        /// The preset row last clicked, the one that delete and export act on.
+        /// </summary>
+        protected SPPresetControl selectedPresetControl;
+
+        private IMGGroupBox presetGroupBox;
+        private FlowLayoutPanel presetPanel;
+        private IMGTransparentButton addPresetButton;
+        private IMGTransparentButton removePresetButton;
+        private IMGButton exportPresetButton;
+        private IMGButton importPresetButton;
+
+        public SPMainForm(ActivationOptions activationOptions)
+        {
+            InitializeComponent();
+
+            this.activationOptions = activationOptions;
+            this.isDemo = activationOptions.LaunchAsDemo;
+
+            foreach (SPPreset preset in SPPresetDatabase.SharedInstance.LoadPresets())
+            {
+                AddPresetControl(preset);
+            }
+        }
+
+        public bool IsDemo
+        {
+            get { return isDemo; }
+        }
+
+        #region Presets
+
+        protected SPPresetControl AddPresetControl(SPPreset preset)
+        {
+            SPPresetControl control = new SPPresetControl(preset);
+            control.onSingleClickFunction = new SPPresetControl.SelectWhenClicked(this.SelectPresetControl);
+            control.verifyEditOkay = new SPPresetControl.VerifyEditOkayFunction(this.PresetEditOkay);
+            presetPanel.Controls.Add(control);
+            return control;
+        }
+
+        protected void SelectPresetControl(SPPresetControl clicked)
+        {
+            foreach (SPPresetControl control in presetPanel.Controls)
+            {
+                control.TransparentBackground();
+            }
+            clicked.HighlightBackground();
+            selectedPresetControl = clicked;
+        }
+
+        /// <summary>
+        /// Active presets may not be edited while the offload queue uses them; there is no queue
+        /// in this window yet, so every edit is allowed.
+        /// </summary>
+        protected bool PresetEditOkay()
+        {
+            return true;
+        }
+
+        private void addPresetButton_Click(object sender, EventArgs e)
+        {
+            SPPreset preset = new SPPreset();
+            SPPresetDatabase.SharedInstance.SavePreset(preset);
+            SPPresetControl control = AddPresetControl(preset);
+            SelectPresetControl(control);
+            control.EditPreset();
+        }
+
+        private void removePresetButton_Click(object sender, EventArgs e)
+        {
+            if (selectedPresetControl == null)
+                return;
+
+            DialogResult result = MessageBox.Show("Are you sure you want to delete the preset \"" + selectedPresetControl.Preset.PresetName + "\"?",
+                "Delete Preset?", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+            if (result == DialogResult.Yes)
+            {
+                SPPresetDatabase.SharedInstance.DeletePreset(selectedPresetControl.Preset);
+                presetPanel.Controls.Remove(selectedPresetControl);
+                selectedPresetControl.Dispose();
+                selectedPresetControl = null;
+            }
+        }
+
+        private void exportPresetButton_Click(object sender, EventArgs e)
+        {
+            if (selectedPresetControl == null)
+                return;
+
+            SaveFileDialog dialog = new SaveFileDialog();
+            dialog.Filter = "Preset (*.xml)|*.xml";
+            dialog.FileName = selectedPresetControl.Preset.PresetName + ".xml";
+            if (dialog.ShowDialog() == DialogResult.OK && !SPPreset.ExportPresetToLocation(selectedPresetControl.Preset, dialog.FileName))
+            {
+                MessageBox.Show("The preset could not be exported.", "Export Failed");
+            }
+        }
+
+        private void importPresetButton_Click(object sender, EventArgs e)
+        {
+            OpenFileDialog dialog = new OpenFileDialog();
+            dialog.Filter = "Preset (*.xml)|*.xml";
+            if (dialog.ShowDialog() != DialogResult.OK)
+                return;
+
+            SPPreset preset = SPPreset.ImportPresetFromLocation(dialog.FileName);
+            if (preset == null)
+            {
+                MessageBox.Show("The file is not a preset.", "Import Failed");
+                return;
+            }
+            SPPresetDatabase.SharedInstance.SavePreset(preset);
+            SelectPresetControl(AddPresetControl(preset));
+        }
+
+        /// <summary>
+        /// A preset's checkbox changes only the preset in memory, so every preset is saved when
+        /// the window closes.
+        /// </summary>
+        private void SPMainForm_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            foreach (SPPresetControl control in presetPanel.Controls)
+            {
+                SPPresetDatabase.SharedInstance.SavePreset(control.Preset);
+            }
+        }
+
+        #endregion
+        #region Class Methods
+
+        /// <summary>
+        /// Returns a new image of the given size; with preserveAspectRatio the picture keeps its
+        /// shape and fits inside width x height.
+        /// </summary>
+        public static Image ResizeImage(Image image, int width, int height, bool preserveAspectRatio)
+        {
+            if (preserveAspectRatio)
+            {
+                float scale = Math.Min((float)width / image.Width, (float)height / image.Height);
+                width = Math.Max(1, (int)(image.Width * scale));
+                height = Math.Max(1, (int)(image.Height * scale));
+            }
+            return ImageUtilities.ScaleImage(image, width, height);
+        }
+
+        /// <summary>
+        /// The date as it goes into a folder name: the user's date format when it is enabled,
+        /// else year-month-day, which holds no path separator.
+        /// </summary>
+        public static string StringForDate(DateTime date)
+        {
+            if (Properties.Settings.Default.DateFormatEnabled)
+                return SPDateFormatter.DateGivenStringAndTime(date, Properties.Settings.Default.DateFormat);
+            return date.ToString("yyyy-MM-dd");
+        }
+
+        /// <summary>
+        /// The drives that are ready to be read.
+        /// </summary>
+        public static List<DriveInfo> GetAttachedDrives()
+        {
+            List<DriveInfo> drives = new List<DriveInfo>();
+            foreach (DriveInfo drive in DriveInfo.GetDrives())
+            {
+                if (drive.IsReady)
+                    drives.Add(drive);
+            }
+            return drives;
+        }
+
+        #endregion
+
+        private void InitializeComponent()
+        {
+            this.presetGroupBox = new IMGInterfaceLibrary.IMGGroupBox();
+            this.presetPanel = new System.Windows.Forms.FlowLayoutPanel();
+            this.addPresetButton = new IMGInterfaceLibrary.IMGTransparentButton();
+            this.removePresetButton = new IMGInterfaceLibrary.IMGTransparentButton();
+            this.exportPresetButton = new IMGInterfaceLibrary.IMGButton();
+            this.importPresetButton = new IMGInterfaceLibrary.IMGButton();
+            this.presetGroupBox.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // presetGroupBox
+            // 
+            this.presetGroupBox.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(73)))), ((int)(((byte)(73)))), ((int)(((byte)(73)))));
+            this.presetGroupBox.Controls.Add(this.presetPanel);
+            this.presetGroupBox.Controls.Add(this.addPresetButton);
+            this.presetGroupBox.Controls.Add(this.removePresetButton);
+            this.presetGroupBox.Controls.Add(this.exportPresetButton);
+            this.presetGroupBox.Controls.Add(this.importPresetButton);
+            this.presetGroupBox.ForeColor = System.Drawing.SystemColors.ControlLightLight;
+            this.presetGroupBox.Location = new System.Drawing.Point(12, 12);
+            this.presetGroupBox.Name = "presetGroupBox";
+            this.presetGroupBox.Size = new System.Drawing.Size(222, 300);
+            this.presetGroupBox.TabIndex = 0;
+            this.presetGroupBox.TabStop = false;
+            this.presetGroupBox.Text = "Presets";
+            // 
+            // presetPanel
+            // 
+            this.presetPanel.AutoScroll = true;
+            this.presetPanel.FlowDirection = System.Windows.Forms.FlowDirection.TopDown;
+            this.presetPanel.Location = new System.Drawing.Point(6, 19);
+            this.presetPanel.Name = "presetPanel";
+            this.presetPanel.Size = new System.Drawing.Size(210, 242);
+            this.presetPanel.TabIndex = 0;
+            this.presetPanel.WrapContents = false;
+            // 
+            // addPresetButton
+            // 
+            this.addPresetButton.FlatAppearance.BorderSize = 0;
+            this.addPresetButton.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.addPresetButton.Location = new System.Drawing.Point(6, 267);
+            this.addPresetButton.Name = "addPresetButton";
+            this.addPresetButton.Size = new System.Drawing.Size(32, 23);
+            this.addPresetButton.TabIndex = 1;
+            this.addPresetButton.Text = "+";
+            this.addPresetButton.Click += new System.EventHandler(this.addPresetButton_Click);
+            // 
+            // removePresetButton
+            // 
+            this.removePresetButton.FlatAppearance.BorderSize = 0;
+            this.removePresetButton.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.removePresetButton.Location = new System.Drawing.Point(38, 267);
+            this.removePresetButton.Name = "removePresetButton";
+            this.removePresetButton.Size = new System.Drawing.Size(32, 23);
+            this.removePresetButton.TabIndex = 2;
+            this.removePresetButton.Text = "-";
+            this.removePresetButton.Click += new System.EventHandler(this.removePresetButton_Click);
+            // 
+            // exportPresetButton
+            // 
+            this.exportPresetButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.exportPresetButton.Location = new System.Drawing.Point(108, 267);
+            this.exportPresetButton.Name = "exportPresetButton";
+            this.exportPresetButton.Size = new System.Drawing.Size(52, 23);
+            this.exportPresetButton.TabIndex = 3;
+            this.exportPresetButton.Text = "Export";
+            this.exportPresetButton.UseVisualStyleBackColor = true;
+            this.exportPresetButton.Click += new System.EventHandler(this.exportPresetButton_Click);
+            // 
+            // importPresetButton
+            // 
+            this.importPresetButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.importPresetButton.Location = new System.Drawing.Point(164, 267);
+            this.importPresetButton.Name = "importPresetButton";
+            this.importPresetButton.Size = new System.Drawing.Size(52, 23);
+            this.importPresetButton.TabIndex = 4;
+            this.importPresetButton.Text = "Import";
+            this.importPresetButton.UseVisualStyleBackColor = true;
+            this.importPresetButton.Click += new System.EventHandler(this.importPresetButton_Click);
+            // 
+            // SPMainForm
+            // 
+            this.ClientSize = new System.Drawing.Size(760, 520);
+            this.Controls.Add(this.presetGroupBox);
+            this.Name = "SPMainForm";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            this.Text = "ShotPut Pro";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.SPMainForm_FormClosing);
+            this.presetGroupBox.ResumeLayout(false);
+            this.ResumeLayout(false);
+        }
+    }
+}
