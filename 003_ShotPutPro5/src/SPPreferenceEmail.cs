@@ -82,10 +82,11 @@ namespace ShotPut_Pro_5
      
         public void SavePreferences()
         {
-            // An empty box leaves the stored port unchanged.
-            if(!textBoxPort.Text.Equals(""))
+            int port;
+            // An empty box, or a number too large for Int32, leaves the stored port unchanged.
+            if(Int32.TryParse(textBoxPort.Text, out port))
             {
-                Properties.Settings.Default.EmailAccountPort = Int32.Parse(textBoxPort.Text);
+                Properties.Settings.Default.EmailAccountPort = port;
             }
         }
 

@@ -53,7 +53,7 @@ namespace ShotPut_Pro_5
                 // The stored VerificationOptionIndex is a position in this filtered list, not an
                 // enum value. If MediaHashList sits before other members, each later entry moves
                 // up one slot, so reordering the enum changes what a saved index selects.
-                if (verificationType != VerificationType.MediaHashList) {
+                if (verificationType.ToString() != "MediaHashList") {
                     this.comboBoxVerification.Items.Add(GalveVioVerifier.VerificationDescription(verificationType));
                 }
             }

@@ -62,6 +62,52 @@ namespace Microsoft.Office.Interop.Outlook {
     }
     
     /// <summary>
+    /// Outlook's Application, as a program reaches it by its ProgId "Outlook.Application". Only
+    /// CreateItem is declared; it is called through IDispatch, so only the DispId must match.
+    /// </summary>
+    [ComImport()]
+    [TypeIdentifier]
+    [Guid("00063001-0000-0000-C000-000000000046")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface Application {
+        
+        /// <summary>
+        /// A new, unsent item of the given type; for olMailItem it is a MailItem.
+        /// </summary>
+        [DispId(266)]
+        [return: MarshalAs(UnmanagedType.IDispatch)]
+        object CreateItem([In] OlItemType ItemType);
+    }
+    
+    /// <summary>
+    /// The members a mail sender sets before Send; called through IDispatch.
+    /// </summary>
+    [ComImport()]
+    [TypeIdentifier]
+    [Guid("00063034-0000-0000-C000-000000000046")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface MailItem {
+        
+        [DispId(55)]
+        string Subject { [return: MarshalAs(UnmanagedType.BStr)] get; [param: In] [param: MarshalAs(UnmanagedType.BStr)] set; }
+        
+        [DispId(37120)]
+        string Body { [return: MarshalAs(UnmanagedType.BStr)] get; [param: In] [param: MarshalAs(UnmanagedType.BStr)] set; }
+        
+        [DispId(63508)]
+        Recipients Recipients { [return: MarshalAs(UnmanagedType.Interface)] get; }
+        
+        [DispId(63509)]
+        Attachments Attachments { [return: MarshalAs(UnmanagedType.Interface)] get; }
+        
+        /// <summary>
+        /// Sends the item from the account Outlook is set up with.
+        /// </summary>
+        [DispId(61557)]
+        void Send();
+    }
+    
+    /// <summary>
     /// Embedded COM interop type. The GUID, the DispIds and the member order must match Outlook's
     /// type library, or late-bound calls reach the wrong member.
     /// </summary>
