@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
+using GalveVio;
 using IMGInterfaceLibrary;
 using PriteNor;
 
@@ -10,8 +12,9 @@ namespace ShotPut_Pro_5
 {
     /// <summary>
     /// The main window. On the left the presets, one SPPresetControl per stored preset, with the
-    /// buttons to add, delete, export and import one; the rest of the window is kept for the
-    /// offload queue, the preferences, the offload history and manual verify.
+    /// buttons to add, delete, export and import one; on the right the offload queue, one
+    /// SPMainQueueControl per queued source; the rest of the window is kept for the preferences,
+    /// the offload history and manual verify.
     /// </summary>
     public class SPMainForm : IMGForm
     {
@@ -32,6 +35,16 @@ namespace ShotPut_Pro_5
         private IMGTransparentButton removePresetButton;
         private IMGButton exportPresetButton;
         private IMGButton importPresetButton;
+        private IMGGroupBox queueGroupBox;
+        private FlowLayoutPanel queuePanel;
+        private IMGButton addSourceButton;
+        private IMGButton startQueueButton;
+        private IMGButton clearQueueButton;
+
+        /// <summary>
+        /// The one offload window, filled from the queue row whose Details was clicked.
+        /// </summary>
+        protected SPOffloadWindow offloadWindow;
 
         public SPMainForm(ActivationOptions activationOptions)
         {
@@ -73,11 +86,15 @@ namespace ShotPut_Pro_5
         }
 
         /// <summary>
-        /// Active presets may not be edited while the offload queue uses them; there is no queue
-        /// in this window yet, so every edit is allowed.
+        /// Active presets may not be edited while an offload in the queue is waiting or running.
         /// </summary>
         protected bool PresetEditOkay()
         {
+            foreach (SPMainQueueControl item in queuePanel.Controls)
+            {
+                if (!item.IsFinished)
+                    return false;
+            }
             return true;
         }
 
@@ -150,6 +167,140 @@ namespace ShotPut_Pro_5
         }
 
         #endregion
+        #region Queue
+
+        /// <summary>
+        /// Queues the sources as one row, copied to every active destination of every active
+        /// preset, each joined with that preset's folder name for the first source; each preset
+        /// used then counts on. Without any such destination nothing is queued and null returned.
+        /// </summary>
+        public SPMainQueueControl QueueSources(List<string> sources)
+        {
+            List<string> destinations = new List<string>();
+            List<SPPreset> usedPresets = new List<SPPreset>();
+            foreach (SPPresetControl control in presetPanel.Controls)
+            {
+                SPPreset preset = control.Preset;
+                if (!preset.IsActive || preset.ActiveDestinations.Count == 0)
+                    continue;
+                string folderName = preset.CompleteFolderPath(sources[0]);
+                foreach (string root in preset.ActiveDestinations)
+                {
+                    destinations.Add(Path.Combine(root, folderName));
+                }
+                usedPresets.Add(preset);
+            }
+            if (destinations.Count == 0)
+            {
+                MessageBox.Show("There is no active preset with an active destination. Check a preset that has a destination before adding a source to the queue.", "No Destination");
+                return null;
+            }
+
+            SPMainQueueControl item = new SPMainQueueControl(sources, destinations);
+            item.onDetailsFunction = new SPMainQueueControl.QueueControlFunction(this.ShowOffloadWindow);
+            item.onFinishedFunction = new SPMainQueueControl.QueueControlFunction(this.QueueItemFinished);
+            queuePanel.Controls.Add(item);
+            foreach (SPPreset preset in usedPresets)
+            {
+                preset.IncrementCountIfNecessary();
+                SPPresetDatabase.SharedInstance.SavePreset(preset);
+            }
+
+            if (Properties.Settings.Default.BeginOffloadsImmediately)
+                StartQueue();
+            return item;
+        }
+
+        /// <summary>
+        /// Several dropped items make one queue row when BundleDraggedItems is set, else one row
+        /// each.
+        /// </summary>
+        public void QueueDroppedItems(string[] paths)
+        {
+            if (Properties.Settings.Default.BundleDraggedItems)
+            {
+                QueueSources(new List<string>(paths));
+                return;
+            }
+            foreach (string path in paths)
+            {
+                QueueSources(new List<string> { path });
+            }
+        }
+
+        /// <summary>
+        /// Starts the first waiting row unless a row is running: offloads run one at a time.
+        /// </summary>
+        public void StartQueue()
+        {
+            SPMainQueueControl next = null;
+            foreach (SPMainQueueControl item in queuePanel.Controls)
+            {
+                if (item.StatusValue == ReplicationStatus.FILE_COPYING || item.StatusValue == ReplicationStatus.FILE_VERIFYING)
+                    return;
+                if (next == null && item.StatusValue == ReplicationStatus.IN_QUEUE)
+                    next = item;
+            }
+            if (next != null)
+                next.StartReplication();
+        }
+
+        /// <summary>
+        /// Runs on the UI thread when a started queue row has ended, verified, failed or canceled;
+        /// then the next waiting row starts.
+        /// </summary>
+        protected void QueueItemFinished(SPMainQueueControl item)
+        {
+            StartQueue();
+        }
+
+        protected void ShowOffloadWindow(SPMainQueueControl item)
+        {
+            if (offloadWindow == null)
+            {
+                offloadWindow = new SPOffloadWindow();
+                offloadWindow.Owner = this;
+            }
+            offloadWindow.FillFormWithQueueControl(item);
+            offloadWindow.Show();
+            offloadWindow.BringToFront();
+        }
+
+        private void addSourceButton_Click(object sender, EventArgs e)
+        {
+            FolderBrowserDialog dialog = new FolderBrowserDialog();
+            dialog.Description = "Choose a folder or card to offload.";
+            if (dialog.ShowDialog() == DialogResult.OK)
+                QueueSources(new List<string> { dialog.SelectedPath });
+        }
+
+        private void startQueueButton_Click(object sender, EventArgs e)
+        {
+            StartQueue();
+        }
+
+        private void clearQueueButton_Click(object sender, EventArgs e)
+        {
+            foreach (SPMainQueueControl item in queuePanel.Controls.OfType<SPMainQueueControl>().Where(item => item.IsFinished).ToList())
+            {
+                queuePanel.Controls.Remove(item);
+                item.Dispose();
+            }
+        }
+
+        private void queue_DragEnter(object sender, DragEventArgs e)
+        {
+            if (e.Data.GetDataPresent(DataFormats.FileDrop))
+                e.Effect = DragDropEffects.Copy;
+        }
+
+        private void queue_DragDrop(object sender, DragEventArgs e)
+        {
+            if (e.Data.GetDataPresent(DataFormats.FileDrop))
+                QueueDroppedItems((string[])e.Data.GetData(DataFormats.FileDrop));
+        }
+
+        #endregion
         #region Class Methods
 
         /// <summary>
@@ -202,7 +353,13 @@ namespace ShotPut_Pro_5
             this.removePresetButton = new IMGInterfaceLibrary.IMGTransparentButton();
             this.exportPresetButton = new IMGInterfaceLibrary.IMGButton();
             this.importPresetButton = new IMGInterfaceLibrary.IMGButton();
+            this.queueGroupBox = new IMGInterfaceLibrary.IMGGroupBox();
+            this.queuePanel = new System.Windows.Forms.FlowLayoutPanel();
+            this.addSourceButton = new IMGInterfaceLibrary.IMGButton();
+            this.startQueueButton = new IMGInterfaceLibrary.IMGButton();
+            this.clearQueueButton = new IMGInterfaceLibrary.IMGButton();
             this.presetGroupBox.SuspendLayout();
+            this.queueGroupBox.SuspendLayout();
             this.SuspendLayout();
             // 
             // presetGroupBox
@@ -275,15 +432,84 @@ namespace ShotPut_Pro_5
             this.importPresetButton.UseVisualStyleBackColor = true;
             this.importPresetButton.Click += new System.EventHandler(this.importPresetButton_Click);
             // 
+            // queueGroupBox
+            // 
+            this.queueGroupBox.AllowDrop = true;
+            this.queueGroupBox.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(73)))), ((int)(((byte)(73)))), ((int)(((byte)(73)))));
+            this.queueGroupBox.Controls.Add(this.queuePanel);
+            this.queueGroupBox.Controls.Add(this.addSourceButton);
+            this.queueGroupBox.Controls.Add(this.startQueueButton);
+            this.queueGroupBox.Controls.Add(this.clearQueueButton);
+            this.queueGroupBox.ForeColor = System.Drawing.SystemColors.ControlLightLight;
+            this.queueGroupBox.Location = new System.Drawing.Point(246, 12);
+            this.queueGroupBox.Name = "queueGroupBox";
+            this.queueGroupBox.Size = new System.Drawing.Size(502, 458);
+            this.queueGroupBox.TabIndex = 1;
+            this.queueGroupBox.TabStop = false;
+            this.queueGroupBox.Text = "Offload Queue";
+            this.queueGroupBox.DragDrop += new System.Windows.Forms.DragEventHandler(this.queue_DragDrop);
+            this.queueGroupBox.DragEnter += new System.Windows.Forms.DragEventHandler(this.queue_DragEnter);
+            // 
+            // queuePanel
+            // 
+            this.queuePanel.AllowDrop = true;
+            this.queuePanel.AutoScroll = true;
+            this.queuePanel.FlowDirection = System.Windows.Forms.FlowDirection.TopDown;
+            this.queuePanel.Location = new System.Drawing.Point(6, 19);
+            this.queuePanel.Name = "queuePanel";
+            this.queuePanel.Size = new System.Drawing.Size(490, 400);
+            this.queuePanel.TabIndex = 0;
+            this.queuePanel.WrapContents = false;
+            this.queuePanel.DragDrop += new System.Windows.Forms.DragEventHandler(this.queue_DragDrop);
+            this.queuePanel.DragEnter += new System.Windows.Forms.DragEventHandler(this.queue_DragEnter);
+            // 
+            // addSourceButton
+            // 
+            this.addSourceButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.addSourceButton.Location = new System.Drawing.Point(6, 425);
+            this.addSourceButton.Name = "addSourceButton";
+            this.addSourceButton.Size = new System.Drawing.Size(100, 23);
+            this.addSourceButton.TabIndex = 1;
+            this.addSourceButton.Text = "Add Source...";
+            this.addSourceButton.UseVisualStyleBackColor = true;
+            this.addSourceButton.Click += new System.EventHandler(this.addSourceButton_Click);
+            // 
+            // startQueueButton
+            // 
+            this.startQueueButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.startQueueButton.Location = new System.Drawing.Point(314, 425);
+            this.startQueueButton.Name = "startQueueButton";
+            this.startQueueButton.Size = new System.Drawing.Size(88, 23);
+            this.startQueueButton.TabIndex = 2;
+            this.startQueueButton.Text = "Start";
+            this.startQueueButton.UseVisualStyleBackColor = true;
+            this.startQueueButton.Click += new System.EventHandler(this.startQueueButton_Click);
+            // 
+            // clearQueueButton
+            // 
+            this.clearQueueButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.clearQueueButton.Location = new System.Drawing.Point(408, 425);
+            this.clearQueueButton.Name = "clearQueueButton";
+            this.clearQueueButton.Size = new System.Drawing.Size(88, 23);
+            this.clearQueueButton.TabIndex = 3;
+            this.clearQueueButton.Text = "Clear";
+            this.clearQueueButton.UseVisualStyleBackColor = true;
+            this.clearQueueButton.Click += new System.EventHandler(this.clearQueueButton_Click);
+            // 
             // SPMainForm
             // 
+            this.AllowDrop = true;
             this.ClientSize = new System.Drawing.Size(760, 520);
             this.Controls.Add(this.presetGroupBox);
+            this.Controls.Add(this.queueGroupBox);
             this.Name = "SPMainForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "ShotPut Pro";
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.SPMainForm_FormClosing);
+            this.DragDrop += new System.Windows.Forms.DragEventHandler(this.queue_DragDrop);
+            this.DragEnter += new System.Windows.Forms.DragEventHandler(this.queue_DragEnter);
             this.presetGroupBox.ResumeLayout(false);
+            this.queueGroupBox.ResumeLayout(false);
             this.ResumeLayout(false);
         }
     }

@@ -148,7 +148,7 @@ namespace ShotPut_Pro_5
 			labelEstTime.Text = currentControl.EstimatedTimeString;
 			
 			// swap verification type description
-			if(type == VerificationType.ByteSize)
+			if(type == VerificationType.FILE_SIZE)
 			{
 				// With size-only verification the checksum columns hold sizes, so both headers are
 				// renamed.
@@ -228,7 +228,7 @@ namespace ShotPut_Pro_5
 					}
 					
 					// if waiting to verify, this value does not change, since it is set from read task only
-					if(node.StatusValue == ReplicationStatus.Writing)
+					if(node.StatusValue == ReplicationStatus.FILE_COPYING)
 					{
 						// A zero-byte file never raises its copy percent above 0, so while writing
 						// it goes straight to "Waiting to Verify".
@@ -240,20 +240,20 @@ namespace ShotPut_Pro_5
 					}
 					
 					// use regular status
-					e.Value = IMGFileSystemCopyNode.StatusDescription(node.StatusValue);
+					e.Value = ELBEROFileSystemCopyNode.StatusDescription(node.StatusValue);
 					return;
 				
 				case 2: // Checksum
 					int percentVerified = 0;
 					
 					// show percent calc'd
-					if(node.StatusValue == ReplicationStatus.Verifying)
+					if(node.StatusValue == ReplicationStatus.FILE_VERIFYING)
 					{
 						
 						ulong totalBytesVerified = 0;
 						
 						// calc mean of percents completed
-						foreach(IMGDestinationNode dest in node.DestinationList)
+						foreach(ELBERODestinationNode dest in node.DestinationList)
 						{
 							totalBytesVerified += dest.BytesVerified;
 						}
@@ -288,7 +288,7 @@ namespace ShotPut_Pro_5
 					percentVerified = 0;
 				
 					// A failed file shows N/A whatever its byte counts.
-					if(node.StatusValue == ReplicationStatus.Failed) 
+					if(node.StatusValue == ReplicationStatus.FILE_ERROR) 
 					{
 						e.Value = "N/A";
 						return;
@@ -305,7 +305,7 @@ namespace ShotPut_Pro_5
 						// calc mean of percents completed
 						ulong allVerifiedBytes = 0;
 						
-						foreach(IMGDestinationNode dest in node.DestinationList)
+						foreach(ELBERODestinationNode dest in node.DestinationList)
 						{
 							allVerifiedBytes += dest.BytesVerified;
 						}
@@ -318,7 +318,7 @@ namespace ShotPut_Pro_5
 					{
 						// A zero-byte file has no ratio to show, so it reads 0% while queued and
 						// 100% in any other status.
-						if(node.StatusValue == ReplicationStatus.Queued)
+						if(node.StatusValue == ReplicationStatus.IN_QUEUE)
 						{
 							e.Value = "0%";
 							return;
@@ -332,7 +332,7 @@ namespace ShotPut_Pro_5
 				
 					// Some offloads should should treat files as complete when they are written, i.e.
 					// we are not verifying. In these cases, we will just use the write percent.
-					if(node.VerificationAlgorithm == VerificationType.ByteCompare || node.VerificationAlgorithm == VerificationType.ByteSize)
+					if(node.VerificationAlgorithm == VerificationType.FILE_SIZE)
 					{
 						percentWritten = (int)(rawPercentWritten * 100);
 						percentVerified = 0;
@@ -365,7 +365,7 @@ namespace ShotPut_Pro_5
 		void DataDestinationViewCellValueNeeded(object sender, DataGridViewCellValueEventArgs e)
 		{
 			// check if needed
-			if(activeNode == null) return;
+			if(activeNode == null || currentControl == null) return;
 			
 			// check if row is out of bounds of destination count
 			int destCount = currentControl.ReplicationBundle.NodesToReplicate[0].DestinationCount;
@@ -376,7 +376,7 @@ namespace ShotPut_Pro_5
 			}
 			
 			// Get destination
-			IMGDestinationNode node = activeNode.DestinationList[e.RowIndex];
+			ELBERODestinationNode node = activeNode.DestinationList[e.RowIndex];
 			
 			switch(e.ColumnIndex)
 			{
@@ -429,9 +429,9 @@ namespace ShotPut_Pro_5
 		void DataSourceViewSelectionChanged(object sender, EventArgs e)
 		{
 			// Protect against errors
-			if(dataSourceView.SelectedCells.Count == 0) return;
+			if(dataSourceView.CurrentCell == null) return;
 			
-			int rowIndex = dataSourceView.SelectedCells[0].RowIndex;
+			int rowIndex = dataSourceView.CurrentCell.RowIndex;
 			
 			// don't try to deal with the column header
 			if(rowIndex == -1) return;
@@ -495,13 +495,13 @@ namespace ShotPut_Pro_5
 			switch(currentControl.StatusValue)
 			{
 
-				case ReplicationStatus.Queued:
+				case ReplicationStatus.IN_QUEUE:
 					labelCurrentAction.Text = "Ready";
 					labelOffloadItem.Text = "";
 					break;
 					
 					
-				case ReplicationStatus.Writing:
+				case ReplicationStatus.FILE_COPYING:
 					labelCurrentAction.Text = "Offloading:";
 					
 					// show current path being offloaded (sometimes this goes to null during offload)
@@ -515,7 +515,7 @@ namespace ShotPut_Pro_5
 					}
 					break;
 					
-				case ReplicationStatus.Verifying:
+				case ReplicationStatus.FILE_VERIFYING:
 					labelCurrentAction.Text = "Verifying:";
 					
 					// show current path being offloaded (sometimes this goes to null during offload)
@@ -532,7 +532,7 @@ namespace ShotPut_Pro_5
 					
 				// The log button turns on at Complete or Failed but not at Skipped. The log may
 				// still be missing at that point, which the View Log handler reports.
-				case ReplicationStatus.Complete:
+				case ReplicationStatus.FILE_VERIFIED:
 					// set word and label
 					labelCurrentAction.Text = "Complete";
 					labelOffloadItem.Text = "";
@@ -541,7 +541,7 @@ namespace ShotPut_Pro_5
 					buttonViewLog.Enabled = true;
 					break;
 				
-				case ReplicationStatus.Failed:
+				case ReplicationStatus.FILE_ERROR:
 					labelCurrentAction.Text = "Error";
 					labelOffloadItem.Text = "";
 					
@@ -549,7 +549,7 @@ namespace ShotPut_Pro_5
 					buttonViewLog.Enabled = true;
 					break;
 					
-				case ReplicationStatus.Skipped:
+				case ReplicationStatus.CANCELED:
 					labelCurrentAction.Text = "Canceled";
 					labelOffloadItem.Text = "";
 					break;
@@ -560,7 +560,7 @@ namespace ShotPut_Pro_5
 			ForceDirtyCellsDestination();
 			
 			// disable timer if complete
-			if(currentControl.StatusValue == ReplicationStatus.Complete || currentControl.StatusValue == ReplicationStatus.Skipped || currentControl.StatusValue == ReplicationStatus.Failed)
+			if(currentControl.StatusValue == ReplicationStatus.FILE_VERIFIED || currentControl.StatusValue == ReplicationStatus.CANCELED || currentControl.StatusValue == ReplicationStatus.FILE_ERROR)
 			{
 				// Once the offload ends, the timer stops and the bar is forced to 100, even after
 				// a failure or cancel. The timer does not refresh any cells after this tick.
@@ -607,7 +607,7 @@ namespace ShotPut_Pro_5
 		void ButtonCancelOffloadClick(object sender, EventArgs e)
 		{
 			// Don't try if it's already done
-			if(currentControl.StatusValue != ReplicationStatus.Complete && currentControl.StatusValue != ReplicationStatus.Skipped)
+			if(currentControl.StatusValue != ReplicationStatus.FILE_VERIFIED && currentControl.StatusValue != ReplicationStatus.CANCELED)
 			{
 				// We can't undo a cancel, so pop up an alert if they click this
 				DialogResult result = MessageBox.Show("Are you sure you want to cancel this offload? Once canceled, an offload cannot be restarted", "Cancel", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
@@ -693,11 +693,11 @@ namespace ShotPut_Pro_5
 				// destination.
 				if(usingDestinationPath)
 				{
-					if(activeNode.StatusValue == ReplicationStatus.Failed)
+					if(activeNode.StatusValue == ReplicationStatus.FILE_ERROR)
 					{
 						message = "There was a problem writing the file " + path;
 					}
-					else if(activeNode.StatusValue == ReplicationStatus.Skipped)
+					else if(activeNode.StatusValue == ReplicationStatus.CANCELED)
 					{
 						message = "The offload was cancelled before this file could be written";
 					}
@@ -819,6 +819,7 @@ namespace ShotPut_Pro_5
 			// 
 			// dataSourceView
 			// 
+			this.dataSourceView.AllowUserToAddRows = false;
 			this.dataSourceView.AllowUserToResizeRows = false;
 			this.dataSourceView.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
 			| System.Windows.Forms.AnchorStyles.Left) 
@@ -877,6 +878,7 @@ namespace ShotPut_Pro_5
 			// 
 			// dataDestinationView
 			// 
+			this.dataDestinationView.AllowUserToAddRows = false;
 			this.dataDestinationView.AllowUserToResizeRows = false;
 			this.dataDestinationView.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
 			| System.Windows.Forms.AnchorStyles.Right)));
