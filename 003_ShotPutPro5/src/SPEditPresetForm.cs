@@ -269,7 +269,7 @@ namespace ShotPut_Pro_5
         }
 
         // Update sample box with changes
-        private void UpdateSample()
+        public void UpdateSample()
         {
             string prefix = currentPreset.PrefixName.CurrentSampleSubname;
             string suffix = currentPreset.SuffixName.CurrentSampleSubname;

@@ -224,7 +224,7 @@ namespace ShotPut_Pro_5
                 if (node.IsRaw)
                 {
                     // RAW nodes are expanded to generate their children.
-                    foreach (GalveVioNode n in IMGRawVolumeNode.ActualRawNodesFromXML(node.RawXmlLocation))
+                    foreach (GalveVioNode n in ELBERORawVolumeNode.ActualRawNodesFromXML(node.RawXmlLocation))
                     {
                         // These are new objects, so changes to them do not reach the raw node or
                         // its Children.

@@ -13,8 +13,8 @@ namespace ShotPut_Pro_5
     /// <summary>
     /// The main window. On the left the presets, one SPPresetControl per stored preset, with the
     /// buttons to add, delete, export and import one; on the right the offload queue, one
-    /// SPMainQueueControl per queued source; the rest of the window is kept for the preferences,
-    /// the offload history and manual verify.
+    /// SPMainQueueControl per queued source; at the bottom the Preferences button; the rest of the
+    /// window is kept for the offload history and manual verify.
     /// </summary>
     public class SPMainForm : IMGForm
     {
@@ -45,6 +45,13 @@ namespace ShotPut_Pro_5
         /// The one offload window, filled from the queue row whose Details was clicked.
         /// </summary>
         protected SPOffloadWindow offloadWindow;
+
+        private IMGButton preferencesButton;
+
+        /// <summary>
+        /// The one Preferences window, made when first asked for; closing it only hides it.
+        /// </summary>
+        protected SPPreferences preferences;
 
         public SPMainForm(ActivationOptions activationOptions)
         {
@@ -301,6 +308,33 @@ namespace ShotPut_Pro_5
         }
 
         #endregion
+        #region Preferences
+
+        /// <summary>
+        /// Shown through SPPreferences.Visible, which reloads the page on show.
+        /// </summary>
+        private void preferencesButton_Click(object sender, EventArgs e)
+        {
+            if (preferences == null)
+            {
+                preferences = new SPPreferences();
+                preferences.onCloseFunction = new SPPreferences.RefreshMainUIOnFormCloseDelegate(this.PreferencesClosed);
+            }
+            preferences.Visible = true;
+            preferences.BringToFront();
+        }
+
+        /// <summary>
+        /// The date format set in Preferences goes into the sample folder name of an open preset
+        /// editor.
+        /// </summary>
+        protected void PreferencesClosed()
+        {
+            if (SPPresetControl.EditPresetForm.IsOpen)
+                SPPresetControl.EditPresetForm.UpdateSample();
+        }
+
+        #endregion
         #region Class Methods
 
         /// <summary>
@@ -358,6 +392,7 @@ namespace ShotPut_Pro_5
             this.addSourceButton = new IMGInterfaceLibrary.IMGButton();
             this.startQueueButton = new IMGInterfaceLibrary.IMGButton();
             this.clearQueueButton = new IMGInterfaceLibrary.IMGButton();
+            this.preferencesButton = new IMGInterfaceLibrary.IMGButton();
             this.presetGroupBox.SuspendLayout();
             this.queueGroupBox.SuspendLayout();
             this.SuspendLayout();
@@ -496,12 +531,25 @@ namespace ShotPut_Pro_5
             this.clearQueueButton.UseVisualStyleBackColor = true;
             this.clearQueueButton.Click += new System.EventHandler(this.clearQueueButton_Click);
             // 
+            // preferencesButton
+            // 
+            this.preferencesButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.preferencesButton.ForeColor = System.Drawing.SystemColors.ControlLightLight;
+            this.preferencesButton.Location = new System.Drawing.Point(12, 485);
+            this.preferencesButton.Name = "preferencesButton";
+            this.preferencesButton.Size = new System.Drawing.Size(90, 23);
+            this.preferencesButton.TabIndex = 2;
+            this.preferencesButton.Text = "Preferences";
+            this.preferencesButton.UseVisualStyleBackColor = true;
+            this.preferencesButton.Click += new System.EventHandler(this.preferencesButton_Click);
+            // 
             // SPMainForm
             // 
             this.AllowDrop = true;
             this.ClientSize = new System.Drawing.Size(760, 520);
             this.Controls.Add(this.presetGroupBox);
             this.Controls.Add(this.queueGroupBox);
+            this.Controls.Add(this.preferencesButton);
             this.Name = "SPMainForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "ShotPut Pro";

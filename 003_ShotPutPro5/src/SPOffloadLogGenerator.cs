@@ -199,7 +199,7 @@ namespace ShotPut_Pro_5
             TimeSpan duration = offload.FinishDate.Subtract(offload.StartDate);
             logText.Append("Duration: " + duration.ToString(@"c") + newline);
             logText.Append("Verification Algorithm: " + GalveVioVerifier.VerificationDescription(offload.Algorithm) + newline);
-            logText.Append("Status: " + IMGFileSystemCopyNode.StatusDescription(offload.Status) + newline);
+            logText.Append("Status: " + ELBEROFileSystemCopyNode.StatusDescription(offload.Status) + newline);
             logText.Append("Total Bytes to Copy: " + SizeString(offload.OffloadSize) + newline);
             logText.Append("Total Bytes Copied: " + SizeString(offload.BytesCopied) + newline);
             logText.Append("Copy Hidden Files: " + BoolString(offload.CopyHidden) + newline);
@@ -220,7 +220,7 @@ namespace ShotPut_Pro_5
                         foreach (SPLoggableOffloadSource file in SPLoggableOffloadSource.AllFileNodesForNode(source))
                         {
                             logText.Append("Source: " + file.Path + newline);
-                            logText.Append("    Status: " + IMGFileSystemCopyNode.StatusDescription(file.Status) + newline);
+                            logText.Append("    Status: " + ELBEROFileSystemCopyNode.StatusDescription(file.Status) + newline);
                             logText.Append("    Size: " + SizeString(file.Size) + newline);
                             logText.Append("    Checksum: " + file.Checksum + newline);
                             // Destination numbering restarts for each file and counts only
@@ -245,7 +245,7 @@ namespace ShotPut_Pro_5
                                 if (!exclude)
                                 {
                                     logText.Append("  Destination " + num + ": " + dest.Path + newline);
-                                    logText.Append("    Status: " + IMGFileSystemCopyNode.StatusDescription(dest.Status) + newline);
+                                    logText.Append("    Status: " + ELBEROFileSystemCopyNode.StatusDescription(dest.Status) + newline);
                                     logText.Append("    Size: " + SizeString(dest.Size) + newline);
                                     logText.Append("    Checksum: " + dest.Checksum + newline);
                                     num++;
@@ -367,7 +367,7 @@ namespace ShotPut_Pro_5
             TimeSpan duration = offload.FinishDate.Subtract(offload.StartDate);
             xml.WriteElementString("Duration", duration.ToString(@"c"));
             xml.WriteElementString("VerificationAlgorithm", GalveVioVerifier.VerificationDescription(offload.Algorithm));
-            xml.WriteElementString("Status", IMGFileSystemCopyNode.StatusDescription(offload.Status));
+            xml.WriteElementString("Status", ELBEROFileSystemCopyNode.StatusDescription(offload.Status));
             xml.WriteElementString("TotalBytesToCopy", SizeString(offload.OffloadSize));
             xml.WriteElementString("TotalBytesCopied", SizeString(offload.BytesCopied));
             xml.WriteElementString("CopyHiddenFiles", BoolString(offload.CopyHidden));
@@ -390,7 +390,7 @@ namespace ShotPut_Pro_5
                         {
                             xml.WriteStartElement("SourceFile");
                             xml.WriteElementString("Source", file.Path);
-                            xml.WriteElementString("Status", IMGFileSystemCopyNode.StatusDescription(file.Status));
+                            xml.WriteElementString("Status", ELBEROFileSystemCopyNode.StatusDescription(file.Status));
                             xml.WriteElementString("Size", SizeString(file.Size));
                             xml.WriteElementString("Checksum", file.Checksum);
                             foreach (SPLoggableOffloadDestination dest in file.Destinations)
@@ -408,7 +408,7 @@ namespace ShotPut_Pro_5
                                 {
                                     xml.WriteStartElement("DestinationFile");
                                     xml.WriteElementString("Destination", dest.Path);
-                                    xml.WriteElementString("Status", IMGFileSystemCopyNode.StatusDescription(dest.Status));
+                                    xml.WriteElementString("Status", ELBEROFileSystemCopyNode.StatusDescription(dest.Status));
                                     xml.WriteElementString("Size", SizeString(dest.Size));
                                     xml.WriteElementString("Checksum", dest.Checksum);
                                     xml.WriteEndElement();
@@ -519,7 +519,7 @@ namespace ShotPut_Pro_5
             TimeSpan duration = offload.FinishDate.Subtract(offload.StartDate);
             log.Append("Duration," + duration.ToString(@"c") + newline);
             log.Append("Verification Algorithm," + GalveVioVerifier.VerificationDescription(offload.Algorithm) + newline);
-            log.Append("Status," + IMGFileSystemCopyNode.StatusDescription(offload.Status) + newline);
+            log.Append("Status," + ELBEROFileSystemCopyNode.StatusDescription(offload.Status) + newline);
             log.Append("Total Bytes to Copy," + SizeString(offload.OffloadSize) + newline);
             log.Append("Total Bytes Copied," + SizeString(offload.BytesCopied) + newline);
             log.Append("Copy Hidden Files," + BoolString(offload.CopyHidden) + newline);
@@ -541,7 +541,7 @@ namespace ShotPut_Pro_5
                         foreach (SPLoggableOffloadSource file in SPLoggableOffloadSource.AllFileNodesForNode(source))
                         {
                             log.Append("Source," + file.Path + newline);
-                            log.Append("Status," + IMGFileSystemCopyNode.StatusDescription(file.Status) + newline);
+                            log.Append("Status," + ELBEROFileSystemCopyNode.StatusDescription(file.Status) + newline);
                             log.Append("Size," + SizeString(file.Size) + newline);
                             log.Append("Checksum," + file.Checksum + newline);
                             num = 1;
@@ -559,7 +559,7 @@ namespace ShotPut_Pro_5
                                 if (!exclude)
                                 {
                                     log.Append("Destination " + num + "," + dest.Path + newline);
-                                    log.Append("Status," + IMGFileSystemCopyNode.StatusDescription(dest.Status) + newline);
+                                    log.Append("Status," + ELBEROFileSystemCopyNode.StatusDescription(dest.Status) + newline);
                                     log.Append("Size," + SizeString(dest.Size) + newline);
                                     log.Append("Checksum," + dest.Checksum + newline);
                                     num++;
@@ -720,7 +720,7 @@ namespace ShotPut_Pro_5
                         {
                             log.Append("<TD>" + dest.Path + "</TD>" + newline);
                             log.Append("<TD>" + SizeString(dest.Size) + "</TD>" + newline);
-                            log.Append("<TD>" + IMGFileSystemCopyNode.StatusDescription(dest.Status) + "</TD>" + newline);
+                            log.Append("<TD>" + ELBEROFileSystemCopyNode.StatusDescription(dest.Status) + "</TD>" + newline);
                             checkSums.Add(dest.Checksum);
                         }
                     }
@@ -769,7 +769,7 @@ namespace ShotPut_Pro_5
             TimeSpan duration = offload.FinishDate.Subtract(offload.StartDate);
             log.Append("<TR><TD CLASS=\"summaryHeader\">Duration</TD><TD>" + duration.ToString(@"c") + "</TD></TR>" + newline);
             log.Append("<TR><TD CLASS=\"summaryHeader\">Verification Algorithm</TD><TD>" + GalveVioVerifier.VerificationDescription(offload.Algorithm) + "</TD></TR>" + newline);
-            log.Append("<TR><TD CLASS=\"summaryHeader\">Status</TD><TD>" + IMGFileSystemCopyNode.StatusDescription(offload.Status) + "</TD></TR>" + newline);
+            log.Append("<TR><TD CLASS=\"summaryHeader\">Status</TD><TD>" + ELBEROFileSystemCopyNode.StatusDescription(offload.Status) + "</TD></TR>" + newline);
             log.Append("<TR><TD CLASS=\"summaryHeader\">Total Bytes to Copy</TD><TD>" + SizeString(offload.OffloadSize) + "</TD></TR>" + newline);
             log.Append("<TR><TD CLASS=\"summaryHeader\">Total Bytes Copied</TD><TD>" + SizeString(offload.BytesCopied) + "</TD></TR>" + newline);
             log.Append("<TR><TD CLASS=\"summaryHeader\">Copy Hidden Files</TD><TD>" + BoolString(offload.CopyHidden) + "</TD></TR>" + newline);
@@ -881,12 +881,12 @@ namespace ShotPut_Pro_5
             instance.BufferSize = (ulong)control.Replicator.BufferLength;
             instance.Algorithm = control.ReplicationBundle.NodesToReplicate[0].VerificationAlgorithm;
             GalveVioNode node = control.ReplicationBundle.NodesToReplicate[0];
-            foreach (IMGDestinationNode dest in node.DestinationList)
+            foreach (ELBERODestinationNode dest in node.DestinationList)
             {
                 // Destination keys are the parent folder of each destination path; these are the
                 // same strings the writers compare against the log's folder. Two destinations in
                 // the same parent folder make Destinations.Add throw ArgumentException.
-                string offloadDir = Directory.GetParent(((IMGFileSystemNode)dest).FullPath).FullName;
+                string offloadDir = Directory.GetParent(((ELBEROFileSystemNode)dest).FullPath).FullName;
                 instance.Destinations.Add(offloadDir, true);
             }
             foreach (GalveVioNode rNode in control.ReplicationBundle.NodesToReplicate)
@@ -903,37 +903,37 @@ namespace ShotPut_Pro_5
         public static SPLoggableOffloadSource LoggableSource(GalveVioNode node)
         {
             SPLoggableOffloadSource source = new SPLoggableOffloadSource();
-            source.Path = ((IMGFileSystemNode)node).FullPath;
-            source.IsFolder = !((IMGFileSystemNode)node).IsLeaf;
+            source.Path = ((ELBEROFileSystemNode)node).FullPath;
+            source.IsFolder = !((ELBEROFileSystemNode)node).IsLeaf;
             // Folders get size 0; only leaf nodes carry a file size.
-            source.Size = (ulong)(((IMGFileSystemNode)node).IsLeaf ? ((IMGFileSystemNode)node).FileSize : 0);
-            source.Status = ((IMGFileSystemCopyNode)node).StatusValue;
+            source.Size = (ulong)(((ELBEROFileSystemNode)node).IsLeaf ? ((ELBEROFileSystemNode)node).FileSize : 0);
+            source.Status = ((ELBEROFileSystemCopyNode)node).StatusValue;
             source.Checksum = node.SourceChecksumValue;
             source.ShouldLog = true;
-            foreach (IMGDestinationNode dest in node.DestinationList)
+            foreach (ELBERODestinationNode dest in node.DestinationList)
             {
                 source.Destinations.Add(LoggableDestination(dest));
             }
-            foreach (GalveVioNode child in ((IMGFileSystemNode)node).Children)
+            foreach (GalveVioNode child in ((ELBEROFileSystemNode)node).Children)
             {
                 source.Children.Add(LoggableSource(child));
             }
-            // An exact type check: a subclass of IMGRawVolumeNode is not marked raw.
-            if (((Object)node).GetType() == typeof(IMGRawVolumeNode))
+            // An exact type check: a subclass of ELBERORawVolumeNode is not marked raw.
+            if (((Object)node).GetType() == typeof(ELBERORawVolumeNode))
             {
                 source.IsRaw = true;
-                source.RawXmlLocation = ((IMGRawVolumeNode)(Object)node).ChecksumFileLocation;
+                source.RawXmlLocation = ((ELBERORawVolumeNode)(Object)node).ChecksumFileLocation;
             }
             return source;
         }
 
-        public static SPLoggableOffloadDestination LoggableDestination(IMGDestinationNode dest)
+        public static SPLoggableOffloadDestination LoggableDestination(ELBERODestinationNode dest)
         {
             SPLoggableOffloadDestination destination = new SPLoggableOffloadDestination();
-            destination.Path = ((IMGFileSystemNode)dest).FullPath;
-            destination.IsFolder = !((IMGFileSystemNode)dest).IsLeaf;
-            destination.Size = (ulong)(((IMGFileSystemNode)dest).IsLeaf ? ((IMGFileSystemNode)dest).FileSize : 0);
-            destination.Status = ((IMGFileSystemCopyNode)dest).StatusValue;
+            destination.Path = ((ELBEROFileSystemNode)dest).FullPath;
+            destination.IsFolder = !((ELBEROFileSystemNode)dest).IsLeaf;
+            destination.Size = (ulong)(((ELBEROFileSystemNode)dest).IsLeaf ? ((ELBEROFileSystemNode)dest).FileSize : 0);
+            destination.Status = ((ELBEROFileSystemCopyNode)dest).StatusValue;
             destination.Checksum = dest.ChecksumValue;
             return destination;
         }
@@ -1080,7 +1080,7 @@ namespace ShotPut_Pro_5
                 case VerificationType.SHA512:
                     ext = ".sha512";
                     break;
-                case VerificationType.CRC32:
+                case VerificationType.CRC:
                     ext = ".crc32";
                     break;
             }

@@ -125,6 +125,7 @@ namespace ShotPut_Pro_5
             general.SavePreferences();
             logs.SavePreferences();
             email.SavePreferences();
+            advanced.SavePreferences();
             
             // Only a user close is cancelled and turned into a hide, so Escape and the close box
             // keep this instance for reuse. Other close reasons let the form really close.
