@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using GalveVio;
 using IMGInterfaceLibrary;
 using PriteNor;
 
@@ -32,6 +33,7 @@ namespace ShotPut_Pro_5
         private IMGTransparentButton removePresetButton;
         private IMGButton exportPresetButton;
         private IMGButton importPresetButton;
+        private IMGButton verifyButton;
 
         public SPMainForm(ActivationOptions activationOptions)
         {
@@ -150,6 +152,49 @@ namespace ShotPut_Pro_5
         }
 
         #endregion
+        #region Manual Verify
+
+        /// <summary>
+        /// One file picked shows its checksum in the algorithm chosen in Preferences > General
+        /// (MD5 where that is none of MD5, CRC 32, SHA 256 and SHA 512); two files picked are
+        /// compared byte by byte.
+        /// </summary>
+        private void verifyButton_Click(object sender, EventArgs e)
+        {
+            OpenFileDialog dialog = new OpenFileDialog();
+            dialog.Title = "Choose a file to checksum, or two files to compare";
+            dialog.Multiselect = true;
+            if (dialog.ShowDialog() != DialogResult.OK || dialog.FileNames.Length > 2)
+                return;
+
+            Cursor = Cursors.WaitCursor;
+            SPManualVerifyMethods verify = new SPManualVerifyMethods(dialog.FileNames[0]);
+            string message;
+            if (dialog.FileNames.Length == 2)
+            {
+                message = verify.AreFilesEqualUsingByteByByte(dialog.FileNames[1]) ? "The files are equal." : "The files are different.";
+            }
+            else
+            {
+                VerificationType type = (VerificationType)Properties.Settings.Default.VerificationOptionIndex;
+                if (type == VerificationType.CRC)
+                    message = verify.CRCHashFromFile();
+                else if (type == VerificationType.SHA256)
+                    message = verify.SHA256HashFromFile();
+                else if (type == VerificationType.SHA512)
+                    message = verify.SHA512HashFromFile();
+                else
+                {
+                    type = VerificationType.MD5;
+                    message = verify.MD5HashFromFile();
+                }
+                message = GalveVioVerifier.VerificationDescription(type) + ": " + message;
+            }
+            Cursor = Cursors.Default;
+            MessageBox.Show(message, "Verify " + string.Join(", ", Array.ConvertAll(dialog.FileNames, Path.GetFileName)));
+        }
+
+        #endregion
         #region Class Methods
 
         /// <summary>
@@ -202,6 +247,7 @@ namespace ShotPut_Pro_5
             this.removePresetButton = new IMGInterfaceLibrary.IMGTransparentButton();
             this.exportPresetButton = new IMGInterfaceLibrary.IMGButton();
             this.importPresetButton = new IMGInterfaceLibrary.IMGButton();
+            this.verifyButton = new IMGInterfaceLibrary.IMGButton();
             this.presetGroupBox.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -275,10 +321,24 @@ namespace ShotPut_Pro_5
             this.importPresetButton.UseVisualStyleBackColor = true;
             this.importPresetButton.Click += new System.EventHandler(this.importPresetButton_Click);
             // 
+            // verifyButton
+            // 
+            this.verifyButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.verifyButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.verifyButton.ForeColor = System.Drawing.SystemColors.ControlLightLight;
+            this.verifyButton.Location = new System.Drawing.Point(673, 485);
+            this.verifyButton.Name = "verifyButton";
+            this.verifyButton.Size = new System.Drawing.Size(75, 23);
+            this.verifyButton.TabIndex = 1;
+            this.verifyButton.Text = "Verify";
+            this.verifyButton.UseVisualStyleBackColor = true;
+            this.verifyButton.Click += new System.EventHandler(this.verifyButton_Click);
+            // 
             // SPMainForm
             // 
             this.ClientSize = new System.Drawing.Size(760, 520);
             this.Controls.Add(this.presetGroupBox);
+            this.Controls.Add(this.verifyButton);
             this.Name = "SPMainForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "ShotPut Pro";

@@ -6,7 +6,7 @@ using IMGInterfaceLibrary;
 
 namespace ShotPut_Pro_5
 {
-    class SPManualVerifyMethods
+    public class SPManualVerifyMethods
     {
 
         protected byte[] hash;
@@ -29,7 +29,7 @@ namespace ShotPut_Pro_5
         public SPManualVerifyMethods(GalveVioNode node)
         {
             nodeToVerify = node;
-            InitalizeParameters(((IMGFileSystemNode)nodeToVerify).FullPath);
+            InitalizeParameters(((ELBEROFileSystemNode)nodeToVerify).FullPath);
         }
 
         private void InitalizeParameters(string theFileName)
@@ -39,7 +39,7 @@ namespace ShotPut_Pro_5
 
         private string HashFromFile()
         {
-            FileStream fileStream = IMGSafeFileHandling.fileStreamForPath(fileName, FileMode.Open, FileAccess.Read);
+            FileStream fileStream = ELBEROSafeFileHandling.fileStreamForPath(fileName, FileMode.Open, FileAccess.Read);
             // The error text and the empty string are both returned as if they were a hash.
             // Callers comparing results can tell them apart only by their content.
             if (fileStream == null) { return "Error! Could not read file."; }
@@ -47,7 +47,6 @@ namespace ShotPut_Pro_5
             try
             {
                 ComputeHash(fileStream);
-                fileStream.Close();
                 // The digest is rendered as lowercase hex, two characters per byte: MD5 gives 32
                 // characters, SHA-512 gives 128.
                 return ToString();
@@ -55,6 +54,10 @@ namespace ShotPut_Pro_5
             catch
             {
                 return "";
+            }
+            finally
+            {
+                fileStream.Close();
             }
         }
 
@@ -88,22 +91,19 @@ namespace ShotPut_Pro_5
 
             try
             {
-                using (FileStream fileStream1 = IMGSafeFileHandling.fileStreamForPath(fileName, FileMode.Open, FileAccess.Read))
+                using (FileStream fileStream1 = ELBEROSafeFileHandling.fileStreamForPath(fileName, FileMode.Open, FileAccess.Read))
                 {
-                    using (FileStream fileStream2 = IMGSafeFileHandling.fileStreamForPath(fileName2, FileMode.Open, FileAccess.Read))
+                    using (FileStream fileStream2 = ELBEROSafeFileHandling.fileStreamForPath(fileName2, FileMode.Open, FileAccess.Read))
                     {
                         // Read and compare file a byte at a time.
                         byte[] fileStream1Data = new byte[1024];
                         byte[] fileStream2Data = new byte[1024];
-                        // A shorter second file still passes this check if the bytes it leaves in
-                        // the buffer happen to match. The loop only ends when the first file runs
-                        // out, so the lengths are never compared.
-                        while ((fileStream1.Read(fileStream1Data, 0, fileStream1Data.Length) > 0) && (returnValue != false))
+                        int readCount;
+                        if (fileStream1.Length != fileStream2.Length) { return false; }
+                        while (((readCount = fileStream1.Read(fileStream1Data, 0, fileStream1Data.Length)) > 0) && (returnValue != false))
                         {
-                            fileStream2.Read(fileStream2Data, 0, fileStream2Data.Length);
-                            // All 1024 bytes are compared even when Read returned fewer, so the
-                            // tail compares whatever the previous chunk left in the buffer.
-                            for (int i = 0; i < 1024; i++)
+                            fileStream2.Read(fileStream2Data, 0, readCount);
+                            for (int i = 0; i < readCount; i++)
                             {
                                 if (fileStream1Data[i] != fileStream2Data[i])
                                 {
@@ -152,9 +152,9 @@ namespace ShotPut_Pro_5
             bytesRead += readCount;
 
             // Verified bytes are added under a lock on the node. The cast assumes any node given
-            // to the constructor is an IMGFileSystemCopyNode.
+            // to the constructor is an ELBEROFileSystemCopyNode.
             if (nodeToVerify != null) {
-                lock (nodeToVerify) { ((IMGFileSystemCopyNode)nodeToVerify).BytesVerified += (ulong)readCount; }
+                lock (nodeToVerify) { ((ELBEROFileSystemCopyNode)nodeToVerify).BytesVerified += (ulong)readCount; }
             }
 
             // Each pass hashes the previous chunk only after reading the next, so the last
@@ -182,7 +182,7 @@ namespace ShotPut_Pro_5
                 }
 
                 if (nodeToVerify != null) {
-                    lock (nodeToVerify) { ((IMGFileSystemCopyNode)nodeToVerify).BytesVerified += (ulong)readCount;  }
+                    lock (nodeToVerify) { ((ELBEROFileSystemCopyNode)nodeToVerify).BytesVerified += (ulong)readCount;  }
                 }
             }
             while((readCount != 0) && (!cancel));
