@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using GalveVio;
 using IMGInterfaceLibrary;
 using PriteNor;
+using ShotPut_Pro_5.DriveDetection;
 
 namespace ShotPut_Pro_5
 {
@@ -235,6 +236,30 @@ namespace ShotPut_Pro_5
                     drives.Add(drive);
             }
             return drives;
+        }
+
+        /// <summary>
+        /// Compares the drives attached now with those of the last poll: CurrentDrives becomes the
+        /// attached drives, NewDrives those among them that were not there, and DrivesHaveChanged
+        /// tells whether any came or went. A removed drive so leaves the lists, and is new again
+        /// when it comes back.
+        /// </summary>
+        public static SPP5DriveDetectionItem CompareDrives(List<DriveInfo> lastDrives, List<DriveInfo> attachedDrives)
+        {
+            SPP5DriveDetectionItem detection = new SPP5DriveDetectionItem();
+            detection.CurrentDrives = attachedDrives;
+            detection.NewDrives = attachedDrives.FindAll(drive => !lastDrives.Exists(last => last.Name == drive.Name));
+            detection.DrivesHaveChanged = detection.NewDrives.Count > 0 || lastDrives.Exists(last => !attachedDrives.Exists(drive => drive.Name == last.Name));
+            return detection;
+        }
+
+        /// <summary>
+        /// A card of a camera format that PriteNor knows, which holds no video files.
+        /// </summary>
+        public static bool IsCardWithoutVideoFiles(DriveInfo drive)
+        {
+            VolumeType type = HDUtilities.VolumeTypeFromDrive(drive);
+            return type != VolumeType.UNDEFINED && !HDUtilities.UtilityForType(type).VolumeDriveHasVideoFiles(drive.Name);
         }
 
         #endregion
