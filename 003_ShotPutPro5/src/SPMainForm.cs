@@ -48,6 +48,12 @@ namespace ShotPut_Pro_5
         /// </summary>
         protected SPOffloadWindow offloadWindow;
 
+        /// <summary>
+        /// The drives seen at the last poll of the drive timer.
+        /// </summary>
+        protected SPP5DriveDetectionItem driveDetection = new SPP5DriveDetectionItem();
+        private System.Windows.Forms.Timer driveTimer;
+
         public SPMainForm(ActivationOptions activationOptions)
         {
             InitializeComponent();
@@ -59,6 +65,16 @@ namespace ShotPut_Pro_5
             {
                 AddPresetControl(preset);
             }
+
+            driveDetection.CurrentDrives = GetAttachedDrives();
+            driveTimer.Start();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                driveTimer.Dispose();
+            base.Dispose(disposing);
         }
 
         public bool IsDemo
@@ -303,6 +319,33 @@ namespace ShotPut_Pro_5
         }
 
         #endregion
+        #region Cards
+
+        private void driveTimer_Tick(object sender, EventArgs e)
+        {
+            driveDetection = CompareDrives(driveDetection.CurrentDrives, GetAttachedDrives());
+            QueueNewDrives(driveDetection);
+        }
+
+        /// <summary>
+        /// With AutoQueueDrives each new drive is queued as a source, and started when
+        /// BeginOffloadsImmediately is on; with EnsureCardsHaveVideoFiles a card of a known camera
+        /// format that holds no video files is not queued.
+        /// </summary>
+        protected void QueueNewDrives(SPP5DriveDetectionItem detection)
+        {
+            if (!detection.DrivesHaveChanged || !Properties.Settings.Default.AutoQueueDrives)
+                return;
+            foreach (DriveInfo drive in detection.NewDrives)
+            {
+                if (Properties.Settings.Default.EnsureCardsHaveVideoFiles && IsCardWithoutVideoFiles(drive))
+                    MessageBox.Show("The card " + drive.Name + " holds no video files, so it was not added to the queue.", "No Video Files");
+                else
+                    QueueSources(new List<string> { drive.RootDirectory.FullName });
+            }
+        }
+
+        #endregion
         #region Manual Verify
 
         /// <summary>
@@ -423,6 +466,7 @@ namespace ShotPut_Pro_5
             this.exportPresetButton = new IMGInterfaceLibrary.IMGButton();
             this.importPresetButton = new IMGInterfaceLibrary.IMGButton();
             this.verifyButton = new IMGInterfaceLibrary.IMGButton();
+            this.driveTimer = new System.Windows.Forms.Timer();
             this.queueGroupBox = new IMGInterfaceLibrary.IMGGroupBox();
             this.queuePanel = new System.Windows.Forms.FlowLayoutPanel();
             this.addSourceButton = new IMGInterfaceLibrary.IMGButton();
@@ -578,6 +622,11 @@ namespace ShotPut_Pro_5
             this.verifyButton.Text = "Verify";
             this.verifyButton.UseVisualStyleBackColor = true;
             this.verifyButton.Click += new System.EventHandler(this.verifyButton_Click);
+            // 
+            // driveTimer
+            // 
+            this.driveTimer.Interval = 2000;
+            this.driveTimer.Tick += new System.EventHandler(this.driveTimer_Tick);
             // 
             // SPMainForm
             // 
