@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using GalveVio;
 using IMGInterfaceLibrary;
 using PriteNor;
+using ShotPut_Pro_5.DriveDetection;
 
 namespace ShotPut_Pro_5
 {
@@ -35,6 +36,7 @@ namespace ShotPut_Pro_5
         private IMGTransparentButton removePresetButton;
         private IMGButton exportPresetButton;
         private IMGButton importPresetButton;
+        private IMGButton verifyButton;
         private IMGGroupBox queueGroupBox;
         private FlowLayoutPanel queuePanel;
         private IMGButton addSourceButton;
@@ -52,6 +54,11 @@ namespace ShotPut_Pro_5
         /// The one Preferences window, made when first asked for; closing it only hides it.
         /// </summary>
         protected SPPreferences preferences;
+        /// <summary>
+        /// The drives seen at the last poll of the drive timer.
+        /// </summary>
+        protected SPP5DriveDetectionItem driveDetection = new SPP5DriveDetectionItem();
+        private System.Windows.Forms.Timer driveTimer;
 
         public SPMainForm(ActivationOptions activationOptions)
         {
@@ -64,6 +71,16 @@ namespace ShotPut_Pro_5
             {
                 AddPresetControl(preset);
             }
+
+            driveDetection.CurrentDrives = GetAttachedDrives();
+            driveTimer.Start();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                driveTimer.Dispose();
+            base.Dispose(disposing);
         }
 
         public bool IsDemo
@@ -332,6 +349,73 @@ namespace ShotPut_Pro_5
         {
             if (SPPresetControl.EditPresetForm.IsOpen)
                 SPPresetControl.EditPresetForm.UpdateSample();
+        #region Cards
+
+        private void driveTimer_Tick(object sender, EventArgs e)
+        {
+            driveDetection = CompareDrives(driveDetection.CurrentDrives, GetAttachedDrives());
+            QueueNewDrives(driveDetection);
+        }
+
+        /// <summary>
+        /// With AutoQueueDrives each new drive is queued as a source, and started when
+        /// BeginOffloadsImmediately is on; with EnsureCardsHaveVideoFiles a card of a known camera
+        /// format that holds no video files is not queued.
+        /// </summary>
+        protected void QueueNewDrives(SPP5DriveDetectionItem detection)
+        {
+            if (!detection.DrivesHaveChanged || !Properties.Settings.Default.AutoQueueDrives)
+                return;
+            foreach (DriveInfo drive in detection.NewDrives)
+            {
+                if (Properties.Settings.Default.EnsureCardsHaveVideoFiles && IsCardWithoutVideoFiles(drive))
+                    MessageBox.Show("The card " + drive.Name + " holds no video files, so it was not added to the queue.", "No Video Files");
+                else
+                    QueueSources(new List<string> { drive.RootDirectory.FullName });
+            }
+        }
+
+        #endregion
+        #region Manual Verify
+
+        /// <summary>
+        /// One file picked shows its checksum in the algorithm chosen in Preferences > General
+        /// (MD5 where that is none of MD5, CRC 32, SHA 256 and SHA 512); two files picked are
+        /// compared byte by byte.
+        /// </summary>
+        private void verifyButton_Click(object sender, EventArgs e)
+        {
+            OpenFileDialog dialog = new OpenFileDialog();
+            dialog.Title = "Choose a file to checksum, or two files to compare";
+            dialog.Multiselect = true;
+            if (dialog.ShowDialog() != DialogResult.OK || dialog.FileNames.Length > 2)
+                return;
+
+            Cursor = Cursors.WaitCursor;
+            SPManualVerifyMethods verify = new SPManualVerifyMethods(dialog.FileNames[0]);
+            string message;
+            if (dialog.FileNames.Length == 2)
+            {
+                message = verify.AreFilesEqualUsingByteByByte(dialog.FileNames[1]) ? "The files are equal." : "The files are different.";
+            }
+            else
+            {
+                VerificationType type = (VerificationType)Properties.Settings.Default.VerificationOptionIndex;
+                if (type == VerificationType.CRC)
+                    message = verify.CRCHashFromFile();
+                else if (type == VerificationType.SHA256)
+                    message = verify.SHA256HashFromFile();
+                else if (type == VerificationType.SHA512)
+                    message = verify.SHA512HashFromFile();
+                else
+                {
+                    type = VerificationType.MD5;
+                    message = verify.MD5HashFromFile();
+                }
+                message = GalveVioVerifier.VerificationDescription(type) + ": " + message;
+            }
+            Cursor = Cursors.Default;
+            MessageBox.Show(message, "Verify " + string.Join(", ", Array.ConvertAll(dialog.FileNames, Path.GetFileName)));
         }
 
         #endregion
@@ -377,6 +461,30 @@ namespace ShotPut_Pro_5
             return drives;
         }
 
+        /// <summary>
+        /// Compares the drives attached now with those of the last poll: CurrentDrives becomes the
+        /// attached drives, NewDrives those among them that were not there, and DrivesHaveChanged
+        /// tells whether any came or went. A removed drive so leaves the lists, and is new again
+        /// when it comes back.
+        /// </summary>
+        public static SPP5DriveDetectionItem CompareDrives(List<DriveInfo> lastDrives, List<DriveInfo> attachedDrives)
+        {
+            SPP5DriveDetectionItem detection = new SPP5DriveDetectionItem();
+            detection.CurrentDrives = attachedDrives;
+            detection.NewDrives = attachedDrives.FindAll(drive => !lastDrives.Exists(last => last.Name == drive.Name));
+            detection.DrivesHaveChanged = detection.NewDrives.Count > 0 || lastDrives.Exists(last => !attachedDrives.Exists(drive => drive.Name == last.Name));
+            return detection;
+        }
+
+        /// <summary>
+        /// A card of a camera format that PriteNor knows, which holds no video files.
+        /// </summary>
+        public static bool IsCardWithoutVideoFiles(DriveInfo drive)
+        {
+            VolumeType type = HDUtilities.VolumeTypeFromDrive(drive);
+            return type != VolumeType.UNDEFINED && !HDUtilities.UtilityForType(type).VolumeDriveHasVideoFiles(drive.Name);
+        }
+
         #endregion
 
         private void InitializeComponent()
@@ -387,6 +495,8 @@ namespace ShotPut_Pro_5
             this.removePresetButton = new IMGInterfaceLibrary.IMGTransparentButton();
             this.exportPresetButton = new IMGInterfaceLibrary.IMGButton();
             this.importPresetButton = new IMGInterfaceLibrary.IMGButton();
+            this.verifyButton = new IMGInterfaceLibrary.IMGButton();
+            this.driveTimer = new System.Windows.Forms.Timer();
             this.queueGroupBox = new IMGInterfaceLibrary.IMGGroupBox();
             this.queuePanel = new System.Windows.Forms.FlowLayoutPanel();
             this.addSourceButton = new IMGInterfaceLibrary.IMGButton();
@@ -542,6 +652,23 @@ namespace ShotPut_Pro_5
             this.preferencesButton.Text = "Preferences";
             this.preferencesButton.UseVisualStyleBackColor = true;
             this.preferencesButton.Click += new System.EventHandler(this.preferencesButton_Click);
+            // verifyButton
+            // 
+            this.verifyButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.verifyButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.verifyButton.ForeColor = System.Drawing.SystemColors.ControlLightLight;
+            this.verifyButton.Location = new System.Drawing.Point(673, 485);
+            this.verifyButton.Name = "verifyButton";
+            this.verifyButton.Size = new System.Drawing.Size(75, 23);
+            this.verifyButton.TabIndex = 3;
+            this.verifyButton.Text = "Verify";
+            this.verifyButton.UseVisualStyleBackColor = true;
+            this.verifyButton.Click += new System.EventHandler(this.verifyButton_Click);
+            // 
+            // driveTimer
+            // 
+            this.driveTimer.Interval = 2000;
+            this.driveTimer.Tick += new System.EventHandler(this.driveTimer_Tick);
             // 
             // SPMainForm
             // 
@@ -550,6 +677,7 @@ namespace ShotPut_Pro_5
             this.Controls.Add(this.presetGroupBox);
             this.Controls.Add(this.queueGroupBox);
             this.Controls.Add(this.preferencesButton);
+            this.Controls.Add(this.verifyButton);
             this.Name = "SPMainForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "ShotPut Pro";
