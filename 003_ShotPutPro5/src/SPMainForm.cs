@@ -349,6 +349,9 @@ namespace ShotPut_Pro_5
         {
             if (SPPresetControl.EditPresetForm.IsOpen)
                 SPPresetControl.EditPresetForm.UpdateSample();
+        }
+
+        #endregion
         #region Cards
 
         private void driveTimer_Tick(object sender, EventArgs e)
