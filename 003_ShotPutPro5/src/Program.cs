@@ -3,6 +3,8 @@ using System.Linq;
 using System.Windows.Forms;
 using PriteNor;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 namespace ShotPut_Pro_5
 {
     static class Program

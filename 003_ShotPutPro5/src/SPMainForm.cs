@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Media;
 using System.Windows.Forms;
 using GalveVio;
 using IMGInterfaceLibrary;
@@ -13,8 +14,8 @@ namespace ShotPut_Pro_5
     /// <summary>
     /// The main window. On the left the presets, one SPPresetControl per stored preset, with the
     /// buttons to add, delete, export and import one; on the right the offload queue, one
-    /// SPMainQueueControl per queued source; at the bottom the Preferences button; the rest of the
-    /// window is kept for the offload history and manual verify.
+    /// SPMainQueueControl per queued source; under the presets the offload history; at the bottom
+    /// the Preferences button; the rest of the window is kept for manual verify.
     /// </summary>
     public class SPMainForm : IMGForm
     {
@@ -53,6 +54,10 @@ namespace ShotPut_Pro_5
         /// </summary>
         protected SPPreferences preferences;
 
+        private IMGGroupBox historyGroupBox;
+        private ListBox historyList;
+        private IMGButton viewLogButton;
+
         public SPMainForm(ActivationOptions activationOptions)
         {
             InitializeComponent();
@@ -64,6 +69,7 @@ namespace ShotPut_Pro_5
             {
                 AddPresetControl(preset);
             }
+            LoadHistory();
         }
 
         public bool IsDemo
@@ -258,6 +264,7 @@ namespace ShotPut_Pro_5
         /// </summary>
         protected void QueueItemFinished(SPMainQueueControl item)
         {
+            AfterOffload(item);
             StartQueue();
         }
 
@@ -267,6 +274,7 @@ namespace ShotPut_Pro_5
             {
                 offloadWindow = new SPOffloadWindow();
                 offloadWindow.Owner = this;
+                offloadWindow.viewLogDelegate = new SPOffloadWindow.ViewSelectedLogDelegate(this.ShowLog);
             }
             offloadWindow.FillFormWithQueueControl(item);
             offloadWindow.Show();
@@ -308,6 +316,159 @@ namespace ShotPut_Pro_5
         }
 
         #endregion
+        #region After an offload
+
+        /// <summary>
+        /// An ended row is saved to the history, which gives the ID its View Log uses; then, as set
+        /// in Preferences, its logs and checksum files are written, the email and text message sent,
+        /// a sound played, a card source renamed and wiped, and the row sorted to the bottom.
+        /// </summary>
+        protected void AfterOffload(SPMainQueueControl item)
+        {
+            Properties.Settings settings = Properties.Settings.Default;
+            SPLoggableOffloadInstance instance = SPOffloadLogGenerator.LoggableInstance(item);
+            SPOffloadDatabase.SharedInstance().SaveOffloadInstance(instance);
+            item.LoggableInstance = instance;
+            LoadHistory();
+
+            if (settings.AutoSaveLogs)
+                SPOffloadLogGenerator.SharedInstance().WriteLogs(instance, LogFolders(instance));
+            if (settings.SaveChecksumFile)
+                SPOffloadLogGenerator.SharedInstance().WriteChecksumFiles(instance);
+            SendMessages(instance);
+
+            bool queueDone = !queuePanel.Controls.OfType<SPMainQueueControl>().Any(row => row.StatusValue == ReplicationStatus.IN_QUEUE);
+            if (instance.Status == ReplicationStatus.FILE_ERROR && settings.AlarmWhenVerificationFails)
+                SystemSounds.Hand.Play();
+            else if (settings.PlaySoundWhenComplete && (settings.PlaySoundForEach || queueDone))
+                SystemSounds.Asterisk.Play();
+
+            if (instance.Status == ReplicationStatus.FILE_VERIFIED)
+                RenameAndWipeCards(item);
+            if (settings.SortCompleteToBottom)
+                queuePanel.Controls.SetChildIndex(item, queuePanel.Controls.Count - 1);
+            if (isDemo)
+                activationOptions.IncrementDemosBy(1);
+        }
+
+        /// <summary>
+        /// The common log folder, or the folder of each destination (one deeper with
+        /// SaveLogInOwnFolder): the folders the log writers know as the offload's destinations.
+        /// </summary>
+        protected static List<string> LogFolders(SPLoggableOffloadInstance instance)
+        {
+            Properties.Settings settings = Properties.Settings.Default;
+            if (!settings.SaveLogsWithOffload)
+                return new List<string> { settings.CustomLogSaveLocation };
+            return instance.Destinations.Keys.Select(folder => settings.SaveLogInOwnFolder ? Path.Combine(folder, "ShotPut Pro Logs") : folder).ToList();
+        }
+
+        /// <summary>
+        /// The email carries the text log, and one log of each format when AttachLogsToEmail; the
+        /// text message goes only to a verified number.
+        /// </summary>
+        protected void SendMessages(SPLoggableOffloadInstance instance)
+        {
+            Properties.Settings settings = Properties.Settings.Default;
+            string status = "ShotPut Pro Offload " + ELBEROFileSystemCopyNode.StatusDescription(instance.Status) + ": " + string.Join(", ", instance.Sources.Select(source => source.Path));
+            if (settings.SendEmailAfterOffload)
+            {
+                MailUtility mailer = MailerFromSettings(status, SPOffloadLogGenerator.SharedInstance().TextLog(instance));
+                mailer.Receivers.Add(settings.EmailRecipient);
+                if (settings.AttachLogsToEmail)
+                    mailer.Attachments.AddRange(instance.SavedLogs.GroupBy(Path.GetExtension).Select(logs => logs.First()));
+                mailer.SendEmail();
+            }
+            if (settings.SendTextAfterOffload)
+            {
+                SMSUtility text = new SMSUtility();
+                text.CountryCode = settings.TextMessageCountryCode;
+                text.CarrierCode = settings.TextMessageCarrierCode;
+                text.ReceiverNumber = settings.CellPhoneNumber;
+                text.NumberVerified = settings.CellNumberVerified;
+                text.Message = MailerFromSettings("SPP Msg", status);
+                text.SendMessage();
+            }
+        }
+
+        protected static MailUtility MailerFromSettings(string subject, string body)
+        {
+            Properties.Settings settings = Properties.Settings.Default;
+            return new MailUtility
+            {
+                Sender = settings.EmailSender, UseOutlook = settings.EmailUsingOutlook, SMTP = settings.SMTPAddress,
+                Port = settings.EmailAccountPort, Username = settings.EmailAccountUsername, Password = settings.EmailAccountPassword,
+                Subject = subject, Body = body
+            };
+        }
+
+        /// <summary>
+        /// A source that is a drive's root is renamed when its label can be written, and wiped
+        /// through its card format (removable drives only), asking first when WarnBeforeReformat.
+        /// </summary>
+        protected void RenameAndWipeCards(SPMainQueueControl item)
+        {
+            Properties.Settings settings = Properties.Settings.Default;
+            char[] separators = { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar };
+            foreach (GalveVioNode source in item.ReplicationBundle.NodesToReplicate)
+            {
+                DriveInfo drive = GetAttachedDrives().FirstOrDefault(d => d.RootDirectory.FullName.TrimEnd(separators) == source.FullPath.TrimEnd(separators));
+                if (drive == null)
+                    continue;
+                if (settings.RenameDriveAfterOffload && !HardwareUtilities.DriveProtected(drive))
+                    drive.VolumeLabel = settings.RenameDriveText;
+                if (settings.FormatDriveAfterOffload && (!settings.WarnBeforeReformat || MessageBox.Show("The card " + drive.Name + " has been offloaded and verified. Reformat it now? Its clips will be deleted.",
+                    "Reformat Card?", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes))
+                    HDUtilities.ReformatDrive(drive);
+            }
+        }
+
+        #endregion
+        #region History
+
+        /// <summary>
+        /// Lists the saved offloads, newest first, by the time each ended.
+        /// </summary>
+        protected void LoadHistory()
+        {
+            historyList.Items.Clear();
+            foreach (KeyValuePair<int, DateTime> offload in SPOffloadDatabase.SharedInstance().LoadAllInstanceIdentifiers())
+            {
+                historyList.Items.Add(offload);
+            }
+        }
+
+        /// <summary>
+        /// Preferences > Logs empties the history database; the list goes with it.
+        /// </summary>
+        protected void ClearHistory()
+        {
+            historyList.Items.Clear();
+        }
+
+        /// <summary>
+        /// Opens the log of a saved offload, from the history or from the offload window.
+        /// </summary>
+        public void ShowLog(int offloadID)
+        {
+            SPLoggableOffloadInstance instance = SPOffloadDatabase.SharedInstance().LoadInstance(offloadID);
+            if (instance == null)
+            {
+                MessageBox.Show("The log of this offload could not be read from the history.", "Log Not Found");
+                return;
+            }
+            SPOffloadLogViewer viewer = new SPOffloadLogViewer(instance);
+            viewer.Owner = this;
+            viewer.Show();
+        }
+
+        private void viewLogButton_Click(object sender, EventArgs e)
+        {
+            if (historyList.SelectedItem != null)
+                ShowLog(((KeyValuePair<int, DateTime>)historyList.SelectedItem).Key);
+        }
+
+        #endregion
         #region Preferences
 
         /// <summary>
@@ -319,6 +480,7 @@ namespace ShotPut_Pro_5
             {
                 preferences = new SPPreferences();
                 preferences.onCloseFunction = new SPPreferences.RefreshMainUIOnFormCloseDelegate(this.PreferencesClosed);
+                preferences.setPurgeDelegate(this.ClearHistory);
             }
             preferences.Visible = true;
             preferences.BringToFront();
@@ -393,8 +555,12 @@ namespace ShotPut_Pro_5
             this.startQueueButton = new IMGInterfaceLibrary.IMGButton();
             this.clearQueueButton = new IMGInterfaceLibrary.IMGButton();
             this.preferencesButton = new IMGInterfaceLibrary.IMGButton();
+            this.historyGroupBox = new IMGInterfaceLibrary.IMGGroupBox();
+            this.historyList = new System.Windows.Forms.ListBox();
+            this.viewLogButton = new IMGInterfaceLibrary.IMGButton();
             this.presetGroupBox.SuspendLayout();
             this.queueGroupBox.SuspendLayout();
+            this.historyGroupBox.SuspendLayout();
             this.SuspendLayout();
             // 
             // presetGroupBox
@@ -543,6 +709,40 @@ namespace ShotPut_Pro_5
             this.preferencesButton.UseVisualStyleBackColor = true;
             this.preferencesButton.Click += new System.EventHandler(this.preferencesButton_Click);
             // 
+            // historyGroupBox
+            // 
+            this.historyGroupBox.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(73)))), ((int)(((byte)(73)))), ((int)(((byte)(73)))));
+            this.historyGroupBox.Controls.Add(this.historyList);
+            this.historyGroupBox.Controls.Add(this.viewLogButton);
+            this.historyGroupBox.ForeColor = System.Drawing.SystemColors.ControlLightLight;
+            this.historyGroupBox.Location = new System.Drawing.Point(12, 320);
+            this.historyGroupBox.Name = "historyGroupBox";
+            this.historyGroupBox.Size = new System.Drawing.Size(222, 158);
+            this.historyGroupBox.TabIndex = 3;
+            this.historyGroupBox.TabStop = false;
+            this.historyGroupBox.Text = "Offload History";
+            // 
+            // historyList
+            // 
+            this.historyList.DisplayMember = "Value";
+            this.historyList.FormatString = "yyyy-MM-dd h:mm:ss tt";
+            this.historyList.FormattingEnabled = true;
+            this.historyList.Location = new System.Drawing.Point(6, 19);
+            this.historyList.Name = "historyList";
+            this.historyList.Size = new System.Drawing.Size(210, 102);
+            this.historyList.TabIndex = 0;
+            // 
+            // viewLogButton
+            // 
+            this.viewLogButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.viewLogButton.Location = new System.Drawing.Point(128, 127);
+            this.viewLogButton.Name = "viewLogButton";
+            this.viewLogButton.Size = new System.Drawing.Size(88, 23);
+            this.viewLogButton.TabIndex = 1;
+            this.viewLogButton.Text = "View Log";
+            this.viewLogButton.UseVisualStyleBackColor = true;
+            this.viewLogButton.Click += new System.EventHandler(this.viewLogButton_Click);
+            // 
             // SPMainForm
             // 
             this.AllowDrop = true;
@@ -550,6 +750,7 @@ namespace ShotPut_Pro_5
             this.Controls.Add(this.presetGroupBox);
             this.Controls.Add(this.queueGroupBox);
             this.Controls.Add(this.preferencesButton);
+            this.Controls.Add(this.historyGroupBox);
             this.Name = "SPMainForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "ShotPut Pro";
@@ -558,6 +759,7 @@ namespace ShotPut_Pro_5
             this.DragEnter += new System.Windows.Forms.DragEventHandler(this.queue_DragEnter);
             this.presetGroupBox.ResumeLayout(false);
             this.queueGroupBox.ResumeLayout(false);
+            this.historyGroupBox.ResumeLayout(false);
             this.ResumeLayout(false);
         }
     }

@@ -346,10 +346,9 @@ namespace ShotPut_Pro_5
         }
 
         /// <summary>
-        /// The saved record of this offload (an SPLoggableOffloadInstance), null until the offload
-        /// is saved to the history.
+        /// The saved record of this offload, null until the offload is saved to the history.
         /// </summary>
-        public dynamic LoggableInstance { get; set; }
+        public SPLoggableOffloadInstance LoggableInstance { get; set; }
 
         #endregion
 

@@ -576,7 +576,7 @@ namespace ShotPut_Pro_5
                     foreach (SPLoggableOffloadDestination dest in rootSource.Destinations)
                     {
                         String inputPath = System.IO.Directory.GetParent(dest.Path).FullName; //Root destinations have their volume removed
-                        instance.Destinations.Add(inputPath, true);
+                        instance.Destinations[inputPath] = true;
                     }
                 }
 
@@ -610,7 +610,7 @@ namespace ShotPut_Pro_5
                     foreach (String tableName in removeTables)
                     {
                         //Drop all tables
-                        String sql = "DROP TABLE " + tableName;
+                        String sql = "DROP TABLE IF EXISTS " + tableName;
                         using (SQLiteCommand delete = new SQLiteCommand(sql, dbConn)) {
                             delete.ExecuteNonQuery(); }
                     }

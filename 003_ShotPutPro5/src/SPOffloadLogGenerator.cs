@@ -700,7 +700,7 @@ namespace ShotPut_Pro_5
                     // Only the final file row gets the bottom-corner style classes.
                     string leftCat = num == files.Count ? " CLASS=\"cat-leftBot\"" : "";
                     string rightCat = num == files.Count ? " CLASS=\"cat-rightBot\"" : "";
-                    log.Append("<TR" + leftCat + ">" + newline + "<TD>" + file.Path + "</TD>" + newline);
+                    log.Append("<TR>" + newline + "<TD" + leftCat + ">" + file.Path + "</TD>" + newline);
                     log.Append("<TD>" + SizeString(file.Size) + "</TD>" + newline);
                     List<string> checkSums = new List<string>();
                     foreach (SPLoggableOffloadDestination dest in file.Destinations)
@@ -775,7 +775,7 @@ namespace ShotPut_Pro_5
             log.Append("<TR><TD CLASS=\"summaryHeader\">Copy Hidden Files</TD><TD>" + BoolString(offload.CopyHidden) + "</TD></TR>" + newline);
             log.Append("<TR><TD CLASS=\"summaryHeader\">Retain Source Dates</TD><TD>" + BoolString(offload.RetainDates) + "</TD></TR>" + newline);
             log.Append("<TR><TD CLASS=\"summaryHeader\">Remove Read-Only</TD><TD>" + BoolString(offload.RemoveReadOnly) + "</TD></TR>" + newline);
-            log.Append("<TR><TD CLASS=\"" + addedL + "\">Buffer Size</TD><TD>" + offload.BufferSize + "</TD CLASS=\"" + addedR + "\"></TR>" + newline);
+            log.Append("<TR><TD CLASS=\"" + addedL + "\">Buffer Size</TD><TD CLASS=\"" + addedR + "\">" + offload.BufferSize + "</TD></TR>" + newline);
             if (Properties.Settings.Default.AppendNotes)
             {
                 log.Append("<TR><TD CLASS=\"summaryHeaderBotLeft\">Notes</TD><TD CLASS=\"summaryHeaderBotRight\">" + Properties.Settings.Default.Notes + "</TD></TR>" + newline);
@@ -885,9 +885,9 @@ namespace ShotPut_Pro_5
             {
                 // Destination keys are the parent folder of each destination path; these are the
                 // same strings the writers compare against the log's folder. Two destinations in
-                // the same parent folder make Destinations.Add throw ArgumentException.
+                // the same parent folder share one key.
                 string offloadDir = Directory.GetParent(((ELBEROFileSystemNode)dest).FullPath).FullName;
-                instance.Destinations.Add(offloadDir, true);
+                instance.Destinations[offloadDir] = true;
             }
             foreach (GalveVioNode rNode in control.ReplicationBundle.NodesToReplicate)
             {
@@ -966,14 +966,14 @@ namespace ShotPut_Pro_5
                     string root;
                     if (dest.IsFolder)
                     {
-                        root = dest.Path;
+                        root = dest.Path.TrimEnd('\\') + "\\";
                     }
                     else
                     {
                         // A single-file destination uses its containing folder, with a trailing
                         // backslash added so the root ends with a separator and the prefix match
-                        // in ChecksumLinesFromSource cuts cleanly. Folder destinations use
-                        // dest.Path as is, so their paths may or may not end with a backslash.
+                        // in ChecksumLinesFromSource cuts cleanly. Folder destinations get the
+                        // same trailing backslash.
                         root = Path.GetDirectoryName(dest.Path) + "\\";
                     }
                     roots.Add(root);

@@ -85,6 +85,7 @@ namespace Tests
         public void PreferencesButtonShowsOneWindowWhoseCloseRefreshesThePresetSample()
         {
             SPPresetDatabase.InitializeDatabase(dir);
+            SPOffloadDatabase.InitializeDatabase(dir);
             Settings.Default.DateFormatEnabled = true;
             Settings.Default.DateFormat = "yyyy";
             SPPreset preset = new SPPreset();

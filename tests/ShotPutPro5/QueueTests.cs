@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -15,11 +16,10 @@ namespace Tests
 {
     /// <summary>
     /// Jobs A3 (offload through the queue) and A4 (offload window), and the queue's rules. The
-    /// presets live in a temporary folder; the settings a test changes are put back afterwards.
+    /// presets and the history live in a temporary folder; the settings are put back afterwards.
     /// </summary>
-    public class QueueTests : IDisposable
+    public partial class QueueTests : IDisposable
     {
-        static readonly string[] settingNames = { "VerificationOptionIndex", "RetainSourceDates", "BundleDraggedItems", "BeginOffloadsImmediately" };
         readonly ShotPut_Pro_5.Properties.Settings settings = ShotPut_Pro_5.Properties.Settings.Default;
         readonly Dictionary<string, object> saved = new Dictionary<string, object>();
         readonly string dir = Path.Combine(Path.GetTempPath(), "spq" + Guid.NewGuid().ToString("N"));
@@ -28,8 +28,10 @@ namespace Tests
 
         public QueueTests()
         {
-            foreach (string name in settingNames)
-                saved[name] = settings[name];
+            foreach (SettingsProperty property in settings.Properties)
+                saved[property.Name] = settings[property.Name];
+            // Without a sound device Mono's player spins on a pool thread for ever.
+            settings.PlaySoundWhenComplete = settings.AlarmWhenVerificationFails = false;
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
 
             // Card/a.bin, Card/sub/b.bin, Card/sub/deeper/c.txt
@@ -43,6 +45,7 @@ namespace Tests
                 File.WriteAllBytes(Path.Combine(card, file), bytes);
             }
             SPPresetDatabase.InitializeDatabase(dir);
+            SPOffloadDatabase.InitializeDatabase(dir);
 
             // "Shoot" + a number from 7, copied to destA and destB
             SPPreset preset = new SPPreset();
@@ -64,8 +67,8 @@ namespace Tests
         public void Dispose()
         {
             form.Dispose();
-            foreach (string name in settingNames)
-                settings[name] = saved[name];
+            foreach (KeyValuePair<string, object> setting in saved)
+                settings[setting.Key] = setting.Value;
             Directory.Delete(dir, true);
         }
 

@@ -25,6 +25,7 @@ namespace Tests
             Directory.CreateDirectory(Path.Combine(dir, "destB"));
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             SPPresetDatabase.InitializeDatabase(dir);
+            SPOffloadDatabase.InitializeDatabase(dir);
         }
 
         public void Dispose()
