@@ -74,6 +74,7 @@ namespace Tests
             ShotPut_Pro_5.Properties.Settings settings = ShotPut_Pro_5.Properties.Settings.Default;
             bool autoQueue = settings.AutoQueueDrives, begin = settings.BeginOffloadsImmediately;
             SPPresetDatabase.InitializeDatabase(dir);
+            SPOffloadDatabase.InitializeDatabase(dir);
             SPPreset preset = new SPPreset();
             preset.DestinationRoots.Clear();
             preset.AddDestination(Directory.CreateDirectory(Path.Combine(dir, "dest")).FullName);
