@@ -67,23 +67,23 @@ namespace PriteNor
                 
         public override bool DriveMatchesVolumeStructure(DriveInfo drive)
         {
-            if (!System.IO.Directory.Exists(string.Format("{0}PRIVATE/AVCHD/BDMV/STREAM", drive.Name)))
+            if (!System.IO.Directory.Exists(Path.Combine(drive.Name, "PRIVATE/AVCHD/BDMV/STREAM")))
             {
                 return false;
             }
-            if (!System.IO.Directory.Exists(string.Format("{0}PRIVATE/AVCHD/BDMV/PLAYLIST", drive.Name)))
+            if (!System.IO.Directory.Exists(Path.Combine(drive.Name, "PRIVATE/AVCHD/BDMV/PLAYLIST")))
             {
                 return false;
             }
-            if (!System.IO.Directory.Exists(string.Format("{0}PRIVATE/AVCHD/BDMV/CLIPINF", drive.Name)))
+            if (!System.IO.Directory.Exists(Path.Combine(drive.Name, "PRIVATE/AVCHD/BDMV/CLIPINF")))
             {
                 return false;
             }
-            if (!System.IO.File.Exists(string.Format("{0}PRIVATE/AVCHD/BDMV/INDEX.BDM", drive.Name)))
+            if (!System.IO.File.Exists(Path.Combine(drive.Name, "PRIVATE/AVCHD/BDMV/INDEX.BDM")))
             {
                 return false;
             }
-            if (!System.IO.File.Exists(string.Format("{0}PRIVATE/AVCHD/BDMV/MOVIEOBJ.BDM", drive.Name)))
+            if (!System.IO.File.Exists(Path.Combine(drive.Name, "PRIVATE/AVCHD/BDMV/MOVIEOBJ.BDM")))
             {
                 return false;
             }
@@ -187,9 +187,7 @@ namespace PriteNor
             try
             {
                 System.Diagnostics.Process process = new System.Diagnostics.Process();
-                string clipPath = FileUtilities.EscapeFilePath(clipFile.FullName);
-                string xmlPath = FileUtilities.EscapeFilePath(outputLocation);
-                string arguments = string.Format("{0} {1}", clipPath, xmlPath);
+                string arguments = string.Format("\"{0}\" \"{1}\"", clipFile.FullName, outputLocation);
                 ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo("AVCHDReader", arguments);
                 startInfo.CreateNoWindow = true;
                 startInfo.UseShellExecute = false;

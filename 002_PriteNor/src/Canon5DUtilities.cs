@@ -65,15 +65,14 @@ namespace PriteNor
 		public override bool DriveMatchesVolumeStructure(DriveInfo drive)
 		{	
 			// Check to see if directory /DCIM exists under root
-			string directoryTwoPath = String.Format("{0}DCIM", drive.Name);
-			// drive.Name already ends in a separator, so this gives a path like E:\DCIM. Both DCIM
-			// and MISC must exist at the root for the card to match.
+			string directoryTwoPath = Path.Combine(drive.Name, "DCIM");
+			// Both DCIM and MISC must exist at the root for the card to match.
 			if (Directory.Exists(directoryTwoPath) == false) {
 				return false;
 			}
 			
 			// Check to see if directory /MISC exists under root
-			string directoryThreePath = String.Format("{0}MISC", drive.Name);
+			string directoryThreePath = Path.Combine(drive.Name, "MISC");
 			if (Directory.Exists(directoryThreePath) == false) {
 				return false;
 			}

@@ -71,11 +71,11 @@ namespace PriteNor
 		public override bool DriveMatchesVolumeStructure(DriveInfo drive)
 		{	
 			// Check to see if directory /CONTENTS exists under root
-			if (Directory.Exists(String.Format("{0}CONTENTS", drive.Name)) == false) {
+			if (Directory.Exists(Path.Combine(drive.Name, "CONTENTS")) == false) {
 				return false;
 			}
 			
-			DirectoryInfo contentsDirectory = new DirectoryInfo(String.Format("{0}CONTENTS", drive.Name));
+			DirectoryInfo contentsDirectory = new DirectoryInfo(Path.Combine(drive.Name, "CONTENTS"));
 			bool clipsFolderExists = false;
 			// Only direct children of CONTENTS are checked, and any whose name contains CLIPS
 			// qualifies, for example CLIPS001.

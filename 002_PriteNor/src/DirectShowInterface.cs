@@ -249,7 +249,7 @@ namespace PriteNor {
 			while ( enumtypes.Next ( 1, pMediaTypes, pcFetched ) == 0 ) {
 				var type = pMediaTypes[0].GetType ( );
 				var mediaType = pMediaTypes [ 0 ];
-				mediaTypes.Add ( pMediaTypes.ToString( ) );
+				mediaTypes.Add ( mediaType.subType.ToString ( ) );
 			}
 			return mediaTypes;
 		}

@@ -1189,7 +1189,7 @@ namespace PriteNor
                 string[] stringArray = duration.Split(charArray);
                 int hours = Convert.ToInt32(stringArray[0]);
                 int minutes = Convert.ToInt32(stringArray[1]);
-                double seconds = Convert.ToDouble(stringArray[2]);
+                double seconds = Convert.ToDouble(stringArray[2], System.Globalization.CultureInfo.InvariantCulture);
 
                 seconds += minutes * 60;
                 seconds += hours * 60 * 60;
@@ -1291,11 +1291,12 @@ namespace PriteNor
         }
 
         /// <summary>
-        /// Makes the AVI that AviSource reads: mpeg4 video with pcm_f32le audio.
+        /// Makes the AVI that AviSource reads: mpeg4 video with pcm_f32le audio, its timestamps
+        /// starting at 0 whatever the input's start, as AviSource serves frames from frame 0.
         /// </summary>
         public static bool CreateOverlayBaseCompression(FileInfo inputFile, FileInfo outputFile)
         {
-            String command = String.Format("-i \"{0}\" -vcodec mpeg4 -acodec pcm_f32le -sameq -copyts -y \"{1}\"",
+            String command = String.Format("-i \"{0}\" -vcodec mpeg4 -acodec pcm_f32le -sameq -y \"{1}\"",
                 inputFile.FullName, outputFile.FullName);
             RunFFmpegCommand(command);
             return (File.Exists(outputFile.FullName));

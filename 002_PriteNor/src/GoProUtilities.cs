@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using DirectShowLib;
 
@@ -82,13 +83,13 @@ namespace PriteNor
 
         public override List<FileInfo> OrderVolumeVideoFiles(List<FileInfo> videoFiles)
         {
-            return FileUtilities.OrderFilePathsByAscendingNumericValue(videoFiles);
+            // Chapters GPnnxxxx follow their clip GOPRxxxx: by clip number xxxx, then chapter nn.
+            return FileUtilities.OrderFilePathsByAscendingNumericValue(videoFiles).OrderBy(file => file.Name.Substring(4)).ToList();
         }
 
         public override bool DriveMatchesVolumeStructure(DriveInfo drive)
         {
-            // drive.Name includes its trailing backslash, e.g. "E:\", so this makes "E:\DCIM\".
-            if (!Directory.Exists(string.Format("{0}DCIM\\", drive.Name)))
+            if (!Directory.Exists(Path.Combine(drive.Name, "DCIM\\")))
             {
                 return false;
             }

@@ -100,14 +100,14 @@ namespace PriteNor
         {
             string amOrPm = "AM";
 
-            // Hour 12 stays AM and hour 0 prints as "00 AM"; only hours above 12 become PM.
-            if (hours > 12)
+            // Hours 12 to 23 are PM; hours 0 and 12 print as 12.
+            if (hours >= 12)
             {
                 hours -= 12;
                 amOrPm = "PM";
             }
 
-            string hoursStr = createTimeStringFromInteger(hours);
+            string hoursStr = createTimeStringFromInteger(hours == 0 ? 12 : hours);
             string minutesStr = createTimeStringFromInteger(minutes);
 
             return string.Format("{0}:{1} {2}", hoursStr, minutesStr, amOrPm);

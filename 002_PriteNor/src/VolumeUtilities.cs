@@ -253,7 +253,7 @@ namespace PriteNor
                 string[] files = System.IO.Directory.GetFiles(dir.FullName, "*.*", System.IO.SearchOption.AllDirectories);
                 foreach (string file in files)
                 {
-                    if (file.IndexOf("\\DCIM\\") != -1)
+                    if (file.Replace(Path.DirectorySeparatorChar, '\\').IndexOf("\\DCIM\\") != -1)
                     {
                         System.IO.File.Delete(file);
                     }
@@ -452,7 +452,7 @@ namespace PriteNor
 
         public static bool IsDriveAVCHD(DriveInfo drive)
         {
-            if (System.IO.Directory.Exists(string.Format("{0}PRIVATE\\AVCHD\\BDMV\\STREAM", drive.Name)))
+            if (System.IO.Directory.Exists(Path.Combine(drive.Name, "PRIVATE\\AVCHD\\BDMV\\STREAM")))
             {
                 return true;
             }
@@ -479,7 +479,7 @@ namespace PriteNor
 
         public static bool IsDriveP2(DriveInfo drive)
         {
-            if (!System.IO.Directory.Exists(string.Format("{0}CONTENTS\\VIDEO", drive.Name)))
+            if (!System.IO.Directory.Exists(Path.Combine(drive.Name, "CONTENTS\\VIDEO")))
             {
                 return false;
             }
@@ -500,11 +500,11 @@ namespace PriteNor
         /// </summary>
         public static bool IsDriveCanon5D(DriveInfo drive)
         {
-            if (!System.IO.Directory.Exists(string.Format("{0}DCIM", drive.Name)))
+            if (!System.IO.Directory.Exists(Path.Combine(drive.Name, "DCIM")))
             {
                 return false;
             }
-            if (!System.IO.Directory.Exists(string.Format("{0}MISC", drive.Name)))
+            if (!System.IO.Directory.Exists(Path.Combine(drive.Name, "MISC")))
             {
                 return false;
             }
@@ -516,19 +516,19 @@ namespace PriteNor
         /// </summary>
         public static bool IsDriveXDCAMEx(DriveInfo drive)
         {
-            if (!System.IO.Directory.Exists(string.Format("{0}BPAV\\CLPR", drive.Name)))
+            if (!System.IO.Directory.Exists(Path.Combine(drive.Name, "BPAV\\CLPR")))
             {
                 return false;
             }
-            if (!System.IO.Directory.Exists(string.Format("{0}BPAV\\TAKR", drive.Name)))
+            if (!System.IO.Directory.Exists(Path.Combine(drive.Name, "BPAV\\TAKR")))
             {
                 return false;
             }
-            if (!System.IO.File.Exists(string.Format("{0}BPAV\\CUEUP.XML", drive.Name)))
+            if (!System.IO.File.Exists(Path.Combine(drive.Name, "BPAV\\CUEUP.XML")))
             {
                 return false;
             }
-            if (!System.IO.File.Exists(string.Format("{0}BPAV\\MEDIAPRO.XML", drive.Name)))
+            if (!System.IO.File.Exists(Path.Combine(drive.Name, "BPAV\\MEDIAPRO.XML")))
             {
                 return false;
             }
@@ -540,19 +540,19 @@ namespace PriteNor
         /// </summary>
         public static bool IsDriveJVCMP4(DriveInfo drive)
         {
-            if (!System.IO.Directory.Exists(string.Format("{0}PRIVATE\\JVC\\BPAV\\CLPR", drive.Name)))
+            if (!System.IO.Directory.Exists(Path.Combine(drive.Name, "PRIVATE\\JVC\\BPAV\\CLPR")))
             {
                 return false;
             }
-            if (!System.IO.Directory.Exists(string.Format("{0}PRIVATE\\JVC\\BPAV\\TAKR", drive.Name)))
+            if (!System.IO.Directory.Exists(Path.Combine(drive.Name, "PRIVATE\\JVC\\BPAV\\TAKR")))
             {
                 return false;
             }
-            if (!System.IO.File.Exists(string.Format("{0}PRIVATE\\JVC\\BPAV\\CUEUP.XML", drive.Name)))
+            if (!System.IO.File.Exists(Path.Combine(drive.Name, "PRIVATE\\JVC\\BPAV\\CUEUP.XML")))
             {
                 return false;
             }
-            if (!System.IO.File.Exists(string.Format("{0}PRIVATE\\JVC\\BPAV\\MEDIAPRO.XML", drive.Name)))
+            if (!System.IO.File.Exists(Path.Combine(drive.Name, "PRIVATE\\JVC\\BPAV\\MEDIAPRO.XML")))
             {
                 return false;
             }
@@ -561,19 +561,19 @@ namespace PriteNor
 
         public static bool IsDriveJVCQT(DriveInfo drive)
         {
-            if (!System.IO.Directory.Exists(string.Format("{0}PRIVATE\\JVC\\CQAV\\CLIP", drive.Name)))
+            if (!System.IO.Directory.Exists(Path.Combine(drive.Name, "PRIVATE\\JVC\\CQAV\\CLIP")))
             {
                 return false;
             }
-            if (!System.IO.Directory.Exists(string.Format("{0}PRIVATE\\JVC\\CQAV\\INFO", drive.Name)))
+            if (!System.IO.Directory.Exists(Path.Combine(drive.Name, "PRIVATE\\JVC\\CQAV\\INFO")))
             {
                 return false;
             }
-            if (!System.IO.File.Exists(string.Format("{0}PRIVATE\\JVC\\CQAV\\MEDIAINF.BAK", drive.Name)))
+            if (!System.IO.File.Exists(Path.Combine(drive.Name, "PRIVATE\\JVC\\CQAV\\MEDIAINF.BAK")))
             {
                 return false;
             }
-            if (!System.IO.File.Exists(string.Format("{0}PRIVATE\\JVC\\CQAV\\MEDIAINF.XML", drive.Name)))
+            if (!System.IO.File.Exists(Path.Combine(drive.Name, "PRIVATE\\JVC\\CQAV\\MEDIAINF.XML")))
             {
                 return false;
             }
@@ -650,6 +650,10 @@ namespace PriteNor
                     return "Canon EOS";
                 case VolumeType.CANON_AVCHD:
                     return "Canon AVCHD";
+                case VolumeType.CANON_XF:
+                    return "Canon XF";
+                case VolumeType.SONY_NXCAM_AVCHD:
+                    return "Sony AVCHD";
                 case VolumeType.APPLE_QUICKTIME:
                     return "Apple QuickTime";
                 case VolumeType.GO_PRO:
@@ -676,10 +680,6 @@ namespace PriteNor
             return VolumeType.UNDEFINED;
         }
 
-        /// <summary>
-        /// CANON_XF and SONY_NXCAM_AVCHD have no entry in VolumeTitleForType, so their titles come
-        /// back as "Unknown".
-        /// </summary>
         public static List<VolumeType> VolumeTypes()
         {
             List<VolumeType> types = new List<VolumeType>();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using PriteNor;
 using Xunit;
@@ -10,8 +11,8 @@ namespace Tests
 {
     /// <summary>
     /// Jobs L1-L3 on camera card folders that each test lays out in a temporary folder. This host
-    /// has no removable drives, so the drive-based members are reached only where they lead to the
-    /// path-based ones.
+    /// has no removable drives, so the drive-based members get the folder as a mounted drive
+    /// (Mounted) or are reached where they lead to the path-based ones.
     /// </summary>
     public class PriteNorCardTests : IDisposable
     {
@@ -28,6 +29,15 @@ namespace Tests
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, text);
             return new FileInfo(path);
+        }
+
+        /// <summary>
+        /// The card folder made into a DriveInfo as Mono makes one from its mount list: named by
+        /// the mount path, with no trailing separator.
+        /// </summary>
+        DriveInfo Mounted()
+        {
+            return (DriveInfo)Activator.CreateInstance(typeof(DriveInfo), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { card, "vfat" }, null);
         }
 
         // first and second are two clips of one card, first with the lower number and the later
@@ -61,13 +71,48 @@ namespace Tests
             {
                 Assert.True(HDUtilities.UtilityForType(fileType).FilePathMatchesVolumeStructure(firstClip.FullName));
                 Assert.Equal(utilityType, HDUtilities.VolumeTypeFromTitle(utility.VolumeTitle));
+                Assert.Equal(utility.VolumeTitle, VolumeUtilities.VolumeTitleForType(utilityType));
             }
+            Assert.Equal(utilityType, VolumeUtilities.VolumeTypeForTitle(VolumeUtilities.VolumeTitleForType(utilityType)));
             // Only removable drives are searched for clips.
             Assert.False(utility.VolumeDriveHasVideoFiles(card));
 
             List<FileInfo> ordered = utility.OrderVolumeVideoFiles(new List<FileInfo> { secondClip, firstClip });
             string[] expected = numbered ? new[] { firstClip.Name, secondClip.Name } : new[] { secondClip.Name, firstClip.Name };
             Assert.Equal(expected, ordered.Select(file => file.Name));
+        }
+
+        [Theory]
+        [InlineData(VolumeType.PANASONIC_P2, VolumeType.PANASONIC_P2, "CONTENTS/VIDEO/0001AB.MXF")]
+        [InlineData(VolumeType.JVC_MP4, VolumeType.JVC_MP4, "PRIVATE/JVC/BPAV/CLPR/JVC00001/JVC00001.MP4", "PRIVATE/JVC/BPAV/TAKR/JVC00001.SMI", "PRIVATE/JVC/BPAV/CUEUP.XML", "PRIVATE/JVC/BPAV/MEDIAPRO.XML")]
+        [InlineData(VolumeType.JVC_QT, VolumeType.JVC_QT, "PRIVATE/JVC/CQAV/CLIP/CLIP0001.MOV", "PRIVATE/JVC/CQAV/INFO/INFO.XML", "PRIVATE/JVC/CQAV/MEDIAINF.BAK", "PRIVATE/JVC/CQAV/MEDIAINF.XML")]
+        [InlineData(VolumeType.SONY_XDCAM_EX, VolumeType.SONY_XDCAM_EX, "BPAV/CLPR/339_0001_01/339_0001_01.MP4", "BPAV/TAKR/339_0001.SMI", "BPAV/CUEUP.XML", "BPAV/MEDIAPRO.XML")]
+        [InlineData(VolumeType.PANASONIC_AVCHD, VolumeType.PANASONIC_AVCHD, "PRIVATE/AVCHD/BDMV/STREAM/00001.MTS", "PRIVATE/AVCHD/BDMV/PLAYLIST/00000.MPL", "PRIVATE/AVCHD/BDMV/CLIPINF/00001.CPI", "PRIVATE/AVCHD/BDMV/INDEX.BDM", "PRIVATE/AVCHD/BDMV/MOVIEOBJ.BDM")]
+        [InlineData(VolumeType.CANON_5D, VolumeType.CANON_5D, "DCIM/100CANON/MVI_0001.MOV", "MISC/AUTXFER.MRK")]
+        [InlineData(VolumeType.CANON_XF, VolumeType.UNDEFINED, "CONTENTS/CLIPS001/XF0001/XF000101.MXF")]
+        public void MountedCardsAreRecognised(VolumeType type, VolumeType olderType, params string[] files)
+        {
+            foreach (string file in files)
+                Clip(file);
+            Assert.Equal(type, HDUtilities.VolumeTypeFromDrive(Mounted()));
+            Assert.Equal(olderType, VolumeUtilities.FindTypeOfDrive(Mounted()));
+        }
+
+        [Fact]
+        public void GoProChaptersFollowTheirClip()
+        {
+            List<FileInfo> clips = new[] { "GOPR0001.MP4", "GP010001.MP4", "GOPR0002.MP4" }.Select(name => Clip("DCIM/100GOPRO/" + name)).ToList();
+            Assert.Equal(clips, HDUtilities.UtilityForFile(clips[0]).OrderVolumeVideoFiles(new List<FileInfo> { clips[2], clips[1], clips[0] }));
+        }
+
+        [Fact]
+        public void CanonReformatOfAMountedCardDeletesItsClips()
+        {
+            FileInfo clip = Clip("DCIM/100CANON/MVI_0001.MOV");
+            FileInfo marker = Clip("MISC/AUTXFER.MRK");
+            Assert.True(VolumeUtilities.reformatCanonMark5(Mounted()));
+            Assert.False(File.Exists(clip.FullName));
+            Assert.True(File.Exists(marker.FullName));
         }
 
         [Fact]

@@ -14,16 +14,25 @@ namespace Tests
     /// </summary>
     public class DirectShowTests
     {
-        class Pin : IPin
+        class Pin : IPin, IEnumMediaTypes
         {
             public PinInfo Info;
             public bool Disconnected;
+            public Guid[] SubTypes = new Guid[0];
+            int nextType;
 
             public int QueryPinInfo(out PinInfo pInfo) { pInfo = Info; return 0; }
 
             public int Disconnect() { Disconnected = true; return 0; }
 
-            public int EnumMediaTypes(out IEnumMediaTypes ppEnum) { ppEnum = null; return -1; }
+            public int EnumMediaTypes(out IEnumMediaTypes ppEnum) { nextType = 0; ppEnum = this; return 0; }
+
+            public int Next(int cMediaTypes, AMMediaType[] ppMediaTypes, IntPtr pcFetched)
+            {
+                if (nextType == SubTypes.Length) return 1;
+                ppMediaTypes[0] = new AMMediaType { subType = SubTypes[nextType++] };
+                return 0;
+            }
         }
 
         /// <summary>A filter with named pins, standing for one an installed codec would give.</summary>
@@ -83,6 +92,13 @@ namespace Tests
             Assert.Equal(new[] { "in0" }, DirectShowInterface.FindFilterPins(decoder, PinDirection.Input));
             Assert.Same(decoder.Pins[1], DirectShowInterface.GetPin(decoder, "out0"));
             Assert.Same(decoder, DirectShowInterface.FindFilterAttachedToGraph(graph, "Mpeg4 Decoder DMO"));
+        }
+
+        [Fact]
+        public void PinMediaTypesAreListedByTheirSubtype()
+        {
+            Pin pin = new Pin { SubTypes = new[] { Guid.NewGuid(), Guid.NewGuid() } };
+            Assert.Equal(pin.SubTypes.Select(type => type.ToString()), DirectShowInterface.FindSupportedPinMediaTypes(pin));
         }
     }
 }

@@ -71,6 +71,7 @@ namespace Tests
             {
                 Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
                 Assert.Equal(29.97, StringUtilities.RemoveNonNumericsFromStringWithDecimalPlace("29.97p"));
+                Assert.Equal(6, FFmpegUtilities.FFmpegDurationToSeconds("00:00:06.00"));
                 Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
                 Assert.Equal("1000.00 Bytes", ConversionUtilities.ScaledSizeStringFromRawSize(1000));
                 Assert.Equal("1.50 KB", ConversionUtilities.ScaledSizeStringFromRawSize(1536, true));
@@ -83,7 +84,8 @@ namespace Tests
             Assert.Equal("C8", ConversionUtilities.IntegerToHex(200));
             Assert.Equal("01:02:05", TimeUtilities.breakSecondsIntoHoursMinutesSeconds(3725.9).timeString());
             Assert.Equal("01:05 PM", ClockTime.createClockTimeString(13, 5));
-            Assert.Equal("12:00 AM", ClockTime.createClockTimeString(12, 0));
+            Assert.Equal("12:30 PM", ClockTime.createClockTimeString(12, 30));
+            Assert.Equal("12:15 AM", ClockTime.createClockTimeString(0, 15));
             Assert.Equal(150.0, TimeUtilities.estimateRemainingSecondsFromBytes(2500000000));
             Assert.Equal("12", StringUtilities.RemoveAllNonNumericValuesFromString("a1-2"));
             Assert.Equal("a.b", StringUtilities.RemoveFileExtension("a.b.mov"));

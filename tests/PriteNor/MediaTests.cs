@@ -170,8 +170,7 @@ namespace Tests
 
             FileInfo burned = writer.CreateFullCompressionWithOverlays(input, false);
 
-            // -copyts carries the 0.5 s start of the watermark pass's MPEG into the timecode pass.
-            AssertLastsTwoSeconds(burned, 0.6);
+            AssertLastsTwoSeconds(burned);
             Assert.Equal(watermarkArea.Width * watermarkArea.Height, CountPixels(burned, watermarkArea, Blue));
             Assert.True(CountPixels(burned, timecodeArea, Red) > 100);
             Assert.Equal(0, CountPixels(media.Clip, timecodeArea, Red));
@@ -223,7 +222,8 @@ namespace Tests
         [Fact]
         public void AvchdStartTimecodeIsReadFromTheClipInformationFile()
         {
-            FileInfo stream = new FileInfo(Path.Combine(media.Folder("avchd", "PRIVATE", "AVCHD", "BDMV", "STREAM"), "00001.MTS"));
+            // A card copied into a folder whose name holds spaces.
+            FileInfo stream = new FileInfo(Path.Combine(media.Folder("Shoot Day 1", "PRIVATE", "AVCHD", "BDMV", "STREAM"), "00001.MTS"));
             File.WriteAllText(stream.FullName, "");
             // Header, SequenceInfo at 40 (one STC sequence starting at 01:02:03 + 10 frames of
             // 29.97 fps on the 45 kHz clock), ProgramInfo at 66 (one H.264 1080i 29.97 stream).
@@ -232,7 +232,7 @@ namespace Tests
             add(40, 4); add(66, 4); add(0, 24);
             add(22, 4); add(1, 2); add(0, 4); add(0x100, 2); add(0x1001, 2); add(0, 4); add(3723 * 45000 + 15000, 4); add(0, 4);
             add(18, 4); add(1, 2); add(0, 4); add(0x100, 2); add(0x100, 2); add(0x1011, 2); add(0x051B, 2); add(0x4430, 2); add(0, 2);
-            File.WriteAllBytes(Path.Combine(media.Folder("avchd", "PRIVATE", "AVCHD", "BDMV", "CLIPINF"), "00001.CPI"), cpi.ToArray());
+            File.WriteAllBytes(Path.Combine(media.Folder("Shoot Day 1", "PRIVATE", "AVCHD", "BDMV", "CLIPINF"), "00001.CPI"), cpi.ToArray());
 
             Assert.Equal("01:02:03:10", FFmpegUtilities.FindStartTimeCode(VolumeType.PANASONIC_AVCHD, stream));
         }
