@@ -231,7 +231,8 @@ namespace GalveVio
 
             foreach (GalveVioNode node in nodes)
             {
-                if (node.StatusValue != ReplicationStatus.CANCELED && node.StatusValue != ReplicationStatus.FILE_ERROR)
+                // A frame is a fresh node, so a cancel is read from its volume.
+                if ((operatingOnRawVolume ? currentNode : node).StatusValue != ReplicationStatus.CANCELED && node.StatusValue != ReplicationStatus.FILE_ERROR)
                 {
                     // Inside a raw volume, currentNode stays on the volume node so status, byte
                     // counts and duration gather on the volume rather than on each member file.
@@ -246,12 +247,6 @@ namespace GalveVio
                         // the status sequence a listener observes the same as for files.
                         node.StatusValue = ReplicationStatus.FILE_COPYING;
                         node.StatusValue = ReplicationStatus.FILE_COPIED;
-                    
-                        if (currentNode.VerificationAlgorithm == VerificationType.NONE && currentNode.StatusValue != ReplicationStatus.CANCELED)
-                        {
-                            currentNode.StatusValue = ReplicationStatus.FILE_VERIFIED;
-                        }
-
                         continue;
                     }
 
@@ -453,11 +448,8 @@ namespace GalveVio
                         }
                     }
 
-                    if (currentNode.VerificationAlgorithm == VerificationType.NONE && currentNode.StatusValue != ReplicationStatus.CANCELED)
-                    {
-                        currentNode.StatusValue = ReplicationStatus.FILE_VERIFIED;
-                    }
-                    else if (currentNode.StatusValue != ReplicationStatus.CANCELED && currentNode.StatusValue != ReplicationStatus.FILE_ERROR)
+                    // A raw volume is copied once, after its last frame.
+                    if (currentNode.StatusValue != ReplicationStatus.CANCELED && currentNode.StatusValue != ReplicationStatus.FILE_ERROR && (!operatingOnRawVolume || node == nodes.Last()))
                     {
                         currentNode.StatusValue = ReplicationStatus.FILE_COPIED;
                     }
@@ -467,7 +459,8 @@ namespace GalveVio
 
         /// <summary>
         /// The raw flag is held for the whole group so ReplicateNodes keeps counting on the volume
-        /// node. Checksums are saved to XML after each volume; false marks the copy pass.
+        /// node. Checksums are saved to XML after each volume that was not canceled; false marks the
+        /// copy pass.
         /// </summary>
         private void ReplicateRawNodes(List<ELBERORawVolumeNode> rawVols)
         {
@@ -479,7 +472,8 @@ namespace GalveVio
 
                 normal = rawNode.ActualRawNodes();
                 ReplicateNodes(normal);
-                rawNode.checksumsToXML(normal, rawChecksumXMLFolder, false);
+                if (rawNode.StatusValue != ReplicationStatus.CANCELED)
+                    rawNode.checksumsToXML(normal, rawChecksumXMLFolder, false);
             }
             operatingOnRawVolume = false;
         }
@@ -584,7 +578,8 @@ namespace GalveVio
                     currentNode = node;
                 }
 
-                if (currentNode.StatusValue == ReplicationStatus.CANCELED || node.StatusValue == ReplicationStatus.FILE_ERROR)
+                // A node that failed on some destinations is still verified on the others.
+                if (currentNode.StatusValue == ReplicationStatus.CANCELED)
                 {
                     continue;
                 }
@@ -617,7 +612,6 @@ namespace GalveVio
                         currentWaitHandlePosition++;
                         continue;
                     }
-                    destination.StatusValue = ReplicationStatus.FILE_VERIFYING;
                     ELBERODestinationNode dest = destination;
                     s.Stop();
                     pauseEvent.WaitOne();
@@ -679,8 +673,9 @@ namespace GalveVio
                     ReplicationStatus status;
                     // Size-only and no-verification destinations compare the same way, so the
                     // source value from the copy pass has to match the string stored for the
-                    // destination.
-                    if (node.SourceChecksumValue == destination.ChecksumValue)
+                    // destination; without hashing both are null or "" (from the XML). A failed
+                    // size check or read stays failed.
+                    if (destination.StatusValue != ReplicationStatus.FILE_ERROR && (node.SourceChecksumValue ?? "") == (destination.ChecksumValue ?? ""))
                     {
                         status = ReplicationStatus.FILE_VERIFIED;
                     }
@@ -709,7 +704,8 @@ namespace GalveVio
                 currentNode.Duration += (ulong)s.ElapsedMilliseconds;
                 //History is always saved at the end of a application; no need to worry about explictlay persisting a copy
                 
-                if (currentNode.StatusValue != ReplicationStatus.CANCELED && currentNode.StatusValue != ReplicationStatus.FILE_ERROR)
+                // A raw volume is verified once, after its last frame.
+                if (currentNode.StatusValue != ReplicationStatus.CANCELED && currentNode.StatusValue != ReplicationStatus.FILE_ERROR && (!operatingOnRawVolume || node == nodes.Last()))
                 {
                         currentNode.StatusValue = ReplicationStatus.FILE_VERIFIED;
                 }
@@ -738,7 +734,8 @@ namespace GalveVio
                 currentNode = rawNode;
                 normal = rawNode.ActualRawNodes();
                 VerifyNodes(normal);
-                rawNode.checksumsToXML(normal, rawChecksumXMLFolder, true);
+                if (rawNode.StatusValue != ReplicationStatus.CANCELED)
+                    rawNode.checksumsToXML(normal, rawChecksumXMLFolder, true);
             }
             operatingOnRawVolume = false;
         }

@@ -315,6 +315,12 @@ namespace GalveVio
             if (handler != null)
                 handler(this, new PropertyChangedEventArgs(propertyName));
         }
+
+        // A memberwise copy shares the event's subscribers; this lets it drop them.
+        protected void RemovePropertyChangedHandlers()
+        {
+            PropertyChanged = null;
+        }
         #endregion
     }
 }

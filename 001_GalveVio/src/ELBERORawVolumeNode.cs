@@ -182,12 +182,14 @@ namespace GalveVio
                     n.EventTrigger = new System.Threading.ManualResetEventSlim(false);
                     if (n.ChecksumValue.Equals(""))
                     {
-                        newNode.StatusValue = ReplicationStatus.FILE_VERIFIED;
+                        if (newNode.StatusValue != ReplicationStatus.FILE_ERROR)
+                            newNode.StatusValue = ReplicationStatus.FILE_VERIFIED;
                     }
                     else if(n.ChecksumValue.Equals(newNode.SourceChecksumValue))
                     {
                         n.StatusValue = ReplicationStatus.FILE_VERIFIED;
-                        newNode.StatusValue = ReplicationStatus.FILE_VERIFIED;
+                        if (newNode.StatusValue != ReplicationStatus.FILE_ERROR)
+                            newNode.StatusValue = ReplicationStatus.FILE_VERIFIED;
                     }
                     else
                     {

@@ -286,6 +286,7 @@ namespace GalveVio
         public GalveVioNode Copy()
         {
             GalveVioNode copy = (GalveVioNode)MemberwiseClone();
+            copy.RemovePropertyChangedHandlers();
             copy.children = new List<ELBEROFileSystemNode>();
             copy.destinations = new List<ELBERODestinationNode>();
             foreach (ELBERODestinationNode desto in destinations)

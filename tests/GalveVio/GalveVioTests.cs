@@ -65,12 +65,14 @@ namespace Tests
             Assert.True(Task.Run(run).Wait(TimeSpan.FromSeconds(30)), "the engine hung");
         }
 
-        static void RunAll(ELBEROFileReplicator replicator, GalveVioBundle bundle)
+        /// <summary>Copies, then lets change alter the copies, then verifies.</summary>
+        static void RunAll(ELBEROFileReplicator replicator, GalveVioBundle bundle, Action change = null)
         {
             Within(() =>
             {
                 replicator.ReplicateBundleStructure(bundle);
                 replicator.ReplicateBundle(bundle);
+                change?.Invoke();
                 replicator.VerifyBundle(bundle);
             });
         }
@@ -265,6 +267,86 @@ namespace Tests
             Assert.All(split.RightNode.AllLeaves(), n => Assert.Equal(ReplicationStatus.FILE_VERIFIED, n.StatusValue));
             Assert.All(leaves, n => Assert.Equal(ReplicationStatus.IN_QUEUE, n.StatusValue));
             Assert.False(File.Exists(leaves[0].DestinationList[0].FullPath));
+        }
+
+        [Fact]
+        public void CancelInRawVolumeWritesNoMoreFrames()
+        {
+            GalveVioNode root = Source(VerificationType.MD5);
+            GalveVioBundle bundle = Bundle(root);
+            ELBEROFileReplicator replicator = Replicator();
+            root.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == ELBEROFileSystemCopyNode.BytesCopiedPropertyName && replicator.CurrentNode is ELBERORawVolumeNode)
+                    bundle.StatusValue = ReplicationStatus.CANCELED;
+            };
+            RunAll(replicator, bundle);
+
+            ELBERORawVolumeNode raw = (ELBERORawVolumeNode)Leaf(root, "Reel");
+            Assert.Equal(ReplicationStatus.CANCELED, raw.StatusValue);
+            Assert.All(new[] { D1, D2 }, d => Assert.False(File.Exists(Path.Combine(d, "src", "Reel", "Reel_0000002.dpx"))));
+            Assert.Equal("", raw.ChecksumFileLocation);
+        }
+
+        [Fact]
+        public void CrcComparesSizesOnly()
+        {
+            GalveVioNode root = Source(VerificationType.CRC);
+            GalveVioBundle bundle = Bundle(root);
+            RunAll(Replicator(), bundle, () => File.WriteAllBytes(Path.Combine(D1, "src", "a.txt"), new byte[9]));
+
+            Assert.Equal(new[] { ReplicationStatus.FILE_ERROR, ReplicationStatus.FILE_VERIFIED }, Leaf(root, "a.txt").DestinationList.Select(d => d.StatusValue).ToArray());
+            Assert.Equal(ReplicationStatus.FILE_VERIFIED, Leaf(root, "Reel").StatusValue);
+        }
+
+        [Fact]
+        public void DamagedFrameReadsBackAsError()
+        {
+            GalveVioNode root = Source(VerificationType.MD5);
+            RunAll(Replicator(), Bundle(root), () => File.WriteAllBytes(Path.Combine(D1, "src", "Reel", "Reel_0000002.dpx"), new byte[1000]));
+
+            List<GalveVioNode> frames = ELBERORawVolumeNode.ActualRawNodesFromXML(((ELBERORawVolumeNode)Leaf(root, "Reel")).ChecksumFileLocation);
+            Assert.Equal(new[] { ReplicationStatus.FILE_VERIFIED, ReplicationStatus.FILE_ERROR, ReplicationStatus.FILE_VERIFIED }, frames.Select(n => n.StatusValue).ToArray());
+        }
+
+        [Theory]
+        [InlineData(VerificationType.MD5)]
+        [InlineData(VerificationType.NONE)]
+        public void CountsEachLeafOnce(VerificationType type)
+        {
+            GalveVioNode root = Source(type);
+            List<bool> verifiedWithAllLeaves = new List<bool>();
+            root.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == ELBEROFileSystemCopyNode.StatusValuePropertyName && root.StatusValue == ReplicationStatus.FILE_VERIFIED)
+                    verifiedWithAllLeaves.Add(root.AllLeaves().All(n => n.StatusValue == ReplicationStatus.FILE_VERIFIED));
+            };
+            RunAll(Replicator(), Bundle(root));
+
+            Assert.Equal(new[] { 5, 5, 4, 4 }, new[] { root.NumberOfLeavesCopied, root.NumberOfLeavesVerified, root.NumberOfChildrenCopied, root.NumberOfChildrenVerified });
+            Assert.Equal(new[] { true }, verifiedWithAllLeaves);
+        }
+
+        [Fact]
+        public void FailedDestinationLeavesTheOthersVerified()
+        {
+            GalveVioNode root = Source(VerificationType.MD5);
+            GalveVioBundle bundle = Bundle(root);
+            Directory.CreateDirectory(Path.Combine(D1, "src", "a.txt")); // the copy cannot be written
+            RunAll(Replicator(), bundle);
+
+            Assert.Equal(new[] { ReplicationStatus.FILE_ERROR, ReplicationStatus.FILE_VERIFIED }, Leaf(root, "a.txt").DestinationList.Select(d => d.StatusValue).ToArray());
+        }
+
+        [Fact]
+        public void SplitCopiesHearNoneOfTheOriginalsListeners()
+        {
+            GalveVioNode root = Source(VerificationType.MD5);
+            int heard = 0;
+            root.PropertyChanged += (sender, e) => heard++;
+            GalveVioNode.SplitTreeInOrderAtNode(root, root.AllLeavesWithEmptyDirectory()[2]).RightNode.StatusValue = ReplicationStatus.CANCELED;
+
+            Assert.Equal(0, heard);
         }
 
         [Fact]
