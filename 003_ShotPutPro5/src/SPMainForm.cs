@@ -302,7 +302,7 @@ namespace ShotPut_Pro_5
         {
             FolderBrowserDialog dialog = new FolderBrowserDialog();
             dialog.Description = "Choose a folder or card to offload.";
-            if (dialog.ShowDialog() == DialogResult.OK)
+            if (dialog.ShowDialog() == DialogResult.OK && Directory.Exists(dialog.SelectedPath))
                 QueueSources(new List<string> { dialog.SelectedPath });
         }
 
@@ -381,8 +381,9 @@ namespace ShotPut_Pro_5
         }
 
         /// <summary>
-        /// The email carries the text log, and one log of each format when AttachLogsToEmail; the
-        /// text message goes only to a verified number.
+        /// The email carries the text log, and one log of each format when AttachLogsToEmail,
+        /// written to the temporary folder when the logs were not saved; the text message goes
+        /// only to a verified number.
         /// </summary>
         protected void SendMessages(SPLoggableOffloadInstance instance)
         {
@@ -392,6 +393,8 @@ namespace ShotPut_Pro_5
             {
                 MailUtility mailer = MailerFromSettings(status, SPOffloadLogGenerator.SharedInstance().TextLog(instance));
                 mailer.Receivers.Add(settings.EmailRecipient);
+                if (settings.AttachLogsToEmail && !settings.AutoSaveLogs)
+                    SPOffloadLogGenerator.SharedInstance().WriteLogs(instance, new List<string> { Path.GetTempPath() });
                 if (settings.AttachLogsToEmail)
                     mailer.Attachments.AddRange(instance.SavedLogs.GroupBy(Path.GetExtension).Select(logs => logs.First()));
                 mailer.SendEmail();

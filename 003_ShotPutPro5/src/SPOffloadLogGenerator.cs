@@ -36,9 +36,9 @@ namespace ShotPut_Pro_5
 
         public bool WriteLogs(SPLoggableOffloadInstance offload, List<string> saveDirectories)
         {
-            // The counter is only lowered on the normal return path; an exception from
-            // Directory.CreateDirectory or a writer leaves it incremented.
+            // The counter is only lowered on the normal return path.
             threadsWritingFiles++;
+            bool success = true;
             List<string> savePaths = new List<string>();
             string previousNotes = "";
             // Temporary notes replace the saved Notes setting only for the duration of this call.
@@ -53,7 +53,16 @@ namespace ShotPut_Pro_5
             {
                 if (!Directory.Exists(path))
                 {
-                    Directory.CreateDirectory(path);
+                    // A folder that can't be made gets no logs; the others still do.
+                    try
+                    {
+                        Directory.CreateDirectory(path);
+                    }
+                    catch
+                    {
+                        success = false;
+                        continue;
+                    }
                 }
                 StringBuilder fileName = new StringBuilder(path);
                 fileName.Append("\\Offload Log");
@@ -67,7 +76,6 @@ namespace ShotPut_Pro_5
                 // extension and a numeric suffix.
                 savePaths.Add(fileName.ToString());
             }
-            bool success = true;
             // Each format's result is ANDed so one failed format marks the whole call failed
             // without stopping the remaining formats from being written. The writer call comes
             // first in each expression so it is not short-circuited.
@@ -765,7 +773,7 @@ namespace ShotPut_Pro_5
             // When notes follow, the Notes row carries the bottom-corner classes; otherwise the
             // Buffer Size row is the last row and takes them.
             string addedL = Properties.Settings.Default.AppendNotes ? "summaryHeader" : "summaryHeaderBotLeft";
-            string addedR = Properties.Settings.Default.AppendNotes ? "summaryHeader" : "summaryHeaderBotRight";
+            string addedR = Properties.Settings.Default.AppendNotes ? "" : " CLASS=\"summaryHeaderBotRight\"";
             TimeSpan duration = offload.FinishDate.Subtract(offload.StartDate);
             log.Append("<TR><TD CLASS=\"summaryHeader\">Duration</TD><TD>" + duration.ToString(@"c") + "</TD></TR>" + newline);
             log.Append("<TR><TD CLASS=\"summaryHeader\">Verification Algorithm</TD><TD>" + GalveVioVerifier.VerificationDescription(offload.Algorithm) + "</TD></TR>" + newline);
@@ -775,7 +783,7 @@ namespace ShotPut_Pro_5
             log.Append("<TR><TD CLASS=\"summaryHeader\">Copy Hidden Files</TD><TD>" + BoolString(offload.CopyHidden) + "</TD></TR>" + newline);
             log.Append("<TR><TD CLASS=\"summaryHeader\">Retain Source Dates</TD><TD>" + BoolString(offload.RetainDates) + "</TD></TR>" + newline);
             log.Append("<TR><TD CLASS=\"summaryHeader\">Remove Read-Only</TD><TD>" + BoolString(offload.RemoveReadOnly) + "</TD></TR>" + newline);
-            log.Append("<TR><TD CLASS=\"" + addedL + "\">Buffer Size</TD><TD CLASS=\"" + addedR + "\">" + offload.BufferSize + "</TD></TR>" + newline);
+            log.Append("<TR><TD CLASS=\"" + addedL + "\">Buffer Size</TD><TD" + addedR + ">" + offload.BufferSize + "</TD></TR>" + newline);
             if (Properties.Settings.Default.AppendNotes)
             {
                 log.Append("<TR><TD CLASS=\"summaryHeaderBotLeft\">Notes</TD><TD CLASS=\"summaryHeaderBotRight\">" + Properties.Settings.Default.Notes + "</TD></TR>" + newline);
@@ -790,6 +798,7 @@ namespace ShotPut_Pro_5
             log.Append("<TR><TD CLASS=\"summaryHeader\">Total RAM</TD><TD>" + SizeString(ci.TotalPhysicalMemory) + "</TD></TR>" + newline);
             log.Append("<TR><TD CLASS=\"summaryHeader\">Offload Began</TD><TD>" + offload.StartDate.ToString("yyyy-MM-dd h:mm:ss tt") + "</TD></TR>" + newline);
             log.Append("<TR><TD CLASS=\"summaryHeaderBotLeft\">Offload Ended</TD><TD CLASS=\"summaryHeaderBotRight\">" + offload.FinishDate.ToString("yyyy-MM-dd h:mm:ss tt") + "</TD></TR>" + newline);
+            log.Append("</TABLE>" + newline);
             log.Append("</BODY>" + newline);
             log.Append("</HTML>");
             return log.ToString();
@@ -1017,9 +1026,18 @@ namespace ShotPut_Pro_5
                         // "Checksums for A001.md5" inside the root. An empty name gives plain
                         // "Checksums.md5". An existing file is overwritten, not renamed.
                         fileLocation.Append("Checksums" + (sourceName.Equals("") ? "" : " for " + sourceName) + ending);
-                        using (StreamWriter writer = new StreamWriter(fileLocation.ToString()))
+                        // A root that can't be written fails the call; the other roots are
+                        // still written.
+                        try
                         {
-                            writer.Write(writeString.ToString());
+                            using (StreamWriter writer = new StreamWriter(fileLocation.ToString()))
+                            {
+                                writer.Write(writeString.ToString());
+                            }
+                        }
+                        catch
+                        {
+                            success = false;
                         }
                     }
                 }

@@ -455,7 +455,9 @@ namespace ShotPut_Pro_5
 			if(e.RowIndex == -1) return;
 			
 			// The source selection has to be cleared because the Explorer button checks the source
-			// grid first and would otherwise ignore the destination row.
+			// grid first and would otherwise ignore the destination row. Its current cell goes
+			// first, or its SelectionChanged handler selects that row again.
+			dataSourceView.CurrentCell = null;
 			dataSourceView.ClearSelection();
 			dataDestinationView.Rows[e.RowIndex].Selected = true;
 		}
@@ -890,6 +892,7 @@ namespace ShotPut_Pro_5
 			this.columnDestBytesCopied});
 			this.dataDestinationView.Location = new System.Drawing.Point(12, 236);
 			this.dataDestinationView.Name = "dataDestinationView";
+			this.dataDestinationView.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
 			this.dataDestinationView.Size = new System.Drawing.Size(685, 91);
 			this.dataDestinationView.TabIndex = 5;
 			this.dataDestinationView.CellClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.DataDestinationViewCellClick);

@@ -82,7 +82,8 @@ namespace ShotPut_Pro_5
             this.radioPlaySoundForEach.Checked = Settings.Default.PlaySoundForEach;
             this.radioPlaySoundLastOnly.Checked = !Settings.Default.PlaySoundForEach;
 
-            // Date formatter
+            // Date formatter; the Date Format window can change DateFormatEnabled meanwhile.
+            this.customDateCheckbox.Checked = Settings.Default.DateFormatEnabled;
             this.previousValidDate = Settings.Default.DateFormat;
             // Assigning Text raises TextChanged, which fills the example label.
             this.dateFormatTextBox.Text = this.previousValidDate;
@@ -178,6 +179,7 @@ namespace ShotPut_Pro_5
             // that setting unchanged.
             if (this.checkBoxAddDrivesToQueue.Checked) {
                 Settings.Default.BeginOffloadsImmediately = true;
+                this.checkBoxBeginImmediately.Checked = true;
                 Settings.Default.AutoQueueDrives = true;
             } else {
                 Settings.Default.AutoQueueDrives = false;

@@ -66,6 +66,7 @@ namespace ShotPut_Pro_5
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 Settings.Default.CustomLogSaveLocation = dialog.SelectedPath;
+                this.commonOffloadTextBox.Text = dialog.SelectedPath;
             }
         }
 

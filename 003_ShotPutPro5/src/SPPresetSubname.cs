@@ -85,14 +85,8 @@ namespace ShotPut_Pro_5
                   folderPathText = "\"Card_Name\"";
                   break;
                case NamingConvention.TODAY:
-                  // The TODAY sample follows the user's date format setting, falling back to the
-                  // short system date. It is built here with SPDateFormatter or ToShortDateString,
-                  // not SPMainForm.StringForDate, so the sample can differ from the real folder
-                  // name.
-                  if ( Properties.Settings.Default.DateFormatEnabled )
-                     folderPathText = SPDateFormatter.DateGivenStringAndTime(DateTime.Now, Properties.Settings.Default.DateFormat);
-                  else
-                     folderPathText = DateTime.Today.ToShortDateString();
+                  // The TODAY sample is today's date as SPPreset puts it into the folder name.
+                  folderPathText = SPMainForm.StringForDate(DateTime.Now);
                   break;
                case NamingConvention.CREATION_DATE:
                   folderPathText = "\"Creation Date\"";

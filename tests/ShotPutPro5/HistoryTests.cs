@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using GalveVio;
 using ShotPut_Pro_5;
@@ -33,12 +34,8 @@ namespace Tests
             settings.CellPhoneNumber = "5551234567";
             settings.TextMessageCountryCode = "US";
             settings.TextMessageCarrierCode = "VERIZON";
-            using (SmtpSink sink = new SmtpSink())
+            using (SmtpSink sink = MailSink())
             {
-                settings.SMTPAddress = "127.0.0.1";
-                settings.EmailAccountPort = sink.Port;
-                settings.EmailSender = "spp@example.com";
-                settings.EmailRecipient = "crew@example.com";
                 SPMainQueueControl item = form.QueueSources(new List<string> { card });
                 RunToEnd(form, item);
 
@@ -66,6 +63,73 @@ namespace Tests
                 Assert.Contains("RCPT TO:<crew@example.com>", sink.Text);
                 Assert.Contains("RCPT TO:<5551234567@", sink.Text);
             }
+        }
+
+        /// <summary>
+        /// A local SMTP sink, the one the email after an offload goes to.
+        /// </summary>
+        SmtpSink MailSink()
+        {
+            SmtpSink sink = new SmtpSink();
+            settings.SMTPAddress = "127.0.0.1";
+            settings.EmailAccountPort = sink.Port;
+            settings.EmailSender = "spp@example.com";
+            settings.EmailRecipient = "crew@example.com";
+            return sink;
+        }
+
+        /// <summary>
+        /// Logs that are not saved are written to the temporary folder for the email: one of each
+        /// chosen format is attached.
+        /// </summary>
+        [Fact]
+        public void LogsNotSavedAreStillAttached()
+        {
+            settings.AutoSaveLogs = false;
+            settings.TXTLog = settings.CSVLog = settings.XMLLog = settings.HTMLLog = settings.SendEmailAfterOffload = settings.AttachLogsToEmail = true;
+            using (SmtpSink sink = MailSink())
+            {
+                RunToEnd(form, form.QueueSources(new List<string> { card }));
+                Assert.Equal(4, sink.Text.Split('\n').Count(line => line.Contains("filename=\"Offload Log - Card")));
+            }
+            foreach (string log in Directory.GetFiles(Path.GetTempPath(), "Offload Log - Card*"))
+                File.Delete(log);
+        }
+
+        /// <summary>
+        /// With one destination's folder name taken by a file, the other destination still gets
+        /// its log and checksum file, and the next row starts.
+        /// </summary>
+        [Fact]
+        public void UnwritableDestinationStopsNeitherTheOtherLogsNorTheQueue()
+        {
+            settings.AutoSaveLogs = settings.TXTLog = settings.SaveLogsWithOffload = settings.SaveChecksumFile = true;
+            settings.SaveLogInOwnFolder = false;
+            settings.VerificationOptionIndex = 0;
+            File.WriteAllText(Path.Combine(dir, "destB", "Shoot007"), "");
+            SPMainQueueControl first = form.QueueSources(new List<string> { card });
+            SPMainQueueControl next = form.QueueSources(new List<string> { card });
+            RunToEnd(form, first);
+            Assert.NotEqual(ReplicationStatus.IN_QUEUE, next.StatusValue);
+            RunToEnd(form, next);
+            Assert.True(File.Exists(Path.Combine(dir, "destA", "Shoot007", "Offload Log - Card.txt")));
+            Assert.True(File.Exists(Path.Combine(dir, "destA", "Shoot007", "Card", "Checksums for Card.md5")));
+        }
+
+        /// <summary>
+        /// With notes, the HTML log's Buffer Size value is a plain cell, and every table is closed.
+        /// </summary>
+        [Fact]
+        public void HtmlLogWithNotesKeepsBufferSizeAValueAndClosesItsTables()
+        {
+            settings.AutoSaveLogs = settings.HTMLLog = settings.AppendNotes = true;
+            settings.SaveLogsWithOffload = false;
+            settings.CustomLogSaveLocation = Path.Combine(dir, "logs");
+            RunToEnd(form, form.QueueSources(new List<string> { card }));
+
+            string html = File.ReadAllText(Path.Combine(dir, "logs", "Offload Log - Card.html"));
+            Assert.Contains("<TD CLASS=\"summaryHeader\">Buffer Size</TD><TD>" + settings.BufferSize + "</TD>", html);
+            Assert.Equal(Regex.Matches(html, "<TABLE>").Count, Regex.Matches(html, "</TABLE>").Count);
         }
 
         /// <summary>

@@ -78,6 +78,39 @@ namespace Tests
         }
 
         /// <summary>
+        /// Settings that the program sets show in their boxes: auto-queue ticks Begin offload, a
+        /// Custom Date unticked in the Date Format window is unticked on the General page shown
+        /// again, and the folder chosen by the Logs page's Browse fills the folder box.
+        /// </summary>
+        [Fact]
+        public void SettingsSetByTheProgramShowInTheirBoxes()
+        {
+            Settings.Default.AutoQueueDrives = Settings.Default.BeginOffloadsImmediately = false;
+            Settings.Default.DateFormatEnabled = true;
+            using (SPPreferences preferences = new SPPreferences())
+            {
+                preferences.Visible = true;
+                Find<CheckBox>(preferences, "checkBoxAddDrivesToQueue").Checked = true;
+                Assert.True(Find<CheckBox>(preferences, "checkBoxBeginImmediately").Checked);
+
+                using (SPDateFormatEditor dates = new SPDateFormatEditor())
+                {
+                    dates.Show();
+                    Find<CheckBox>(dates, "customDateCheckbox").Checked = false;
+                    dates.Close();
+                }
+                preferences.Close();
+                preferences.Visible = true;
+                Assert.False(Find<CheckBox>(preferences, "customDateCheckbox").Checked);
+
+                Find<Button>(preferences, "buttonLogs").PerformClick();
+                using (QueueTests.AnswerFolderDialog(dir))
+                    Find<Button>(preferences, "buttonBrowseForCommonLogFolder").PerformClick();
+                Assert.Equal(dir, Find<TextBox>(preferences, "commonOffloadTextBox").Text);
+            }
+        }
+
+        /// <summary>
         /// The main window's button shows its one Preferences window; closing it puts the date
         /// format just set into the sample name of the open preset editor.
         /// </summary>

@@ -4,6 +4,7 @@ using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Threading;
 using System.Windows.Forms;
@@ -97,6 +98,43 @@ namespace Tests
             Assert.True(item.IsFinished);
         }
 
+        /// <summary>
+        /// Answers the next folder dialog with OK, the given folder chosen (none when null).
+        /// </summary>
+        internal static System.Windows.Forms.Timer AnswerFolderDialog(string folder)
+        {
+            System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 200 };
+            answer.Tick += (s, e) =>
+            {
+                foreach (TreeView tree in Application.OpenForms.Cast<Form>().SelectMany(box => box.Controls.OfType<TreeView>()).ToList())
+                {
+                    answer.Stop();
+                    if (folder != null)
+                        ((FolderBrowserDialog)tree.GetType().GetField("parentDialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tree)).SelectedPath = folder;
+                    tree.Parent.Controls.OfType<Button>().Single(button => button.Text == "OK").PerformClick();
+                }
+            };
+            answer.Start();
+            return answer;
+        }
+
+        static void Click(DataGridView grid, int row)
+        {
+            System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(0, row, false);
+            MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + 5, cell.Y + 5, 0);
+            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
+                typeof(DataGridView).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { click });
+            Application.DoEvents();
+        }
+
+        [Fact]
+        public void AddSourceWithNoFolderChosenQueuesNothing()
+        {
+            using (AnswerFolderDialog(null))
+                Find<Button>(form, "addSourceButton").PerformClick();
+            Assert.Empty(Queue());
+        }
+
         [Fact]
         public void QueuedFolderIsOffloadedIntoEveryPresetFolderAndVerified()
         {
@@ -154,15 +192,43 @@ namespace Tests
             }
 
             // a click on the third file
-            System.Drawing.Rectangle cell = files.GetCellDisplayRectangle(0, 2, false);
-            MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + 5, cell.Y + 5, 0);
-            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
-                typeof(DataGridView).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(files, new object[] { click });
-            Application.DoEvents();
+            Click(files, 2);
             Assert.Equal(2, copies.Rows.Count);
             Assert.Equal(item.AllFiles[2].NodeName, copies.Rows[1].Cells[0].Value);
             Assert.Equal(item.AllFiles[2].FileSize + " Bytes", copies.Rows[1].Cells[2].Value);
             Assert.Equal("Verified", copies.Rows[1].Cells[1].Value);
+        }
+
+        [DllImport("libc")] static extern int dup(int fd);
+        [DllImport("libc")] static extern int dup2(int fd, int fd2);
+        [DllImport("libc")] static extern int creat(string path, int mode);
+
+        /// <summary>
+        /// A click on a copy, then Show In Explorer: the Explorer stand-in, which inherits this
+        /// process's standard output (put into a file for the while), lists the copy's folder with
+        /// the copy marked.
+        /// </summary>
+        [Fact]
+        public void ShowInExplorerShowsTheClickedCopy()
+        {
+            SPMainQueueControl item = form.QueueSources(new List<string> { card });
+            RunToEnd(form, item);
+            Find<Button>(item, "detailsButton").PerformClick();
+            string shown = Path.Combine(dir, "shown.txt");
+            using (SPOffloadWindow window = Application.OpenForms.OfType<SPOffloadWindow>().Single())
+            {
+                DataGridView copies = Find<DataGridView>(window, "dataDestinationView");
+                Click(copies, 1);
+                Assert.Single(copies.SelectedRows);
+                int stdout = dup(1);
+                dup2(creat(shown, 420), 1);
+                try { Find<Button>(window, "buttonShowInExplorer").PerformClick(); }
+                finally { dup2(stdout, 1); }
+            }
+            for (int i = 0; i < 250 && !File.ReadAllText(shown).Contains("> a.bin"); i++)
+                Thread.Sleep(20);
+            Assert.StartsWith(Path.Combine(dir, "destB", "Shoot007", "Card") + Environment.NewLine, File.ReadAllText(shown));
+            Assert.Contains("> a.bin", File.ReadAllText(shown));
         }
 
         [Fact]

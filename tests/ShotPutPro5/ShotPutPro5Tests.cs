@@ -151,6 +151,29 @@ namespace Tests
         }
 
         /// <summary>
+        /// The editor's sample for a name starting with today's date is the folder name itself.
+        /// </summary>
+        [Fact]
+        public void EditorSampleIsTheFolderName()
+        {
+            ShotPut_Pro_5.Properties.Settings settings = ShotPut_Pro_5.Properties.Settings.Default;
+            bool enabled = settings.DateFormatEnabled;
+            settings.DateFormatEnabled = false;
+            try
+            {
+                using (EditForm editor = new EditForm())
+                {
+                    editor.LoadPresetIntoForm(CardPreset());
+                    Assert.Equal(CardPreset().CompleteFolderPath(dir), Find<TextBox>(editor, "sampleTextBox").Text);
+                }
+            }
+            finally
+            {
+                settings.DateFormatEnabled = enabled;
+            }
+        }
+
+        /// <summary>
         /// The editor names a new preset "Shoot" + suffix from 7 and turns destB off; a user's close
         /// saves it and only hides the editor, while the program's exit is not held up by it.
         /// </summary>
