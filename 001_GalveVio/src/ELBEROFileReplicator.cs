@@ -341,7 +341,8 @@ namespace GalveVio
                             if (dest.StatusValue == ReplicationStatus.FILE_ERROR || dest.WriterThread.Success == false)
                             {
                                 dest.StatusValue = ReplicationStatus.FILE_ERROR;
-                                failedDestinations.Add(dest);
+                                if (!failedDestinations.Contains(dest))
+                                    failedDestinations.Add(dest);
                                 if (cancelOnFailure)
                                 {
                                     GalveVioNode parent = node;
@@ -421,8 +422,8 @@ namespace GalveVio
                     }
                     s.Stop();
                     // Duration leaves out time spent paused, because the stopwatch is stopped
-                    // around each pauseEvent wait.
-                    currentNode.Duration = (ulong)s.ElapsedMilliseconds;
+                    // around each pauseEvent wait; a raw volume adds up its frames.
+                    currentNode.Duration += (ulong)s.ElapsedMilliseconds;
                     
                     node.SourceChecksumValue = sourceVerifier.ChecksumValue;
                     // Size-only verification computes no checksum, so the source value becomes a

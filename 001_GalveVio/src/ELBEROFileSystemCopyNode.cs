@@ -244,8 +244,10 @@ namespace GalveVio
                 return;
 
             // A child status equal to our own causes no counting, so a child reaching a state the
-            // parent already holds is not counted.
-            if (newStatus == StatusValue)
+            // parent already holds is not counted; partial verification, which the parent takes
+            // from its first such child, is still counted for each. A child set to the status it
+            // already has changes nothing.
+            if ((newStatus == StatusValue && newStatus != ReplicationStatus.PARTIAL_VERIFY) || newStatus == oldStatus)
                 return;
 
             //update counters if necessary
@@ -260,9 +262,13 @@ namespace GalveVio
             else if (newStatus == ReplicationStatus.CANCELED || newStatus == ReplicationStatus.PARTIAL_VERIFY)
             {
                 canAchieveVerified = false;
-                NumberOfChildrenVerified++;
-                if (child.Children == null || child.Children.Count == 0)
-                    NumberOfLeavesVerified++;
+                // A child found partly verified after it was verified was counted then.
+                if (oldStatus != ReplicationStatus.FILE_VERIFIED)
+                {
+                    NumberOfChildrenVerified++;
+                    if (child.Children == null || child.Children.Count == 0)
+                        NumberOfLeavesVerified++;
+                }
             }
             if (newStatus == ReplicationStatus.FILE_COPIED)
             {

@@ -182,7 +182,12 @@ namespace GalveVio
                     n.EventTrigger = new System.Threading.ManualResetEventSlim(false);
                     if (n.ChecksumValue.Equals(""))
                     {
-                        if (newNode.StatusValue != ReplicationStatus.FILE_ERROR)
+                        // A copy without a checksum was not compared, so the frame is verified only
+                        // where its source has none either; the copy itself stays unmarked, so the
+                        // verify pass still reads it.
+                        if (!sourceChecksumValue.Equals(""))
+                            newNode.StatusValue = ReplicationStatus.FILE_ERROR;
+                        else if (newNode.StatusValue != ReplicationStatus.FILE_ERROR)
                             newNode.StatusValue = ReplicationStatus.FILE_VERIFIED;
                     }
                     else if(n.ChecksumValue.Equals(newNode.SourceChecksumValue))
@@ -252,7 +257,7 @@ namespace GalveVio
                 
                     writer.WriteElementString("RawType", this.Extension);
                     writer.WriteElementString("VolumeName", this.FolderName);
-                    writer.WriteElementString("ChecksumType", GalveVioVerifier.VerificationDescription(nodes[0].VerificationAlgorithm));
+                    writer.WriteElementString("ChecksumType", GalveVioVerifier.VerificationDescription(verificationType));
 
                     writer.WriteStartElement("SourceVolumeDirectory");   
                         
@@ -307,7 +312,7 @@ namespace GalveVio
                 writer.WriteEndElement();
                 writer.WriteEndDocument();
             }
-            if (!File.Exists(folderPath))
+            if (!File.Exists(ChecksumFileLocation))
             {
                 dirCreated = false;
             }

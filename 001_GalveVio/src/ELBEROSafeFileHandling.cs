@@ -32,6 +32,9 @@ namespace GalveVio
         //Windows CreateFile dwCreationDisposition, opens a file. The function fails if the file does not exist.
         public const uint OPEN_EXISTING = 3;
 
+        //Windows CreateFile dwCreationDisposition, opens a file, always. If the file does not exist, it is created.
+        public const uint OPEN_ALWAYS = 4;
+
         //Creates a SafeFileHandle object from the WIN32 API
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
         public static extern SafeFileHandle CreateFile(String lpFileName, UInt32 dwDesiredAccess, UInt32 dwShareMode, IntPtr lpSecurityAttributes, UInt32 dwCreationDisposition, UInt32 dwFlagsAndAttributes, IntPtr hTemplateFile);
@@ -59,12 +62,16 @@ namespace GalveVio
                     }
                     else
                     {
-                        native_access = ELBEROSafeFileHandling.GENERIC_WRITE;
-                        native_mode = ELBEROSafeFileHandling.CREATE_ALWAYS;
+                        native_access = access == FileAccess.ReadWrite ? ELBEROSafeFileHandling.GENERIC_READ | ELBEROSafeFileHandling.GENERIC_WRITE : ELBEROSafeFileHandling.GENERIC_WRITE;
+                        // FileMode's values from CreateNew to Truncate are CreateFile's dispositions;
+                        // Append opens the file as it is and writes at its end.
+                        native_mode = mode == FileMode.Append ? ELBEROSafeFileHandling.OPEN_ALWAYS : (uint)mode;
                     }
 
                     SafeFileHandle swh = CreateFile(@"\\?\" + path, native_access, 0, IntPtr.Zero, native_mode, 0, IntPtr.Zero);
                     retval = new FileStream(swh, access);
+                    if (mode == FileMode.Append)
+                        retval.Seek(0, SeekOrigin.End);
                 }
                 catch
                 {

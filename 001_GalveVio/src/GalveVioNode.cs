@@ -117,7 +117,7 @@ namespace GalveVio
                 }
                 // The raw node is added only if it picked up at least one file. Because it is
                 // added after the files and before the subfolders, it sits among the leaves.
-                if(rawNode.FileCount > 0)
+                if(rawNode != null && rawNode.FileCount > 0)
                 {
                     totalFolderSize += rawNode.TotalSize;
                     children.Add(rawNode);

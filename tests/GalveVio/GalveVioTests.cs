@@ -299,14 +299,40 @@ namespace Tests
             Assert.Equal(ReplicationStatus.FILE_VERIFIED, Leaf(root, "Reel").StatusValue);
         }
 
-        [Fact]
-        public void DamagedFrameReadsBackAsError()
+        [Theory]
+        [InlineData(1000)]
+        [InlineData(10)] // cut short: the copy keeps no checksum in the XML
+        public void DamagedFrameReadsBackAsError(int size)
         {
             GalveVioNode root = Source(VerificationType.MD5);
-            RunAll(Replicator(), Bundle(root), () => File.WriteAllBytes(Path.Combine(D1, "src", "Reel", "Reel_0000002.dpx"), new byte[1000]));
+            RunAll(Replicator(), Bundle(root), () => File.WriteAllBytes(Path.Combine(D1, "src", "Reel", "Reel_0000002.dpx"), new byte[size]));
 
             List<GalveVioNode> frames = ELBERORawVolumeNode.ActualRawNodesFromXML(((ELBERORawVolumeNode)Leaf(root, "Reel")).ChecksumFileLocation);
             Assert.Equal(new[] { ReplicationStatus.FILE_VERIFIED, ReplicationStatus.FILE_ERROR, ReplicationStatus.FILE_VERIFIED }, frames.Select(n => n.StatusValue).ToArray());
+        }
+
+        [Fact]
+        public void ChecksumXmlReportsItWasWritten()
+        {
+            ELBERORawVolumeNode raw = (ELBERORawVolumeNode)Leaf(Source(VerificationType.MD5), "Reel");
+            Assert.True(raw.checksumsToXML(raw.ActualRawNodes(), Path.Combine(dir, "xml"), true));
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)] // each verified first, then found partly verified
+        public void PartlyVerifiedChildrenCountOnce(bool verifiedFirst)
+        {
+            GalveVioNode root = Source(VerificationType.MD5);
+            foreach (GalveVioNode leaf in root.AllLeaves())
+            {
+                if (verifiedFirst)
+                    leaf.StatusValue = ReplicationStatus.FILE_VERIFIED;
+                leaf.StatusValue = ReplicationStatus.PARTIAL_VERIFY;
+            }
+
+            Assert.Equal(new[] { 4, 5 }, new[] { root.NumberOfChildrenVerified, root.NumberOfLeavesVerified });
+            Assert.Equal(ReplicationStatus.PARTIAL_VERIFY, root.StatusValue);
         }
 
         [Theory]
