@@ -199,6 +199,7 @@ namespace PriteNor
                 // block the child process.
                 string reply = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
+                process.Dispose();
                 if (System.IO.File.Exists(outputLocation))
                 {
                     return true;

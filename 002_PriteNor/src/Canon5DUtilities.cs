@@ -151,7 +151,7 @@ namespace PriteNor
 			try {
 				foreach (FileInfo videoFile in videoFiles) {
 
-					string[] videoFileNameComponents = videoFile.Name.Split('_');
+					string[] videoFileNameComponents = Path.GetFileNameWithoutExtension(videoFile.Name).Split('_');
 					
 					// Get out the actual file number
 					int videoStemOne = Convert.ToInt32(videoFileNameComponents[1]);
@@ -161,7 +161,7 @@ namespace PriteNor
 					// after existing ones, so ties keep their input order.
 					foreach (FileInfo orderedVideoFile in orderedVideoFiles) {
 					
-						string[] orderedVideoFileNameComponents = orderedVideoFile.Name.Split('_');
+						string[] orderedVideoFileNameComponents = Path.GetFileNameWithoutExtension(orderedVideoFile.Name).Split('_');
 						int videoStemTwo = Convert.ToInt32(orderedVideoFileNameComponents[1]);
 						
 						// If the file we are inserting is in numeric order we break
@@ -223,7 +223,7 @@ namespace PriteNor
 			string thumbnailFilePath = videoFile.FullName;
 			// Swaps the extension for .THM in the full path. For example, ...\X_0012.MOV becomes
 			// ...\X_0012.THM.
-			thumbnailFilePath = thumbnailFilePath.Replace(videoFile.Extension, ".THM");
+			thumbnailFilePath = Path.ChangeExtension(thumbnailFilePath, ".THM");
 			
 			FileInfo thumbnailFile = new FileInfo(thumbnailFilePath);
 			return thumbnailFile;

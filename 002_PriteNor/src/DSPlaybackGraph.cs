@@ -306,6 +306,9 @@ public class DSPlaybackGraph : ISampleGrabberCB {
                 hr          = graphBuilder.AddFilter(mpeg4Filter, "Mpeg 4 Filter");
                 DsError.ThrowExceptionForHR(hr);
 
+                hr = captureGraphBuilder.RenderStream(PinCategory.Capture, MediaType.Video, suppliedVideoFilter, null, mpeg4Filter);
+                DsError.ThrowExceptionForHR(hr);
+
                 IBaseFilter mpegDecoder = DirectShowInterface.CreateFilterForCaptureDevice(FilterCategory.LegacyAmFilterCategory,
                     "Mpeg4 Decoder DMO");
                 hr   = graphBuilder.AddFilter(mpegDecoder, "Mpeg4 Decoder DMO");
@@ -447,8 +450,10 @@ public class DSPlaybackGraph : ISampleGrabberCB {
         try {
             this.graphBuilder           = (IGraphBuilder) new FilterGraph();
             this.captureGraphBuilder    = (ICaptureGraphBuilder2) new CaptureGraphBuilder2();
+            this.captureGraphBuilder.SetFiltergraph(this.graphBuilder);
 
             this.mediaControl           = (IMediaControl) this.graphBuilder;
+            this.mediaSeeking           = (IMediaSeeking) this.graphBuilder;
             this.videoWindow            = (IVideoWindow) this.graphBuilder;
             this.mediaEventEx           = (IMediaEventEx) this.graphBuilder;
 

@@ -250,7 +250,9 @@ namespace PriteNor {
 				var type = pMediaTypes[0].GetType ( );
 				var mediaType = pMediaTypes [ 0 ];
 				mediaTypes.Add ( mediaType.subType.ToString ( ) );
+				DsUtils.FreeAMMediaType ( mediaType );
 			}
+			Marshal.FreeCoTaskMem ( pcFetched );
 			return mediaTypes;
 		}
 		public static IBaseFilter FindFilterAttachedToGraph( IGraphBuilder builder, string filterDescription ) {
@@ -290,6 +292,8 @@ namespace PriteNor {
 					// fails, which is reported through the catch.
 					IBaseFilter mp4Encoder = CreateFilterForCaptureDevice ( FilterCategory.VideoCompressorCategory, "Microsoft MPEG-4  VKI  Codec V1" );
 					hr = graphBuilder.AddFilter ( mp4Encoder, "Mpeg 4 Filter" );
+					DsError.ThrowExceptionForHR ( hr );
+					hr = captureGraphBuilder.RenderStream ( PinCategory.Capture, MediaType.Video, suppliedVideoFilter, null, mp4Encoder );
 					DsError.ThrowExceptionForHR ( hr );
 
 					IBaseFilter decoder = CreateFilterForCaptureDevice ( FilterCategory.LegacyAmFilterCategory, "Mpeg4 Decoder DMO" );
@@ -380,15 +384,9 @@ namespace PriteNor {
 			try {
 				mediaControl.Stop ( );
 				// get the grabber filter from the graph and remove it:
-				IEnumFilters enumFilters;
-				graphBuilder.EnumFilters ( out enumFilters );
 				IntPtr fetched = IntPtr.Zero;
-				IBaseFilter[] filterArray = new IBaseFilter [ 1 ];
-				enumFilters.Next ( 1, filterArray, fetched );
-				// Takes only the first filter the enumerator returns, and only its first pin,
-				// whatever they are.
-				IBaseFilter nextFilter = filterArray.ElementAt (0);
-				graphBuilder.RemoveFilter ( nextFilter );
+				IBaseFilter nextFilter = grabberBaseFilter;
+				DsError.ThrowExceptionForHR ( graphBuilder.RemoveFilter ( nextFilter ) );
 
 				/* now disconnect the output pin of the previous filter: */
 				IEnumPins pinEnum;
@@ -419,7 +417,9 @@ namespace PriteNor {
 				// run first.
 				graphBuilder = (IGraphBuilder)new FilterGraph ( );
 				captureGraphBuilder = (ICaptureGraphBuilder2)new CaptureGraphBuilder2 ( );
+				captureGraphBuilder.SetFiltergraph ( graphBuilder );
 				mediaControl = (IMediaControl)graphBuilder;
+				mediaSeeking = (IMediaSeeking)graphBuilder;
 				videoWindow = (IVideoWindow)graphBuilder;
 				mediaEventEx = (IMediaEventEx)graphBuilder;
 				videoControl = null;

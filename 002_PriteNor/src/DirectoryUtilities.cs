@@ -182,10 +182,10 @@ namespace PriteNor {
 
 		public static void RemoveAllDirectoryFiles ( DirectoryInfo directory ) {
 			try {
-				// Deletes files only; the folder tree stays. The first failure silently stops the
-				// remaining deletes.
+				// Deletes files only; the folder tree stays. A file that cannot be deleted is
+				// skipped silently.
 				foreach ( FileInfo info in directory.GetFiles ( "*.*", SearchOption.AllDirectories ) )
-					File.Delete ( info.FullName );
+					try { File.Delete ( info.FullName ); } catch { }
 			} catch {
 			}
 		}

@@ -231,7 +231,7 @@ namespace PriteNor
                 DirectoryInfo dinfo = new DirectoryInfo(tempDirectory);
                 // Deletes every subdirectory recursively. Files directly in tempDirectory stay, so
                 // Directory.Delete fails when any are left, and the error is swallowed.
-                DirectoryInfo[] subdirs = dinfo.GetDirectories("*", SearchOption.AllDirectories);
+                DirectoryInfo[] subdirs = dinfo.GetDirectories("*", SearchOption.TopDirectoryOnly);
                 foreach (DirectoryInfo di in subdirs)
                 {
                     di.Delete(true);
@@ -580,7 +580,10 @@ namespace PriteNor
                 FileStream fs = new FileStream(xmlFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
-                doc.Load(fs);
+                using (fs)
+                {
+                    doc.Load(fs);
+                }
                 XmlNodeList nodes = doc.GetElementsByTagName(xmlTag);
                 XmlNode node = nodes[0];
                 return node.InnerText;
@@ -597,7 +600,10 @@ namespace PriteNor
                 FileStream fs = new FileStream(xmlFile.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
-                doc.Load(fs);
+                using (fs)
+                {
+                    doc.Load(fs);
+                }
 
                 XmlNode targetXmlNode = null;
                 XmlElement root = doc.DocumentElement;
@@ -791,6 +797,7 @@ namespace PriteNor
                     {
                         System.Drawing.Image scaledSecondaryImage = ImageUtilities.ScaleImage(overlayImage, (int)(scaledImage.Width * ((float)overlayImage.Width / writer.frameWidth)), (int)(scaledImage.Height * ((float)overlayImage.Height / writer.frameHeight)));
                         g.DrawImage(scaledSecondaryImage, watermarkPoint);
+                        scaledSecondaryImage.Dispose();
                     }
                     catch { }
                 }
@@ -807,6 +814,7 @@ namespace PriteNor
 
                     Brush brush = new SolidBrush(writer.timeCodeColor);
                     g.DrawString(String.Format("{0}:{1}:{2}{3}{4}", hour, minute, second, divider, wFrame), timeCodeFont, brush, timePoint);
+                    brush.Dispose();
                 }
 
                 originalImage.Dispose();
@@ -819,6 +827,11 @@ namespace PriteNor
                 g.Dispose();
                 timeCodeFont.Dispose();
                 i2++;
+            }
+
+            if (overlayImage != null)
+            {
+                overlayImage.Dispose();
             }
         }
 
@@ -920,6 +933,7 @@ namespace PriteNor
 
                 Brush brush = new SolidBrush(tcColor);
                 g.DrawString(String.Format("{0}:{1}:{2}{3}{4}", hour, minute, second, divider, wFrame), timeCodeFont, brush, timeCodePoint);
+                brush.Dispose();
 
                 originalImage.Dispose();
 
@@ -1507,15 +1521,18 @@ namespace PriteNor
 
             percentageCompleteFunction(0.75, this);
             // The final pass writes to a separate name, because the tool cannot read and write the
-            // same path. The intermediate is deleted only afterwards, and the result is then moved
-            // into place.
+            // same path. The intermediate is deleted only afterwards, and the result, when the pass
+            // made one, is then moved into place; without it the job is reported as failed below.
             string outputFile3 = string.Format("{0}\\noOverlay2{1}", proxyDirectory, outputFi.Extension);
-            CreateFullCompressionWithoutOverlays(outputFi2, new FileInfo(outputFile3));
+            bool compressed = CreateFullCompressionWithoutOverlays(outputFi2, new FileInfo(outputFile3));
 
             File.Delete(outputFi2.FullName);
             // File.Move throws if the target already exists, which the early return at the top
             // guards against for the case where it existed before the job started.
-            File.Move(outputFile3, outputFi.FullName);
+            if (compressed)
+            {
+                File.Move(outputFile3, outputFi.FullName);
+            }
 
             if (File.Exists(outputFi.FullName))
             {

@@ -12,9 +12,8 @@ namespace PriteNor
             string fileName = file.Name;
             if (file.Extension.Length > 0)
             {
-                // Replace removes every occurrence of the extension text, so "a.mp4.mp4" becomes
-                // "a" and not "a.mp4".
-                fileName = fileName.Replace(file.Extension, "");
+                // Only the last extension goes, so "a.mp4.mp4" becomes "a.mp4".
+                fileName = Path.GetFileNameWithoutExtension(fileName);
             }
             return fileName;
         }

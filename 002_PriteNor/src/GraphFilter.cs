@@ -24,6 +24,8 @@ namespace PriteNor
             IBaseFilter filter = DirectShowInterface.CreateFilterForCaptureDevice(filterType, filterName);
             inputPins = DirectShowInterface.FindFilterPins(filter, PinDirection.Input);
             outputPins = DirectShowInterface.FindFilterPins(filter, PinDirection.Output);
+            if (filter != null)
+                Marshal.ReleaseComObject(filter);
             filter = null;
         }
 

@@ -74,13 +74,16 @@ namespace PriteNor
             try
             {
                 // FileShare.ReadWrite lets the file be read while another process holds it open.
-                // The stream is not closed here.
+                // The stream is closed once the document is loaded.
                 FileStream sourceXmlFile = new FileStream(xmlFile.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 
                 XmlDocument thisDocument = new XmlDocument();
                 // A null resolver stops external DTDs and entities from being fetched.
                 thisDocument.XmlResolver = null;
-                thisDocument.Load(sourceXmlFile);
+                using (sourceXmlFile)
+                {
+                    thisDocument.Load(sourceXmlFile);
+                }
                 XmlNode returnNode = null;
 
                 XmlElement root = thisDocument.DocumentElement;
@@ -129,7 +132,10 @@ namespace PriteNor
 
                 XmlDocument thisDocument = new XmlDocument();
                 thisDocument.XmlResolver = null;
-                thisDocument.Load(sourceXmlFile);
+                using (sourceXmlFile)
+                {
+                    thisDocument.Load(sourceXmlFile);
+                }
                 XmlNode returnNode = null;
 
                 XmlElement root = thisDocument.DocumentElement;
@@ -176,7 +182,10 @@ namespace PriteNor
 
                 XmlDocument thisDocument = new XmlDocument();
                 thisDocument.XmlResolver = null;
-                thisDocument.Load(sourceXmlFile);
+                using (sourceXmlFile)
+                {
+                    thisDocument.Load(sourceXmlFile);
+                }
                 XmlNode returnNode = null;
 
                 XmlElement root = thisDocument.DocumentElement;
@@ -213,7 +222,10 @@ namespace PriteNor
 
 				XmlDocument thisDocument = new XmlDocument();
 				thisDocument.XmlResolver = null;
-				thisDocument.Load(sourceXmlFile);
+				using (sourceXmlFile)
+				{
+					thisDocument.Load(sourceXmlFile);
+				}
 				// Searches by exact tag name at any depth and takes the first match. With no
 				// match, theNode is null and the catch turns that into a null result.
 				XmlNodeList allNodes = thisDocument.GetElementsByTagName(xmlTag);

@@ -2,9 +2,9 @@
 // served here and whose COM objects do not exist off Windows. It holds only the types and members
 // that PriteNor's DSPlaybackGraph, DirectShowInterface, GraphFilter and GoProUtilities use. Its
 // filter graph keeps the filters and connections it is given (a connection whose pins face the
-// wrong way is refused, as DirectShow does), its device list is empty (no capture devices or
-// codecs are installed), and DsError.ThrowExceptionForHR throws for a negative HRESULT. Nothing
-// is rendered.
+// wrong way is refused, as DirectShow does) and whether it runs, its device list is empty (no
+// capture devices or codecs are installed), and DsError.ThrowExceptionForHR throws for a negative
+// HRESULT. Nothing is rendered.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -83,6 +83,7 @@ namespace DirectShowLib
 
     public static class PinCategory
     {
+        public static readonly Guid Capture = new Guid("fb6c4281-0353-11d1-905f-0000c0cc16ba");
         public static readonly Guid Preview = new Guid("fb6c4282-0353-11d1-905f-0000c0cc16ba");
         public static readonly Guid Still = new Guid("fb6c428a-0353-11d1-905f-0000c0cc16ba");
     }
@@ -312,11 +313,16 @@ namespace DirectShowLib
             return ppinOut == null ? E_POINTER : 0;
         }
 
-        public int Run() { return 0; }
+        /// <summary>
+        /// True from Run until Pause or Stop.
+        /// </summary>
+        public bool Running { get; private set; }
 
-        public int Pause() { return 0; }
+        public int Run() { Running = true; return 0; }
 
-        public int Stop() { return 0; }
+        public int Pause() { Running = false; return 0; }
+
+        public int Stop() { Running = false; return 0; }
 
         public int SetRate(double dRate) { return 0; }
 

@@ -50,7 +50,7 @@ namespace Tests
         [InlineData("Clip/C0002.MXF", "Clip/C0010.MXF", VolumeType.SONY_XDCAM_HD, VolumeType.SONY_XDCAM_HD, VolumeType.SONY_XDCAM_HD, true)]
         [InlineData("AVCHD/BDMV/STREAM/00002.MTS", "AVCHD/BDMV/STREAM/00010.MTS", VolumeType.SONY_NXCAM_AVCHD, VolumeType.SONY_NXCAM_AVCHD, VolumeType.UNDEFINED, true)]
         [InlineData("PRIVATE/AVCHD/BDMV/STREAM/00002.MTS", "PRIVATE/AVCHD/BDMV/STREAM/00010.MTS", VolumeType.PANASONIC_AVCHD, VolumeType.CANON_AVCHD, VolumeType.CANON_AVCHD, true)]
-        [InlineData("DCIM/100CANON/MVI_0002.MOV", "DCIM/100CANON/MVI_0010.MOV", VolumeType.CANON_5D, VolumeType.CANON_5D, VolumeType.CANON_5D, false)]
+        [InlineData("DCIM/100CANON/MVI_0002.MOV", "DCIM/100CANON/MVI_0010.MOV", VolumeType.CANON_5D, VolumeType.CANON_5D, VolumeType.CANON_5D, true)]
         [InlineData("CONTENTS/CLIPS001/XF0002/XF000201.MXF", "CONTENTS/CLIPS001/XF0010/XF001001.MXF", VolumeType.CANON_XF, VolumeType.CANON_XF, VolumeType.UNDEFINED, false)]
         [InlineData("Movies/Trip2.mov", "Movies/Trip10.mov", VolumeType.APPLE_QUICKTIME, VolumeType.APPLE_QUICKTIME, VolumeType.APPLE_QUICKTIME, false)]
         [InlineData("DCIM/100GOPRO/GOPR0002.MP4", "DCIM/100GOPRO/GOPR0010.MP4", VolumeType.GO_PRO, VolumeType.GO_PRO, VolumeType.UNDEFINED, true)]

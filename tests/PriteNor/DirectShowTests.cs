@@ -81,6 +81,38 @@ namespace Tests
         }
 
         [Fact]
+        public void GraphsSetUpAgainPreviewAndRunOnTheirNewGraph()
+        {
+            DSPlaybackGraph playback = (DSPlaybackGraph)FormatterServices.GetUninitializedObject(typeof(DSPlaybackGraph));
+            playback.GetInterfaces();
+            playback.suppliedVideoFilter = new Filter("Camera", "Capture");
+            Assert.True(playback.BuildRenderGraph(null, null, false));
+            playback.RunTheGraph();
+            Assert.True(((FilterGraph)playback.graphBuilder).Running);
+
+            // As DirectShowInterface.BuildRenderGraph renders the preview (its failure message box
+            // would stop the run).
+            DirectShowInterface capture = (DirectShowInterface)FormatterServices.GetUninitializedObject(typeof(DirectShowInterface));
+            capture.GetInterfaces();
+            Assert.Equal(0, capture.captureGraphBuilder.RenderStream(PinCategory.Preview, MediaType.Video, new Filter("Camera", "Capture"), null, null));
+        }
+
+        [Fact]
+        public void DestroyingTheCaptureConnectionRemovesTheGrabber()
+        {
+            DirectShowInterface capture = (DirectShowInterface)FormatterServices.GetUninitializedObject(typeof(DirectShowInterface));
+            capture.GetInterfaces();
+            Filter camera = new Filter("Camera", "Capture");
+            capture.grabberBaseFilter = new Filter("Grabber", "in0", "out0");
+            capture.graphBuilder.AddFilter(camera, "Camera");
+            capture.graphBuilder.AddFilter(capture.grabberBaseFilter, "Grabber");
+
+            Assert.True(capture.destroyStreamConnection());
+            Assert.Same(camera, DirectShowInterface.FindFilterAttachedToGraph(capture.graphBuilder, "Camera"));
+            Assert.Null(DirectShowInterface.FindFilterAttachedToGraph(capture.graphBuilder, "Grabber"));
+        }
+
+        [Fact]
         public void FiltersAndPinsAreFoundByName()
         {
             Filter decoder = new Filter("Mpeg4 Decoder DMO", "in0", "out0");

@@ -132,5 +132,22 @@ namespace Tests
                 Directory.Delete(dir, true);
             }
         }
+
+        [Fact]
+        public void XmlSearchesLeaveTheFileFree()
+        {
+            string xml = Path.GetTempFileName();
+            File.WriteAllText(xml, "<Clip><Info><StartTimecode>01:00:00:00</StartTimecode></Info></Clip>");
+            Action<object> found = result =>
+            {
+                Assert.NotNull(result);
+                new FileStream(xml, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+            };
+            found(XmlUtilities.FindXmlNodeWithNameContainingTag(new FileInfo(xml), "Info"));
+            found(XmlUtilities.NodeWithNameContainingTag(new FileInfo(xml), "Start"));
+            found(XmlUtilities.FindXmlTagNode(new FileInfo(xml), "Info"));
+            found(XmlUtilities.FindXmlTagInnerText(xml, "StartTimecode"));
+            File.Delete(xml);
+        }
     }
 }

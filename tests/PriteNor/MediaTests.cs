@@ -119,11 +119,10 @@ namespace Tests
             Assert.Equal("160X120", FFmpegUtilities.FFmpegDimensionsForFile(intermediate));
         }
 
-        [Fact]
-        public void ProxyIsMadeThroughTheInstanceFlow()
+        /// <summary>An MPEG-4 proxy of the clip at 160x120, its folders made; reported percentages are kept.</summary>
+        FFmpegUtilities Proxy(string folder, List<double> reported)
         {
-            FFmpegUtilities writer = Writer("proxy");
-            List<double> reported = new List<double>();
+            FFmpegUtilities writer = Writer(folder);
             writer.percentageCompleteFunction = (percentage, instance) => reported.Add(percentage);
             writer.VideoCompressionCodec = CompressionCodec.MPEG4;
             writer.SetFrameWidth(160);
@@ -131,14 +130,43 @@ namespace Tests
             writer.outputFile = Path.Combine(writer.outputDirectory, "clip_proxy.mp4");
             writer.sourceFileType = VolumeType.APPLE_QUICKTIME;
             writer.SetSourceInfo(media.Clip);
-
             Assert.True(writer.CreateProxyDirectories());
+            return writer;
+        }
+
+        [Fact]
+        public void ProxyIsMadeThroughTheInstanceFlow()
+        {
+            List<double> reported = new List<double>();
+            FFmpegUtilities writer = Proxy("proxy", reported);
+
             Assert.True(writer.CreateProxyUsingFFmpeg());
 
             FileInfo proxy = new FileInfo(writer.outputFile);
             Assert.Equal(new[] { 0.05, 0.35, 0.75, 1 }, reported);
             Assert.Equal("160X120", FFmpegUtilities.FFmpegDimensionsForFile(proxy));
             AssertLastsTwoSeconds(proxy);
+        }
+
+        /// <summary>An ffmpeg that makes no file in the final pass (as on a full disk).</summary>
+        [Fact]
+        public void ProxyFailsWhenTheFinalPassMakesNoFile()
+        {
+            string ffmpeg = FFmpegUtilities.ffmpegLocation;
+            string tool = Path.Combine(media.Folder("finalpass"), "ffmpeg");
+            File.WriteAllText(tool, "#!/bin/sh\ncase \"$*\" in *noOverlay2*) exit 1;; esac\nexec \"" + ffmpeg + "\" \"$@\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x \"" + tool + "\"").WaitForExit();
+            FFmpegUtilities writer = Proxy("finalpass", new List<double>());
+            FFmpegUtilities.ChangeFFmpegLocation(tool);
+            try
+            {
+                Assert.False(writer.CreateProxyUsingFFmpeg());
+                Assert.Contains("has failed", writer.CreationLog);
+            }
+            finally
+            {
+                FFmpegUtilities.ChangeFFmpegLocation(ffmpeg);
+            }
         }
 
         [Fact]

@@ -108,13 +108,14 @@ namespace Microsoft.Office.Interop.Outlook {
     }
     
     /// <summary>
-    /// Embedded COM interop type. The GUID, the DispIds and the member order must match Outlook's
-    /// type library, or late-bound calls reach the wrong member.
+    /// Embedded COM interop type. Its members are called through IDispatch, so the GUID and the
+    /// DispIds must match Outlook's type library, or late-bound calls reach the wrong member.
     /// </summary>
     [ComImport()]
     [DefaultMember("Item")]
     [Guid("0006303B-0000-0000-C000-000000000046")]
     [TypeIdentifier]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Recipients : System.Collections.IEnumerable {
         /// <summary>
         /// Adds a recipient by name or address. The result is unresolved until Resolve is called on
@@ -134,6 +135,7 @@ namespace Microsoft.Office.Interop.Outlook {
     [TypeIdentifier]
     [Guid("0006303C-0000-0000-C000-000000000046")]
     [DefaultMember("Item")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Attachments : System.Collections.IEnumerable {
         
         /// <summary>
@@ -160,6 +162,7 @@ namespace Microsoft.Office.Interop.Outlook {
     [ComImport()]
     [TypeIdentifier]
     [Guid("00063045-0000-0000-C000-000000000046")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Recipient {
         
         /// <summary>
