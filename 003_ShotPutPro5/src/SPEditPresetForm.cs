@@ -423,9 +423,11 @@ namespace ShotPut_Pro_5
             {
                 // This section deals directories dragged into the grid
                 Array droppedFiles = (Array)e.Data.GetData(DataFormats.FileDrop);
-                // A drop that carries no file list has nothing to add.
+                // A drop that carries no file list adds the folder its text names, which
+                // DragEnter accepts.
                 if (droppedFiles == null)
                 {
+                    AddPathToDestinations((string)e.Data.GetData(DataFormats.Text));
                     return;
                 }
                 foreach (object droppedFile in droppedFiles)

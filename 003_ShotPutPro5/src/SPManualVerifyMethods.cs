@@ -40,7 +40,7 @@ namespace ShotPut_Pro_5
         private string HashFromFile()
         {
             FileStream fileStream = ELBEROSafeFileHandling.fileStreamForPath(fileName, FileMode.Open, FileAccess.Read);
-            // The error text and the empty string are both returned as if they were a hash.
+            // The error text is returned in place of a hash when the file can't be opened or read.
             // Callers comparing results can tell them apart only by their content.
             if (fileStream == null) { return "Error! Could not read file."; }
 
@@ -53,7 +53,7 @@ namespace ShotPut_Pro_5
             }
             catch
             {
-                return "";
+                return "Error! Could not read file.";
             }
             finally
             {

@@ -105,9 +105,10 @@ namespace ShotPut_Pro_5
                             String sql = "PRAGMA quick_check";
                             using (SQLiteCommand createCommand = new SQLiteCommand(sql, dbConn)) {
                                 try {
-                                    // Only an exception raised while running the check leads to
+                                    // A check that throws or reports anything but "ok" leads to
                                     // the file being deleted and rebuilt.
-                                    createCommand.ExecuteNonQuery();
+                                    if (!"ok".Equals(createCommand.ExecuteScalar()))
+                                        throw new SQLiteException(SQLiteErrorCode.Corrupt, sql);
                                 } catch {
                                     Console.WriteLine("Database Error - Corrupt File. Recreating Offload Log Database.");
 

@@ -66,10 +66,10 @@ namespace ShotPut_Pro_5
                 }
                 StringBuilder fileName = new StringBuilder(path);
                 fileName.Append("\\Offload Log");
-                if (Properties.Settings.Default.AppendDestNameToLogName)
+                if (Properties.Settings.Default.AppendDestNameToLogName && offload.Sources.Count > 0)
                 {
-                    // Only Sources[0] names the log file. An offload with no sources throws
-                    // ArgumentOutOfRangeException here.
+                    // Only Sources[0] names the log file. An offload with no sources keeps the
+                    // plain name.
                     fileName.Append(" - " + Path.GetFileNameWithoutExtension(offload.Sources[0].Path));
                 }
                 // savePaths holds a base name with no extension; each writer adds its own
@@ -240,11 +240,11 @@ namespace ShotPut_Pro_5
                                 bool exclude = false;
                                 foreach (string offDest in filteredDestinations)
                                 {
-                                    // A per-file destination is excluded when its path begins with
-                                    // a filtered destination's folder. This is a plain string
-                                    // prefix test, so a filtered "D:\Back" also matches files
+                                    // A per-file destination is excluded when its path lies in
+                                    // a filtered destination's folder. The separator is part of
+                                    // the test, so a filtered "D:\Back" does not match files
                                     // under "D:\Backup".
-                                    if (dest.Path.StartsWith(offDest))
+                                    if (dest.Path.StartsWith(offDest.TrimEnd('\\') + "\\"))
                                     {
                                         exclude = true;
                                         break;
@@ -272,7 +272,7 @@ namespace ShotPut_Pro_5
 
         /// <summary>
         /// Same per-path filtering and numbering as WriteTextLog, but the filter stays on while the
-        /// XmlWriter streams the file, and is switched off again only after the write succeeds.
+        /// XmlWriter streams the file, and is switched off again after the write or when it fails.
         /// </summary>
         protected bool WriteXMLLog(SPLoggableOffloadInstance offload, List<string> savePaths)
         {
@@ -310,9 +310,8 @@ namespace ShotPut_Pro_5
                     }
                     offload.SavedLogs.Add(basePath + extra + ".xml");
 
-                    // If XmlWriter throws, this line is skipped and the offload keeps only one
-                    // destination on; later writers in the same WriteLogs call then see the
-                    // filtered state.
+                    // If XmlWriter throws, this line is skipped; the catch switches every
+                    // destination on again for the later writers in the same WriteLogs call.
                     if (filtering)
                     {
                         TurnOnAllLocations(offload);
@@ -322,6 +321,7 @@ namespace ShotPut_Pro_5
             catch
             {
                 success = false;
+                TurnOnAllLocations(offload);
             }
             return success;
         }
@@ -406,7 +406,7 @@ namespace ShotPut_Pro_5
                                 bool exclude = false;
                                 foreach (string offDest in filteredDestinations)
                                 {
-                                    if (dest.Path.StartsWith(offDest))
+                                    if (dest.Path.StartsWith(offDest.TrimEnd('\\') + "\\"))
                                     {
                                         exclude = true;
                                         break;
@@ -558,7 +558,7 @@ namespace ShotPut_Pro_5
                                 bool exclude = false;
                                 foreach (string offDest in filteredDestinations)
                                 {
-                                    if (dest.Path.StartsWith(offDest))
+                                    if (dest.Path.StartsWith(offDest.TrimEnd('\\') + "\\"))
                                     {
                                         exclude = true;
                                         break;
@@ -716,7 +716,7 @@ namespace ShotPut_Pro_5
                         bool exclude = false;
                         foreach (string offDest in filteredDestinations)
                         {
-                            if (dest.Path.StartsWith(offDest))
+                            if (dest.Path.StartsWith(offDest.TrimEnd('\\') + "\\"))
                             {
                                 exclude = true;
                                 break;

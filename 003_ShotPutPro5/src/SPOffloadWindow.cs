@@ -258,9 +258,8 @@ namespace ShotPut_Pro_5
 							totalBytesVerified += dest.BytesVerified;
 						}
 						
-						// division by zero shouldn't be an issue here since we
-						// should never offload source files that are empty
-						double d = (double)totalBytesVerified / (double)(node.FileSize*node.DestinationCount);
+						// a zero-byte file has nothing to verify, so it counts as fully calculated
+						double d = node.FileSize > 0 ? (double)totalBytesVerified / (double)(node.FileSize*node.DestinationCount) : 1;
 						
 						// Verified bytes are summed over all destinations, so the total to reach
 						// is the file size times the destination count. For example, 1500 bytes
@@ -703,9 +702,13 @@ namespace ShotPut_Pro_5
 					{
 						message = "The offload was cancelled before this file could be written";
 					}
-					else
+					else if(activeNode.StatusValue == ReplicationStatus.IN_QUEUE)
 					{
 						message = "The offload has not started, so the selected file does not exist yet.";
+					}
+					else
+					{
+						message = "The item cannot be located.";
 					}
 				}
 				else

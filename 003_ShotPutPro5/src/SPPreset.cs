@@ -296,12 +296,18 @@ namespace ShotPut_Pro_5
                     }
                     break;
                 case NamingConvention.CREATION_DATE:
-                    // These two cases read dirInfo without a null check, so the source must be an
-                    // existing directory.
-                    folderPathText = SPMainForm.StringForDate(dirInfo.CreationTime);
+                    // A file source gives the file's own date; a path that is neither a folder
+                    // nor a file gives no text, as with the card name.
+                    if (dirInfo != null)
+                        folderPathText = SPMainForm.StringForDate(dirInfo.CreationTime);
+                    else if (File.Exists(sourcePath))
+                        folderPathText = SPMainForm.StringForDate(File.GetCreationTime(sourcePath));
                     break;
                 case NamingConvention.MODIFY_DATE:
-                    folderPathText = SPMainForm.StringForDate(dirInfo.LastWriteTime);
+                    if (dirInfo != null)
+                        folderPathText = SPMainForm.StringForDate(dirInfo.LastWriteTime);
+                    else if (File.Exists(sourcePath))
+                        folderPathText = SPMainForm.StringForDate(File.GetLastWriteTime(sourcePath));
                     break;
                 case NamingConvention.NONE:
                 default:
@@ -358,12 +364,13 @@ namespace ShotPut_Pro_5
         public static SPPreset ImportPresetFromLocation(String path)
         {
            SPPreset preset = null;
+           StreamReader streamReader = null;
 
            // import file
            try
            {
               XmlSerializer serializer = new XmlSerializer(typeof(SPPreset));
-              StreamReader streamReader = new StreamReader(path);
+              streamReader = new StreamReader(path);
               XmlReaderSettings readerSettings = new XmlReaderSettings();
               // DTDs are refused and no external resolver is set, so imported files cannot pull in
               // external entities.
@@ -388,6 +395,8 @@ namespace ShotPut_Pro_5
            catch
            {
               preset = null;
+              // A file that is not a preset is closed again.
+              if (streamReader != null) { streamReader.Close(); }
            }
 
            return preset;

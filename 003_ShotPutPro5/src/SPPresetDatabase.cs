@@ -116,7 +116,7 @@ namespace ShotPut_Pro_5
                 bool createDB = false;
 
                 // An existing file is kept only if it is non-empty and its quick check runs
-                // without throwing; otherwise the tables are built again from scratch.
+                // and answers "ok"; otherwise the tables are built again from scratch.
                 if (File.Exists(pathToDatabase))
                 {
                     FileInfo f = new FileInfo(pathToDatabase);
@@ -137,12 +137,13 @@ namespace ShotPut_Pro_5
                             var quickCheckSQL = "PRAGMA quick_check";
                             using (SQLiteCommand cmd = new SQLiteCommand(quickCheckSQL, dbconnection))
                             {
-                                // Any exception from the check is taken as a damaged file. The
-                                // connection is closed before the delete so the file is no longer
-                                // held open by this connection.
+                                // A check that throws or reports anything but "ok" is taken as
+                                // a damaged file. The connection is closed before the delete so
+                                // the file is no longer held open by this connection.
                                 try
                                 {
-                                    cmd.ExecuteNonQuery();
+                                    if (!"ok".Equals(cmd.ExecuteScalar()))
+                                        throw new SQLiteException(SQLiteErrorCode.Corrupt, quickCheckSQL);
                                 }
                                 catch
                                 {
@@ -153,8 +154,12 @@ namespace ShotPut_Pro_5
                                     createDB = true;
                                 }
                             }
-                            dbconnection.Close();
-                            dbconnection.Dispose();
+                            // A connection that the catch has disposed is not closed again.
+                            if (!createDB)
+                            {
+                                dbconnection.Close();
+                                dbconnection.Dispose();
+                            }
                         }
                     }
 

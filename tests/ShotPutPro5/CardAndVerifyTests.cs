@@ -136,7 +136,7 @@ namespace Tests
         public void FileIsClosedWhenReadingItFails()
         {
             const string unreadable = "/proc/self/mem";
-            Assert.Equal("", new SPManualVerifyMethods(unreadable).MD5HashFromFile());
+            Assert.Equal("Error! Could not read file.", new SPManualVerifyMethods(unreadable).MD5HashFromFile());
             new FileStream(unreadable, FileMode.Open, FileAccess.Read, FileShare.None).Close();
         }
     }

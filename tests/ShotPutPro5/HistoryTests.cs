@@ -179,23 +179,56 @@ namespace Tests
                 Assert.Contains("Notes: offload 3", Find<TextBox>(viewer, "logTextBox").Text);
 
             Find<Button>(form, "preferencesButton").PerformClick();
-            System.Windows.Forms.Timer yes = new System.Windows.Forms.Timer { Interval = 200 };
-            yes.Tick += (s, e) =>
-            {
-                foreach (Button button in Application.OpenForms.Cast<Form>().SelectMany(box => box.Controls.OfType<Button>()).Where(button => button.Text.Contains("Yes")).ToList())
-                    button.PerformClick();
-            };
-            yes.Start();
+            using (AnswerMessageBox("Yes"))
             using (SPPreferences preferences = Application.OpenForms.OfType<SPPreferences>().Single())
             {
                 Find<Button>(preferences, "buttonLogs").PerformClick();
                 Find<Button>(preferences, "buttonPurge").PerformClick();
             }
-            yes.Stop();
             for (int i = 0; i < 100 && SPOffloadDatabase.SharedInstance().LoadAllInstanceIdentifiers().Count > 0; i++)
                 System.Threading.Thread.Sleep(20);
             Assert.Empty(SPOffloadDatabase.SharedInstance().LoadAllInstanceIdentifiers());
             Assert.Empty(history.Items);
+        }
+
+        /// <summary>
+        /// A history file that still opens but whose pages are damaged is purged, after a message,
+        /// and made anew.
+        /// </summary>
+        [Fact]
+        public void DamagedHistoryIsMadeAnew()
+        {
+            SPOffloadDatabase.SharedInstance().SaveOffloadInstance(new SPLoggableOffloadInstance());
+            string file = Path.Combine(dir, SPOffloadDatabase.DATABASE_NAME);
+            byte[] bytes = File.ReadAllBytes(file);
+            // The first cell pointer of each page after the first, which holds the schema.
+            int pageSize = bytes[16] << 8 | bytes[17];
+            for (int page = pageSize; page < bytes.Length; page += pageSize)
+                bytes[page + 8] = bytes[page + 9] = 0xFF;
+            File.WriteAllBytes(file, bytes);
+
+            using (AnswerMessageBox("OK"))
+                SPOffloadDatabase.InitializeDatabase(dir);
+            Assert.Empty(SPOffloadDatabase.SharedInstance().LoadAllInstanceIdentifiers());
+        }
+
+        /// <summary>
+        /// Logs named after the source of an offload that has none are written under the plain
+        /// name, and the offload's own notes give way to the saved ones again.
+        /// </summary>
+        [Fact]
+        public void LogsOfAnOffloadWithoutSourcesGiveTheNotesBack()
+        {
+            settings.AppendDestNameToLogName = settings.TXTLog = true;
+            settings.Notes = "Roll 7";
+            SPOffloadLogGenerator logs = SPOffloadLogGenerator.SharedInstance();
+            int writing = logs.ThreadsWritingFiles;
+            logs.UseTemporaryNotes("Roll 1");
+            logs.WriteLogs(new SPLoggableOffloadInstance(), new List<string> { dir });
+
+            Assert.Equal("Roll 7", settings.Notes);
+            Assert.Equal(writing, logs.ThreadsWritingFiles);
+            Assert.True(File.Exists(Path.Combine(dir, "Offload Log.txt")));
         }
 
         /// <summary>

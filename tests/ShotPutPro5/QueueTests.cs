@@ -118,6 +118,21 @@ namespace Tests
             return answer;
         }
 
+        /// <summary>
+        /// Answers each message box shown meanwhile with its button whose text holds the answer.
+        /// </summary>
+        internal static System.Windows.Forms.Timer AnswerMessageBox(string answer)
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Button button in Application.OpenForms.Cast<Form>().SelectMany(box => box.Controls.OfType<Button>()).Where(button => button.Text.Contains(answer)).ToList())
+                    button.PerformClick();
+            };
+            timer.Start();
+            return timer;
+        }
+
         static void Click(DataGridView grid, int row)
         {
             System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(0, row, false);

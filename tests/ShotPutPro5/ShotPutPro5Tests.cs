@@ -105,6 +105,18 @@ namespace Tests
             Assert.Empty(SPPresetDatabase.SharedInstance.LoadPresets());
         }
 
+        /// <summary>
+        /// A presets file that is not a database is made anew.
+        /// </summary>
+        [Fact]
+        public void PresetsFileThatIsNoDatabaseIsMadeAnew()
+        {
+            File.WriteAllText(Path.Combine(dir, SPPresetDatabase.DATABASE_NAME), "Card A, Shoot, destA");
+            SPPresetDatabase.InitializeDatabase(dir);
+            SPPresetDatabase.SharedInstance.SavePreset(CardPreset());
+            Assert.Single(SPPresetDatabase.SharedInstance.LoadPresets());
+        }
+
         [Fact]
         public void ExportedPresetImportsAsTheSamePreset()
         {
@@ -138,6 +150,22 @@ namespace Tests
                 settings.DateFormatEnabled = enabled;
                 settings.DateFormat = format;
             }
+        }
+
+        /// <summary>
+        /// A single file as the source is named by its own creation and modification dates.
+        /// </summary>
+        [Fact]
+        public void FileSourceIsNamedByItsDates()
+        {
+            string file = Path.Combine(dir, "clip.mov");
+            File.WriteAllText(file, "clip");
+            File.SetLastWriteTime(file, new DateTime(2020, 5, 6));
+            SPPreset preset = new SPPreset();
+            preset.PrefixName = new SPPresetSubname("", 1, NamingConvention.CREATION_DATE, true);
+            preset.OriginalName.Convention = NamingConvention.MODIFY_DATE;
+
+            Assert.Equal(SPMainForm.StringForDate(File.GetCreationTime(file)) + SPMainForm.StringForDate(new DateTime(2020, 5, 6)), preset.CompleteFolderPath(file));
         }
 
         class EditForm : SPEditPresetForm
