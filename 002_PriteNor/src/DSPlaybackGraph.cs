@@ -139,7 +139,7 @@ public class DSPlaybackGraph : ISampleGrabberCB {
     }
 
 
-    public   void RunTheGraph() {
+    public   bool RunTheGraph() {
         try {
             // The rate is reset to normal speed before running, so an earlier rate change does not
             // carry over.
@@ -148,7 +148,9 @@ public class DSPlaybackGraph : ISampleGrabberCB {
             CheckHrForErrors(hr, null);
         }
         catch(Exception e) {
+            return false;
         }
+        return true;
     }
 
     public   void PauseTheGraph()

@@ -161,8 +161,7 @@ namespace PriteNor {
 				num = filter.EnumPins ( out enumPins );
 				DsError.ThrowExceptionForHR ( num );
 				IntPtr pcFetched = Marshal.AllocCoTaskMem ( 4 );
-				// Next returns 0 (S_OK) only while a pin was fetched. The 4 bytes allocated for
-				// the fetched count are never freed.
+				// Next returns 0 (S_OK) only while a pin was fetched.
 				while ( enumPins.Next ( 1, pPins, pcFetched ) == 0 ) {
 					PinInfo pinInfo;
 					pPins [ 0 ].QueryPinInfo ( out pinInfo );
@@ -174,6 +173,7 @@ namespace PriteNor {
 					DsUtils.FreePinInfo ( pinInfo );
 
 				}
+				Marshal.FreeCoTaskMem ( pcFetched );
 			}catch {
 			}
 
@@ -233,9 +233,12 @@ namespace PriteNor {
 
 				DsUtils.FreePinInfo ( pinInfo );
 
-				if ( got )
+				if ( got ) {
+					Marshal.FreeCoTaskMem ( fetched );
 					return pins [ 0 ];
+				}
 			}
+			Marshal.FreeCoTaskMem ( fetched );
 			return null; // never found the pin
 		}
 
@@ -265,9 +268,11 @@ namespace PriteNor {
 				baseFilters [ 0 ].QueryFilterInfo ( out readFilterInfo );
 				// The first filter whose name equals the description exactly is returned.
 				if( readFilterInfo.achName.Equals ( filterDescription ) ) {
+					Marshal.FreeCoTaskMem ( pcFetched );
 					return baseFilters [ 0 ];
 				}
 			}
+			Marshal.FreeCoTaskMem ( pcFetched );
 			return null;
 		}
 
@@ -384,9 +389,15 @@ namespace PriteNor {
 			try {
 				mediaControl.Stop ( );
 				// get the grabber filter from the graph and remove it:
+				IEnumFilters enumFilters;
+				graphBuilder.EnumFilters ( out enumFilters );
 				IntPtr fetched = IntPtr.Zero;
-				IBaseFilter nextFilter = grabberBaseFilter;
-				DsError.ThrowExceptionForHR ( graphBuilder.RemoveFilter ( nextFilter ) );
+				IBaseFilter[] filterArray = new IBaseFilter [ 1 ];
+				enumFilters.Next ( 1, filterArray, fetched );
+				// Takes only the first filter the enumerator returns, and only its first pin,
+				// whatever they are.
+				IBaseFilter nextFilter = filterArray.ElementAt (0);
+				graphBuilder.RemoveFilter ( nextFilter );
 
 				/* now disconnect the output pin of the previous filter: */
 				IEnumPins pinEnum;

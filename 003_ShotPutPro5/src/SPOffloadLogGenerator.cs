@@ -11,6 +11,7 @@ using Microsoft.VisualBasic.Devices;
 using System.Management;
 using PriteNor;
 using System.Reflection;
+using System.Threading;
 
 namespace ShotPut_Pro_5
 {
@@ -37,7 +38,7 @@ namespace ShotPut_Pro_5
         public bool WriteLogs(SPLoggableOffloadInstance offload, List<string> saveDirectories)
         {
             // The counter is only lowered on the normal return path.
-            threadsWritingFiles++;
+            Interlocked.Increment(ref threadsWritingFiles);
             bool success = true;
             List<string> savePaths = new List<string>();
             string previousNotes = "";
@@ -91,7 +92,7 @@ namespace ShotPut_Pro_5
             // Temporary notes apply to exactly one WriteLogs call and are cleared even if they
             // were never used.
             temporaryNotes = "";
-            threadsWritingFiles--;           
+            Interlocked.Decrement(ref threadsWritingFiles);           
             return success;
         }
         
@@ -837,14 +838,20 @@ namespace ShotPut_Pro_5
         private string GetOSDetails()
         {
             StringBuilder operatingSystem = new StringBuilder();
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem");
-            foreach (ManagementObject info in searcher.Get())
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem"))
+            using (ManagementObjectCollection results = searcher.Get())
             {
-                // Only the first Win32_OperatingSystem result is used. The service pack string is
-                // appended directly after the caption with no separator, and is empty when no
-                // service pack is installed.
-                operatingSystem.Append(info["Caption"].ToString());
-                break;
+                foreach (ManagementObject info in results)
+                {
+                    // Only the first Win32_OperatingSystem result is used. The service pack string
+                    // is appended directly after the caption with no separator, and is empty when
+                    // no service pack is installed.
+                    using (info)
+                    {
+                        operatingSystem.Append(info["Caption"].ToString());
+                    }
+                    break;
+                }
             }
             OperatingSystem os = Environment.OSVersion;
             operatingSystem.Append(os.ServicePack);
@@ -952,17 +959,17 @@ namespace ShotPut_Pro_5
 
         public bool WriteChecksumFiles(SPLoggableOffloadInstance offload)
         {
-            // The counter is read through ThreadsWritingFiles. It is a plain increment, not
-            // Interlocked, so concurrent callers can lose updates, and any exception thrown below
+            // The counter is read through ThreadsWritingFiles. It is raised and lowered with
+            // Interlocked, so concurrent callers lose no update; any exception thrown below
             // leaves it raised.
-            threadsWritingFiles++;
+            Interlocked.Increment(ref threadsWritingFiles);
             bool success = true;
             string ending = ExtensionForAlgorithm(offload.Algorithm);
             // An algorithm with no known extension means no checksum file is written. The counter
             // is decremented before returning so it stays balanced.
             if (ending.Equals(""))
             {
-                threadsWritingFiles--;
+                Interlocked.Decrement(ref threadsWritingFiles);
                 return false;
             }
             foreach (SPLoggableOffloadSource source in offload.Sources)
@@ -1042,7 +1049,7 @@ namespace ShotPut_Pro_5
                     }
                 }
             }
-            threadsWritingFiles--;
+            Interlocked.Decrement(ref threadsWritingFiles);
             return success;
         }
 

@@ -89,7 +89,7 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         protected List<ManagementObject> objects;
 
@@ -102,9 +102,13 @@ namespace System.Management
         {
             return objects.GetEnumerator();
         }
+
+        public void Dispose()
+        {
+        }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         protected string className;
 
@@ -119,6 +123,10 @@ namespace System.Management
         public ManagementObjectCollection Get()
         {
             return new ManagementObjectCollection(ManagementBaseObject.Instances(className).Select(properties => new ManagementObject(properties)).ToList());
+        }
+
+        public void Dispose()
+        {
         }
     }
 }

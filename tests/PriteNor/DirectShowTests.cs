@@ -98,18 +98,22 @@ namespace Tests
         }
 
         [Fact]
-        public void DestroyingTheCaptureConnectionRemovesTheGrabber()
+        public void DestroyingTheCaptureConnectionStopsTheGraphAndDisconnectsIt()
         {
+            // The grabber stays in no graph, as the constructor leaves it.
             DirectShowInterface capture = (DirectShowInterface)FormatterServices.GetUninitializedObject(typeof(DirectShowInterface));
             capture.GetInterfaces();
-            Filter camera = new Filter("Camera", "Capture");
             capture.grabberBaseFilter = new Filter("Grabber", "in0", "out0");
+            Filter camera = new Filter("Camera", "Capture");
             capture.graphBuilder.AddFilter(camera, "Camera");
-            capture.graphBuilder.AddFilter(capture.grabberBaseFilter, "Grabber");
+            capture.suppliedVideoFilter = camera;
+            Assert.True(capture.BuildRenderGraph("USB Camera", null, false));
+            capture.mediaControl.Run();
 
             Assert.True(capture.destroyStreamConnection());
-            Assert.Same(camera, DirectShowInterface.FindFilterAttachedToGraph(capture.graphBuilder, "Camera"));
-            Assert.Null(DirectShowInterface.FindFilterAttachedToGraph(capture.graphBuilder, "Grabber"));
+            Assert.False(((FilterGraph)capture.graphBuilder).Running);
+            Assert.True(camera.Pins[0].Disconnected);
+            Assert.Null(DirectShowInterface.FindFilterAttachedToGraph(capture.graphBuilder, "Camera"));
         }
 
         [Fact]
