@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs E1-E5 of the copy-and-verify engine on a temporary tree: src holds a.txt, b.bin (several
+    /// The copy-and-verify engine on a temporary tree: src holds a.txt, b.bin (several
     /// chunks), sub/c.txt and a DPX folder with three frames and notes.txt; d1 and d2 are the
     /// destinations.
     /// </summary>
