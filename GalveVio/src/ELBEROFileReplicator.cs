@@ -488,7 +488,7 @@ namespace GalveVio
         {
             bool failed = false;
             bool cancelled = false;
-            bool success = false;
+            bool partial = false;
             bundle.StatusValue = ReplicationStatus.FILE_VERIFYING;
             List<GalveVioNode> normal;
             List<ELBERORawVolumeNode> raw;
@@ -538,7 +538,7 @@ namespace GalveVio
                 }
                 else if (node.StatusValue == ReplicationStatus.PARTIAL_VERIFY)
                 {
-                    success = true;
+                    partial = true;
                 }
             }
             // Precedence here is cancelled, then failed, then partial. If none applies, the bundle
@@ -551,7 +551,7 @@ namespace GalveVio
             {
                 bundle.StatusValue = ReplicationStatus.FILE_ERROR;
             }
-            else if (success)
+            else if (partial)
             {
                 bundle.StatusValue = ReplicationStatus.PARTIAL_VERIFY;    
             }

@@ -248,7 +248,7 @@ namespace GalveVio
             }
             
             // *********** STANDARD CASE *********** //
-            bool dirCreated = true;
+            bool fileWritten = true;
 
             using (XmlWriter writer = XmlWriter.Create(ChecksumFileLocation))
             {
@@ -270,12 +270,12 @@ namespace GalveVio
                     writer.WriteEndElement();
 
                     writer.WriteElementString("DestinationCount", this.DestinationCount.ToString());
-                    for (versionNum = 0; versionNum < this.DestinationCount; versionNum++)
+                    for (int destinationNum = 0; destinationNum < this.DestinationCount; destinationNum++)
                     {
                         writer.WriteStartElement("DestinationVolumeDirectory");
 
-                            writer.WriteAttributeString("DestinationNumber", versionNum.ToString());
-                            writer.WriteElementString("AbsolutePath", this.destinations[versionNum].FullPath);
+                            writer.WriteAttributeString("DestinationNumber", destinationNum.ToString());
+                            writer.WriteElementString("AbsolutePath", this.destinations[destinationNum].FullPath);
                             writer.WriteElementString("RelativePath", "");
                             writer.WriteElementString("DeviceSerial", "");
                             writer.WriteElementString("VolumeSerial", "");
@@ -294,12 +294,12 @@ namespace GalveVio
                             writer.WriteStartElement("Checksums");
                             writer.WriteElementString("Source", node.SourceChecksumValue);
 
-                            for (versionNum = 0; versionNum < this.DestinationCount; versionNum++)
+                            for (int destinationNum = 0; destinationNum < this.DestinationCount; destinationNum++)
                             {
                                 writer.WriteStartElement("Destination");
 
-                                writer.WriteAttributeString("DestinationNumber", versionNum.ToString());
-                                writer.WriteString(node.DestinationList[versionNum].ChecksumValue);
+                                writer.WriteAttributeString("DestinationNumber", destinationNum.ToString());
+                                writer.WriteString(node.DestinationList[destinationNum].ChecksumValue);
 
                                 writer.WriteEndElement();
                             }
@@ -314,9 +314,9 @@ namespace GalveVio
             }
             if (!File.Exists(ChecksumFileLocation))
             {
-                dirCreated = false;
+                fileWritten = false;
             }
-            return dirCreated;
+            return fileWritten;
         }
 
         public static bool isRawVolumeExtension(string ext)
