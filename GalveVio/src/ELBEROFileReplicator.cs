@@ -292,17 +292,17 @@ namespace GalveVio
                     }
 
                     bool first = true;
-                    Stopwatch s = new Stopwatch();
-                    s.Start();
+                    Stopwatch stopwatch = new Stopwatch();
+                    stopwatch.Start();
                     while (bytesRead > 0)
                     {
                         if (currentNode.StatusValue == ReplicationStatus.CANCELED)
                         {
                             break;
                         }
-                        s.Stop();
+                        stopwatch.Stop();
                         pauseEvent.WaitOne();
-                        s.Start();
+                        stopwatch.Start();
                         try
                         {
                             // The source is read into one shared buffer that every writer and the
@@ -420,10 +420,10 @@ namespace GalveVio
                         WaitHandle.WaitAll(waitHandles);
                         WaitHandle.WaitAll(sourceWaitHandles);
                     }
-                    s.Stop();
+                    stopwatch.Stop();
                     // Duration leaves out time spent paused, because the stopwatch is stopped
                     // around each pauseEvent wait; a raw volume adds up its frames.
-                    currentNode.Duration += (ulong)s.ElapsedMilliseconds;
+                    currentNode.Duration += (ulong)stopwatch.ElapsedMilliseconds;
                     
                     node.SourceChecksumValue = sourceVerifier.ChecksumValue;
                     // Size-only verification computes no checksum, so the source value becomes a
@@ -595,8 +595,8 @@ namespace GalveVio
                 // A raw volume keeps an error from an earlier frame.
                 if (currentNode.StatusValue != ReplicationStatus.FILE_ERROR)
                     currentNode.StatusValue = ReplicationStatus.FILE_VERIFYING;
-                Stopwatch s = new Stopwatch();
-                s.Start();
+                Stopwatch stopwatch = new Stopwatch();
+                stopwatch.Start();
                 int waitHandleCount = node.DestinationCount;
                 int currentWaitHandlePosition = 0;
                 WaitHandle[] waitHandles = new WaitHandle[waitHandleCount];
@@ -614,9 +614,9 @@ namespace GalveVio
                         continue;
                     }
                     ELBERODestinationNode dest = destination;
-                    s.Stop();
+                    stopwatch.Stop();
                     pauseEvent.WaitOne();
-                    s.Start();
+                    stopwatch.Start();
                     try
                     {
                         if (dest.FailedReplication == false)
@@ -701,8 +701,8 @@ namespace GalveVio
                         destVol.BytesVerified += destination.BytesVerified;
                     }
                 }
-                s.Stop();
-                currentNode.Duration += (ulong)s.ElapsedMilliseconds;
+                stopwatch.Stop();
+                currentNode.Duration += (ulong)stopwatch.ElapsedMilliseconds;
                 //History is always saved at the end of a application; no need to worry about explictlay persisting a copy
                 
                 // A raw volume is verified once, after its last frame.

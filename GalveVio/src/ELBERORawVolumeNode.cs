@@ -175,12 +175,12 @@ namespace GalveVio
                     String destinationChecksum = dest.InnerText;
 
                     newNode.AddDestination(destinationStrings[destinationNum]);
-                    ELBERODestinationNode n = newNode.DestinationList[destinationNum];
-                    n.ChecksumValue = destinationChecksum;
-                    n.OkayToGetInfo = true;
-                    n.GatherNodeInfo();
-                    n.EventTrigger = new System.Threading.ManualResetEventSlim(false);
-                    if (n.ChecksumValue.Equals(""))
+                    ELBERODestinationNode destination = newNode.DestinationList[destinationNum];
+                    destination.ChecksumValue = destinationChecksum;
+                    destination.OkayToGetInfo = true;
+                    destination.GatherNodeInfo();
+                    destination.EventTrigger = new System.Threading.ManualResetEventSlim(false);
+                    if (destination.ChecksumValue.Equals(""))
                     {
                         // A copy without a checksum was not compared, so the frame is verified only
                         // where its source has none either; the copy itself stays unmarked, so the
@@ -190,15 +190,15 @@ namespace GalveVio
                         else if (newNode.StatusValue != ReplicationStatus.FILE_ERROR)
                             newNode.StatusValue = ReplicationStatus.FILE_VERIFIED;
                     }
-                    else if(n.ChecksumValue.Equals(newNode.SourceChecksumValue))
+                    else if(destination.ChecksumValue.Equals(newNode.SourceChecksumValue))
                     {
-                        n.StatusValue = ReplicationStatus.FILE_VERIFIED;
+                        destination.StatusValue = ReplicationStatus.FILE_VERIFIED;
                         if (newNode.StatusValue != ReplicationStatus.FILE_ERROR)
                             newNode.StatusValue = ReplicationStatus.FILE_VERIFIED;
                     }
                     else
                     {
-                        n.StatusValue = ReplicationStatus.FILE_ERROR;
+                        destination.StatusValue = ReplicationStatus.FILE_ERROR;
                         newNode.StatusValue = ReplicationStatus.FILE_ERROR;
                     }
                 }

@@ -68,8 +68,8 @@ namespace GalveVio
                         native_mode = mode == FileMode.Append ? ELBEROSafeFileHandling.OPEN_ALWAYS : (uint)mode;
                     }
 
-                    SafeFileHandle swh = CreateFile(@"\\?\" + path, native_access, 0, IntPtr.Zero, native_mode, 0, IntPtr.Zero);
-                    retval = new FileStream(swh, access);
+                    SafeFileHandle handle = CreateFile(@"\\?\" + path, native_access, 0, IntPtr.Zero, native_mode, 0, IntPtr.Zero);
+                    retval = new FileStream(handle, access);
                     if (mode == FileMode.Append)
                         retval.Seek(0, SeekOrigin.End);
                 }

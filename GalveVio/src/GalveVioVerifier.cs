@@ -91,19 +91,19 @@ namespace GalveVio
                 {
                     using (target.Stream = ELBEROSafeFileHandling.fileStreamForPath(target.FullPath, FileMode.Open, FileAccess.Read))
                     {
-                        byte[] b = new Byte[verificationBufferSize];
-                        int readBlock = 0;
+                        byte[] block = new Byte[verificationBufferSize];
+                        int bytesRead = 0;
 
-                        while ((readBlock = target.Stream.Read(b, 0, b.Length)) > 0)
+                        while ((bytesRead = target.Stream.Read(block, 0, block.Length)) > 0)
                         {
                             if (target.StatusValue == ReplicationStatus.CANCELED)
                                 break;
 
-                            hasher.TransformBlock(b, 0, readBlock, b, 0);
-                            target.BytesVerified += (UInt64)readBlock;
+                            hasher.TransformBlock(block, 0, bytesRead, block, 0);
+                            target.BytesVerified += (UInt64)bytesRead;
                         }
 
-                        hasher.TransformFinalBlock(b, 0, 0);
+                        hasher.TransformFinalBlock(block, 0, 0);
                         finalVerification = HashToString(hasher.Hash);                    
                     }
                 }
