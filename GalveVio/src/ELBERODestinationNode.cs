@@ -83,8 +83,7 @@ namespace GalveVio
             try
             {
                 double percent = ((double)bytesVerified / (double)(nodeFileInfo.Length * 2)) * 100;
-                String percentString = String.Format("{0:0.00}", percent);
-                return percentString;
+                return String.Format("{0:0.00}", percent);
             }
             catch
             {

@@ -597,23 +597,21 @@ namespace GalveVio
                     currentNode.StatusValue = ReplicationStatus.FILE_VERIFYING;
                 Stopwatch stopwatch = new Stopwatch();
                 stopwatch.Start();
-                int waitHandleCount = node.DestinationCount;
                 int currentWaitHandlePosition = 0;
-                WaitHandle[] waitHandles = new WaitHandle[waitHandleCount];
+                WaitHandle[] waitHandles = new WaitHandle[node.DestinationCount];
 
-                foreach (ELBERODestinationNode destination in node.DestinationList)
+                foreach (ELBERODestinationNode dest in node.DestinationList)
                 {
                     // Cancelled destinations are signalled right away and still fill their slot in
                     // waitHandles, which is sized to DestinationCount; WaitAll does not accept a
                     // null entry.
-                    if (destination.StatusValue == ReplicationStatus.CANCELED)
+                    if (dest.StatusValue == ReplicationStatus.CANCELED)
                     {
-                        destination.EventTrigger.Set();
-                        waitHandles[currentWaitHandlePosition] = destination.EventTrigger.WaitHandle;
+                        dest.EventTrigger.Set();
+                        waitHandles[currentWaitHandlePosition] = dest.EventTrigger.WaitHandle;
                         currentWaitHandlePosition++;
                         continue;
                     }
-                    ELBERODestinationNode dest = destination;
                     stopwatch.Stop();
                     pauseEvent.WaitOne();
                     stopwatch.Start();

@@ -69,8 +69,6 @@ namespace GalveVio
         /// </summary>
         virtual public void GatherNodeInfo()
         {
-            String fileSystemPath = this.fileSystemPath;
-
             try
             {
                 if (IsPathDirectory(fileSystemPath))
@@ -182,8 +180,7 @@ namespace GalveVio
         {
             get
             {
-                DriveInfo driveInfo = new DriveInfo(Path.GetPathRoot(fileSystemPath));
-                return driveInfo;
+                return new DriveInfo(Path.GetPathRoot(fileSystemPath));
             }
         }
 

@@ -194,11 +194,8 @@ namespace GalveVio
         public static VerificationType VerificationTypeForString(String algName) 
         {
             VerificationType output;
-            bool returnCode;
             
-            returnCode = TextToVeriType.TryGetValue(algName, out output);
-            
-            if(!returnCode)
+            if(!TextToVeriType.TryGetValue(algName, out output))
                 output = VerificationType.NONE;
 
             return output;
