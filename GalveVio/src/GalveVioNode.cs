@@ -108,7 +108,7 @@ namespace GalveVio
                     if (copyHiddenFiles || (!file.Name.StartsWith(".")) && (file.Attributes & FileAttributes.Hidden) != FileAttributes.Hidden)
                     {
                         GalveVioNode fileNode = new GalveVioNode(file, this, shouldRecurse, copyHiddenFiles, verificationType);
-                        fileNode.nodeFileInfo = (FileInfo)file;
+                        fileNode.nodeFileInfo = file;
                         fileNode.isLeaf = true;
                         totalFolderSize += (ulong)fileNode.FileSize;
                         children.Add(fileNode);
@@ -130,7 +130,7 @@ namespace GalveVio
                     if (copyHiddenFiles || ( (!directory.Name.StartsWith(".")) && (!(directory.FullName.Contains("\\.")) && (directory.Attributes & FileAttributes.Hidden) != FileAttributes.Hidden)))
                     {
                         GalveVioNode folderNode = new GalveVioNode(directory, this, shouldRecurse, copyHiddenFiles, verificationType);
-                        folderNode.nodeDirectoryInfo = (DirectoryInfo)directory;
+                        folderNode.nodeDirectoryInfo = directory;
                         folderNode.isLeaf = false;
                         // Folder size adds up recursively: each subfolder has already summed its
                         // own files by the time its constructor returns.
