@@ -32,7 +32,7 @@ namespace GalveVio
             TextToVeriType.Add(none, VerificationType.NONE);
         }
 
-        static protected int verificationBufferSize = 65536; //this size for most file systems
+        static protected int verificationBufferSize = ELBEROFileReplicator.MEDIUM; //this size for most file systems
 
         static protected Dictionary<String, VerificationType> TextToVeriType;
         #endregion
