@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs A9, cards, and A10, manual verify. This host has no removable drives, so each drive
+    /// Cards, and manual verify. This host has no removable drives, so each drive
     /// here is a folder made into a DriveInfo the way Mono makes one from its mount list.
     /// </summary>
     public class CardAndVerifyTests : IDisposable

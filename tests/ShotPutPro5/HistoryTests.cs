@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs A5 (after an offload) and A6 (offload history), on the queue tests' card and preset.
+    /// After an offload, and the offload history, on the queue tests' card and preset.
     /// </summary>
     public partial class QueueTests
     {

@@ -13,7 +13,7 @@ using Settings = ShotPut_Pro_5.Properties.Settings;
 namespace Tests
 {
     /// <summary>
-    /// Jobs A7 (preferences) and A8 (the Email page's code check). Every setting is put back, and
+    /// The preferences, and the Email page's code check. Every setting is put back, and
     /// saved again, when a test ends.
     /// </summary>
     public class PreferenceTests : IDisposable

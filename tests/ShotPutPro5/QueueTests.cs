@@ -16,7 +16,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs A3 (offload through the queue) and A4 (offload window), and the queue's rules. The
+    /// Offload through the queue, the offload window, and the queue's rules. The
     /// presets and the history live in a temporary folder; the settings are put back afterwards.
     /// </summary>
     public partial class QueueTests : IDisposable

@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs A1 (start behind the licence) and A2 (presets) of the program. Each test keeps its
+    /// The program's start behind the licence, and its presets. Each test keeps its
     /// presets in its own temporary folder; the program's loose files (Images, HTML, the icon) are
     /// read from the current folder, as when the program runs from its output folder.
     /// </summary>
