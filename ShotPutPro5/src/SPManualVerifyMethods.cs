@@ -29,7 +29,7 @@ namespace ShotPut_Pro_5
         public SPManualVerifyMethods(GalveVioNode node)
         {
             nodeToVerify = node;
-            InitalizeParameters(((ELBEROFileSystemNode)nodeToVerify).FullPath);
+            InitalizeParameters(nodeToVerify.FullPath);
         }
 
         private void InitalizeParameters(string theFileName)
@@ -151,10 +151,9 @@ namespace ShotPut_Pro_5
             readCount = stream.Read(inputBuffer, 0, inputBuffer.Length);
             bytesRead += readCount;
 
-            // Verified bytes are added under a lock on the node. The cast assumes any node given
-            // to the constructor is an ELBEROFileSystemCopyNode.
+            // Verified bytes are added under a lock on the node.
             if (nodeToVerify != null) {
-                lock (nodeToVerify) { ((ELBEROFileSystemCopyNode)nodeToVerify).BytesVerified += (ulong)readCount; }
+                lock (nodeToVerify) { nodeToVerify.BytesVerified += (ulong)readCount; }
             }
 
             // Each pass hashes the previous chunk only after reading the next, so the last
@@ -182,7 +181,7 @@ namespace ShotPut_Pro_5
                 }
 
                 if (nodeToVerify != null) {
-                    lock (nodeToVerify) { ((ELBEROFileSystemCopyNode)nodeToVerify).BytesVerified += (ulong)readCount;  }
+                    lock (nodeToVerify) { nodeToVerify.BytesVerified += (ulong)readCount;  }
                 }
             }
             while((readCount != 0) && (!cancel));

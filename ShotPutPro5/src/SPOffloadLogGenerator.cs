@@ -902,7 +902,7 @@ namespace ShotPut_Pro_5
                 // Destination keys are the parent folder of each destination path; these are the
                 // same strings the writers compare against the log's folder. Two destinations in
                 // the same parent folder share one key.
-                string offloadDir = Directory.GetParent(((ELBEROFileSystemNode)dest).FullPath).FullName;
+                string offloadDir = Directory.GetParent(dest.FullPath).FullName;
                 instance.Destinations[offloadDir] = true;
             }
             foreach (GalveVioNode rNode in control.ReplicationBundle.NodesToReplicate)
@@ -919,26 +919,26 @@ namespace ShotPut_Pro_5
         public static SPLoggableOffloadSource LoggableSource(GalveVioNode node)
         {
             SPLoggableOffloadSource source = new SPLoggableOffloadSource();
-            source.Path = ((ELBEROFileSystemNode)node).FullPath;
-            source.IsFolder = !((ELBEROFileSystemNode)node).IsLeaf;
+            source.Path = node.FullPath;
+            source.IsFolder = !node.IsLeaf;
             // Folders get size 0; only leaf nodes carry a file size.
-            source.Size = (ulong)(((ELBEROFileSystemNode)node).IsLeaf ? ((ELBEROFileSystemNode)node).FileSize : 0);
-            source.Status = ((ELBEROFileSystemCopyNode)node).StatusValue;
+            source.Size = (ulong)(node.IsLeaf ? node.FileSize : 0);
+            source.Status = node.StatusValue;
             source.Checksum = node.SourceChecksumValue;
             source.ShouldLog = true;
             foreach (ELBERODestinationNode dest in node.DestinationList)
             {
                 source.Destinations.Add(LoggableDestination(dest));
             }
-            foreach (GalveVioNode child in ((ELBEROFileSystemNode)node).Children)
+            foreach (GalveVioNode child in node.Children)
             {
                 source.Children.Add(LoggableSource(child));
             }
             // An exact type check: a subclass of ELBERORawVolumeNode is not marked raw.
-            if (((Object)node).GetType() == typeof(ELBERORawVolumeNode))
+            if (node.GetType() == typeof(ELBERORawVolumeNode))
             {
                 source.IsRaw = true;
-                source.RawXmlLocation = ((ELBERORawVolumeNode)(Object)node).ChecksumFileLocation;
+                source.RawXmlLocation = ((ELBERORawVolumeNode)node).ChecksumFileLocation;
             }
             return source;
         }
@@ -946,10 +946,10 @@ namespace ShotPut_Pro_5
         public static SPLoggableOffloadDestination LoggableDestination(ELBERODestinationNode dest)
         {
             SPLoggableOffloadDestination destination = new SPLoggableOffloadDestination();
-            destination.Path = ((ELBEROFileSystemNode)dest).FullPath;
-            destination.IsFolder = !((ELBEROFileSystemNode)dest).IsLeaf;
-            destination.Size = (ulong)(((ELBEROFileSystemNode)dest).IsLeaf ? ((ELBEROFileSystemNode)dest).FileSize : 0);
-            destination.Status = ((ELBEROFileSystemCopyNode)dest).StatusValue;
+            destination.Path = dest.FullPath;
+            destination.IsFolder = !dest.IsLeaf;
+            destination.Size = (ulong)(dest.IsLeaf ? dest.FileSize : 0);
+            destination.Status = dest.StatusValue;
             destination.Checksum = dest.ChecksumValue;
             return destination;
         }

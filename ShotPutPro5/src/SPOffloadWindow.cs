@@ -95,7 +95,7 @@ namespace ShotPut_Pro_5
 			// allFiles is assigned before the row count is set and row 0 is selected, because both
 			// can raise cell and selection events that index into it. Rows past the end of
 			// allFiles show empty cells.
-			dataSourceView.RowCount = (int)control.TotalFileCount;
+			dataSourceView.RowCount = control.TotalFileCount;
 			
 			// Select first
 			if(dataSourceView.Rows.Count > 0)
@@ -279,7 +279,7 @@ namespace ShotPut_Pro_5
 				case 3: // Duration
 					
 					// Duration is taken as milliseconds and shown in seconds, so 2500 reads "2.5".
-					e.Value = (((double)node.Duration * 0.001)).ToString();
+					e.Value = (node.Duration * 0.001).ToString();
 					return;
 				
 				case 4: // Percent
