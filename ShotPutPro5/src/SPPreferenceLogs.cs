@@ -386,14 +386,8 @@ namespace ShotPut_Pro_5
             this.label1.Text = "Offloads";
             this.numericUpDownOffloadLimit.DataBindings.Add(new Binding("Value", Settings.Default, "LogRetentionLimit", true, DataSourceUpdateMode.OnPropertyChanged));
             this.numericUpDownOffloadLimit.Location = new Point(0xe0, 0x12);
-            NumericUpDown down = this.numericUpDownOffloadLimit;
-            int[] bits = new int[4];
-            bits[0] = 200;
-            down.Maximum = new decimal(bits);
-            NumericUpDown down2 = this.numericUpDownOffloadLimit;
-            int[] numArray2 = new int[4];
-            numArray2[0] = 1;
-            down2.Minimum = new decimal(numArray2);
+            this.numericUpDownOffloadLimit.Maximum = new decimal(new int[] { 200, 0, 0, 0 });
+            this.numericUpDownOffloadLimit.Minimum = new decimal(new int[] { 1, 0, 0, 0 });
             this.numericUpDownOffloadLimit.Name = "numericUpDownOffloadLimit";
             this.numericUpDownOffloadLimit.Size = new Size(0x29, 20);
             this.numericUpDownOffloadLimit.TabIndex = 0x10;

@@ -45,8 +45,7 @@ namespace ShotPut_Pro_5
           String desktopPath = Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
          // A new preset always has the desktop as one active destination. Import removes it again
          // after deserializing.
-         SPPresetDestination d = new SPPresetDestination(desktopPath, true);
-         destinationRoots.Add(d);
+         destinationRoots.Add(new SPPresetDestination(desktopPath, true));
       }
       
       //
