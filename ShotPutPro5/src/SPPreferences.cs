@@ -56,9 +56,9 @@ namespace ShotPut_Pro_5
 
         private void keyPressed(object o, KeyPressEventArgs e)
         {
-            // Character 27 is Escape. KeyPreview makes the form see it before the focused control.
-            // Close goes through FormClosing, so the window hides.
-            if (e.KeyChar == 27) { this.Close(); } 
+            // KeyPreview makes the form see Escape before the focused control. Close goes through
+            // FormClosing, so the window hides.
+            if (e.KeyChar == (char)Keys.Escape) { this.Close(); } 
         }
 
         private void SPPreferences_Load(object sender, EventArgs e)
