@@ -677,22 +677,22 @@ namespace ShotPut_Pro_5
                 //File Table Header
                 log.Append("<TR CLASS=\"top\">" + newline + "<TD CLASS=\"cat-left\">Source Path</TD>" + newline);
                 log.Append("<TD>Source Size</TD>" + newline);
-                for(int a = 1; a <= destinations.Count; a++) {
+                for(int i = 1; i <= destinations.Count; i++) {
                     // Column headers are numbered only when there are two or more destinations.
                     // Example: one destination gives "Destination Path", two give "Destination 1
                     // Path" and "Destination 2 Path".
-                    string n = destinations.Count > 1 ? " " + a : "";
-                    log.Append("<TD>Destination" + n + " Path</TD>" + newline);
-                    log.Append("<TD>Destination" + n + " Size</TD>" + newline);
-                    log.Append("<TD>Destination" + n + " Status</TD>" + newline);
+                    string number = destinations.Count > 1 ? " " + i : "";
+                    log.Append("<TD>Destination" + number + " Path</TD>" + newline);
+                    log.Append("<TD>Destination" + number + " Size</TD>" + newline);
+                    log.Append("<TD>Destination" + number + " Status</TD>" + newline);
                 }
                 log.Append("<TD>Verification Type</TD>" + newline);
                 log.Append("<TD>Source Checksum</TD>" + newline);
-                for (int a = 1; a <= destinations.Count; a++) {
-                    string n = destinations.Count > 1 ? " " + a : "";
+                for (int i = 1; i <= destinations.Count; i++) {
+                    string number = destinations.Count > 1 ? " " + i : "";
                     // The last checksum column gets the right-edge style class.
-                    string clas = a == destinations.Count ? " CLASS=\"cat-right\"" : "";
-                    log.Append("<TD" + clas + ">Destination" + n + " Checksum</TD>" + newline);
+                    string rightClass = i == destinations.Count ? " CLASS=\"cat-right\"" : "";
+                    log.Append("<TD" + rightClass + ">Destination" + number + " Checksum</TD>" + newline);
                 }
                 log.Append("</TR>");
 
@@ -735,17 +735,17 @@ namespace ShotPut_Pro_5
                     }
                     log.Append("<TD>" + GalveVioVerifier.VerificationDescription(offload.Algorithm) + "</TD>" + newline);
                     log.Append("<TD>" + file.Checksum + "</TD>" + newline);
-                    for (int a = 0; a < checkSums.Count; a++)
+                    for (int i = 0; i < checkSums.Count; i++)
                     {
                         log.Append("<TD");
-                        if (a == checkSums.Count - 1)
+                        if (i == checkSums.Count - 1)
                         {
                             // The right-corner class goes on the last checksum cell of the row,
                             // which is only set on the final row because rightCat is empty
                             // otherwise.
                             log.Append(rightCat);
                         }
-                        log.Append(">" + checkSums[a] + "</TD>" + newline);
+                        log.Append(">" + checkSums[i] + "</TD>" + newline);
                     }
                     log.Append("</TR>" + newline);
                 }
@@ -759,22 +759,22 @@ namespace ShotPut_Pro_5
                 string sourceName = VolumeLabelForPath(source.Path);
                 // Summary rows are numbered only when there is more than one source, and likewise
                 // for destinations below.
-                string mod = sources.Count <= 1 ? "" : " " + (i + 1);
-                string added = i == 0 ? " CLASS=\"summaryHeaderTopLeft\"" : " CLASS=\"summaryHeader\"";
-                string added2 = i == 0 ? " CLASS=\"summaryHeaderTopRight\"" : "";
-                log.Append("<TR><TD" + added + ">Source" + mod + "</TD><TD" + added2 + ">[" + sourceName + "] " + source.Path + "</TD></TR>" + newline);
+                string number = sources.Count <= 1 ? "" : " " + (i + 1);
+                string headerClass = i == 0 ? " CLASS=\"summaryHeaderTopLeft\"" : " CLASS=\"summaryHeader\"";
+                string valueClass = i == 0 ? " CLASS=\"summaryHeaderTopRight\"" : "";
+                log.Append("<TR><TD" + headerClass + ">Source" + number + "</TD><TD" + valueClass + ">[" + sourceName + "] " + source.Path + "</TD></TR>" + newline);
             }
             for (int i = 0; i < destinations.Count; i++)
             {
                 KeyValuePair<string, bool> destination = destinations[i];
                 string destName = VolumeLabelForPath(destination.Key);
-                string mod = destinations.Count <= 1 ? "" : " " + (i + 1);
-                log.Append("<TR><TD CLASS=\"summaryHeader\">Destination" + mod + "</TD><TD>[" + destName + "] " + destination.Key + "</TD></TR>" + newline);
+                string number = destinations.Count <= 1 ? "" : " " + (i + 1);
+                log.Append("<TR><TD CLASS=\"summaryHeader\">Destination" + number + "</TD><TD>[" + destName + "] " + destination.Key + "</TD></TR>" + newline);
             }
             // When notes follow, the Notes row carries the bottom-corner classes; otherwise the
             // Buffer Size row is the last row and takes them.
-            string addedL = Properties.Settings.Default.AppendNotes ? "summaryHeader" : "summaryHeaderBotLeft";
-            string addedR = Properties.Settings.Default.AppendNotes ? "" : " CLASS=\"summaryHeaderBotRight\"";
+            string lastHeaderClass = Properties.Settings.Default.AppendNotes ? "summaryHeader" : "summaryHeaderBotLeft";
+            string lastValueClass = Properties.Settings.Default.AppendNotes ? "" : " CLASS=\"summaryHeaderBotRight\"";
             TimeSpan duration = offload.FinishDate.Subtract(offload.StartDate);
             log.Append("<TR><TD CLASS=\"summaryHeader\">Duration</TD><TD>" + duration.ToString(@"c") + "</TD></TR>" + newline);
             log.Append("<TR><TD CLASS=\"summaryHeader\">Verification Algorithm</TD><TD>" + GalveVioVerifier.VerificationDescription(offload.Algorithm) + "</TD></TR>" + newline);
@@ -784,7 +784,7 @@ namespace ShotPut_Pro_5
             log.Append("<TR><TD CLASS=\"summaryHeader\">Copy Hidden Files</TD><TD>" + BoolString(offload.CopyHidden) + "</TD></TR>" + newline);
             log.Append("<TR><TD CLASS=\"summaryHeader\">Retain Source Dates</TD><TD>" + BoolString(offload.RetainDates) + "</TD></TR>" + newline);
             log.Append("<TR><TD CLASS=\"summaryHeader\">Remove Read-Only</TD><TD>" + BoolString(offload.RemoveReadOnly) + "</TD></TR>" + newline);
-            log.Append("<TR><TD CLASS=\"" + addedL + "\">Buffer Size</TD><TD" + addedR + ">" + offload.BufferSize + "</TD></TR>" + newline);
+            log.Append("<TR><TD CLASS=\"" + lastHeaderClass + "\">Buffer Size</TD><TD" + lastValueClass + ">" + offload.BufferSize + "</TD></TR>" + newline);
             if (Properties.Settings.Default.AppendNotes)
             {
                 log.Append("<TR><TD CLASS=\"summaryHeaderBotLeft\">Notes</TD><TD CLASS=\"summaryHeaderBotRight\">" + Properties.Settings.Default.Notes + "</TD></TR>" + newline);
@@ -863,9 +863,9 @@ namespace ShotPut_Pro_5
             // Reads only the processor with DeviceID 'CPU0'. CurrentClockSpeed is a WMI uint32 in
             // MHz, so the unbox to uint matches its type.
             ManagementObject mo = new ManagementObject("Win32_Processor.DeviceID='CPU0'");
-            uint sp = (uint)(mo["CurrentClockSpeed"]);
+            uint speed = (uint)(mo["CurrentClockSpeed"]);
             mo.Dispose();
-            return sp;
+            return speed;
         }
         #endregion
 
