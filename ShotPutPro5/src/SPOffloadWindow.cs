@@ -87,7 +87,7 @@ namespace ShotPut_Pro_5
 			allFiles = control.AllFiles;
 			
 			// Get reference to bundle
-			GalveVioBundle b = control.ReplicationBundle;
+			GalveVioBundle bundle = control.ReplicationBundle;
 			
 			// set as virtual mode
 			dataSourceView.Rows.Clear();
@@ -115,7 +115,7 @@ namespace ShotPut_Pro_5
 			dataDestinationView.VirtualMode = true;
 			// Both this row count and the bounds check in the destination handler come from the
 			// first bundle node, so the bundle must hold at least one node.
-			dataDestinationView.RowCount = b.NodesToReplicate[0].DestinationCount;
+			dataDestinationView.RowCount = bundle.NodesToReplicate[0].DestinationCount;
 			
 			// clear selection
 			dataDestinationView.ClearSelection();
@@ -136,7 +136,7 @@ namespace ShotPut_Pro_5
 			refreshUITimer.Enabled = true;
 			
 			// get verification mode
-			VerificationType type = b.NodesToReplicate[0].VerificationAlgorithm;
+			VerificationType type = bundle.NodesToReplicate[0].VerificationAlgorithm;
 			
 			// set initial control values
 			progressBar1.Value = currentControl.PercentComplete;
@@ -259,13 +259,13 @@ namespace ShotPut_Pro_5
 						}
 						
 						// a zero-byte file has nothing to verify, so it counts as fully calculated
-						double d = node.FileSize > 0 ? (double)totalBytesVerified / (double)(node.FileSize*node.DestinationCount) : 1;
+						double verifiedShare = node.FileSize > 0 ? (double)totalBytesVerified / (double)(node.FileSize*node.DestinationCount) : 1;
 						
 						// Verified bytes are summed over all destinations, so the total to reach
 						// is the file size times the destination count. For example, 1500 bytes
 						// verified of a 1000-byte file on two destinations gives 0.75, shown as
 						// "75% Calculated".
-						percentVerified = (int)(d*100);
+						percentVerified = (int)(verifiedShare*100);
 						
 						e.Value = percentVerified.ToString()+"% Calculated";
 						return;
