@@ -193,7 +193,7 @@ namespace ShotPut_Pro_5
       //
 
       /// <returns>true if all of the prefix, suffix and original name are NONE</returns>
-      public bool AllPresetsAreNone()
+      public bool AllSubnamesAreNone()
       {
          bool allNone = true;
 
