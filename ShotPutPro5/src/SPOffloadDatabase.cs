@@ -576,8 +576,8 @@ namespace ShotPut_Pro_5
                     SPLoggableOffloadSource rootSource = instance.Sources[0];
                     foreach (SPLoggableOffloadDestination dest in rootSource.Destinations)
                     {
-                        String inputPath = System.IO.Directory.GetParent(dest.Path).FullName; //Root destinations have their volume removed
-                        instance.Destinations[inputPath] = true;
+                        String offloadDir = System.IO.Directory.GetParent(dest.Path).FullName; //Root destinations have their volume removed
+                        instance.Destinations[offloadDir] = true;
                     }
                 }
 
