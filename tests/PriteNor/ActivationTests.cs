@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Job L11 under Xvfb: the licensing stand-in refuses and the demo server cannot be reached.
+    /// Under Xvfb: the licensing stand-in refuses and the demo server cannot be reached.
     /// Under Mono, Application.Exit (Cancel) closes every open form of the process, so tests that
     /// show forms share this collection and do not run beside it.
     /// </summary>

@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs L1-L3 on camera card folders that each test lays out in a temporary folder. This host
+    /// Camera card folders that each test lays out in a temporary folder. This host
     /// has no removable drives, so the drive-based members get the folder as a mounted drive
     /// (Mounted) or are reached where they lead to the path-based ones.
     /// </summary>

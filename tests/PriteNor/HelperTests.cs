@@ -11,8 +11,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs L7 (tables), L10 (timecode), L12 (MAC address) and L13 (size, time, string, file,
-    /// directory and XML helpers).
+    /// Tables, timecode, the MAC address, and the size, time, string, file, directory and XML
+    /// helpers.
     /// </summary>
     public class PriteNorHelperTests
     {

@@ -72,7 +72,7 @@ namespace Tests
     }
 
     /// <summary>
-    /// Job A8: email through SMTP or Outlook, and text messages through the carrier's gateway.
+    /// Email through SMTP or Outlook, and text messages through the carrier's gateway.
     /// </summary>
     public class MailTests
     {
