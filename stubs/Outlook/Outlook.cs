@@ -1,7 +1,7 @@
 // Stand-in for Microsoft Outlook, the host program that PriteNor's MailUtility reaches by the
 // ProgId "Outlook.Application" (Microsoft.VisualBasic's CreateObject finds this class under Mono).
-// It implements the interop types of 002's OUTLOOK.cs that MailUtility calls, and is compiled into
-// PriteNor because those embedded types cannot be seen from another assembly. Send keeps each
+// It implements the interop types of PriteNor's OUTLOOK.cs that MailUtility calls, and is compiled
+// into PriteNor because those embedded types cannot be seen from another assembly. Send keeps each
 // message as a text file in the folder SentItemsFolder instead of handing it to a mail server.
 using System;
 using System.Collections;
