@@ -755,10 +755,10 @@ namespace PriteNor
                     }
                 }
 
-                String hour = FFmpegUtilities.CreateSMTPFormattedTime(hr);
-                String minute = FFmpegUtilities.CreateSMTPFormattedTime(min);
-                String second = FFmpegUtilities.CreateSMTPFormattedTime(sec);
-                String wFrame = FFmpegUtilities.CreateSMTPFormattedTime(frame);
+                String hour = FFmpegUtilities.CreateSMPTEFormattedTime(hr);
+                String minute = FFmpegUtilities.CreateSMPTEFormattedTime(min);
+                String second = FFmpegUtilities.CreateSMPTEFormattedTime(sec);
+                String wFrame = FFmpegUtilities.CreateSMPTEFormattedTime(frame);
 
                 int curHeight = scaledImage.Height;
                 // The font is rescaled once, on the first picture, by integer division of the
@@ -910,10 +910,10 @@ namespace PriteNor
                     }
                 }
 
-                String hour = FFmpegUtilities.CreateSMTPFormattedTime(hr);
-                String minute = FFmpegUtilities.CreateSMTPFormattedTime(min);
-                String second = FFmpegUtilities.CreateSMTPFormattedTime(sec);
-                String wFrame = FFmpegUtilities.CreateSMTPFormattedTime(frame);
+                String hour = FFmpegUtilities.CreateSMPTEFormattedTime(hr);
+                String minute = FFmpegUtilities.CreateSMPTEFormattedTime(min);
+                String second = FFmpegUtilities.CreateSMPTEFormattedTime(sec);
+                String wFrame = FFmpegUtilities.CreateSMPTEFormattedTime(frame);
 
                 int curHeight = scaledImage.Height;
                 if ((i2 == 0) && (curHeight != frameHeight))
@@ -1172,7 +1172,7 @@ namespace PriteNor
         /// Pads values 0 to 9 to two digits, e.g. 7 becomes "07". Negative values come out as
         /// "0-1".
         /// </summary>
-        public static String CreateSMTPFormattedTime(int time)
+        public static String CreateSMPTEFormattedTime(int time)
         {
             if (time < 10)
             {

@@ -31,7 +31,7 @@ namespace PriteNor
                 for (int i = 0; i < 4; i++)
                 {
                     int bcd = Convert.ToInt32(value.Substring(i * 2, 2), 16) & flagMasks[i];
-                    fields[3 - i] = TimecodeUtilities.CreateSMTPFormattedTime((bcd >> 4) * 10 + (bcd & 0x0F));
+                    fields[3 - i] = TimecodeUtilities.CreateSMPTEFormattedTime((bcd >> 4) * 10 + (bcd & 0x0F));
                 }
                 return string.Join(":", fields);
             }

@@ -17,7 +17,7 @@ namespace PriteNor
         /// <summary>
         /// Pads to two digits: 5 becomes "05". A negative value is returned unpadded.
         /// </summary>
-        public static string CreateSMTPFormattedTime(int time)
+        public static string CreateSMPTEFormattedTime(int time)
         {
             if (time < 10)
             {
@@ -48,7 +48,7 @@ namespace PriteNor
         /// </summary>
         public static string AdjustTimecode(string timecode, double currentRate, double newRate)
         {
-            if (! IsTimecodeSMTPFormatted(timecode))
+            if (! IsTimecodeSMPTEFormatted(timecode))
             {
                 return genericTimecode;
             }
@@ -58,22 +58,22 @@ namespace PriteNor
 
             double rateShift = newRate / currentRate;
 
-            string hours = CreateSMTPFormattedTime(FindTimecodeComponent(timecode, 0));
-            string minutes = CreateSMTPFormattedTime(FindTimecodeComponent(timecode, 3));
-            string seconds = CreateSMTPFormattedTime(FindTimecodeComponent(timecode, 6));
+            string hours = CreateSMPTEFormattedTime(FindTimecodeComponent(timecode, 0));
+            string minutes = CreateSMPTEFormattedTime(FindTimecodeComponent(timecode, 3));
+            string seconds = CreateSMPTEFormattedTime(FindTimecodeComponent(timecode, 6));
             int currentFrames = FindTimecodeComponent(timecode, 9);
 
             int newFrames = (int)((double)(currentFrames) * rateShift);
 
             return string.Format("{0}:{1}:{2}:{3}", hours, minutes, seconds,
-                                 CreateSMTPFormattedTime(newFrames));
+                                 CreateSMPTEFormattedTime(newFrames));
         }
 
 
         public static List<string> TimecodeSeries(string startTimecode, double durationInSeconds, 
             double durationBuffer, double frameRate)
         {
-            if (!IsTimecodeSMTPFormatted(startTimecode))
+            if (!IsTimecodeSMPTEFormatted(startTimecode))
                 return null;
 
             List<string> returnList = new List<string>();
@@ -109,10 +109,10 @@ namespace PriteNor
                     }
                 }
 
-                string hrString = CreateSMTPFormattedTime(hours);
-                string minString = CreateSMTPFormattedTime(minutes);
-                string secString = CreateSMTPFormattedTime(seconds);
-                string framesString = CreateSMTPFormattedTime(frames);
+                string hrString = CreateSMPTEFormattedTime(hours);
+                string minString = CreateSMPTEFormattedTime(minutes);
+                string secString = CreateSMPTEFormattedTime(seconds);
+                string framesString = CreateSMPTEFormattedTime(frames);
 
                 returnList.Add(string.Format("{0}:{1}:{2}:{3}", hrString, minString, secString, framesString));
             }
@@ -125,7 +125,7 @@ namespace PriteNor
         }
 
 
-        public static bool IsTimecodeSMTPFormatted(string timecode)
+        public static bool IsTimecodeSMPTEFormatted(string timecode)
         {
             string validCharacters = "0123456789";
 
@@ -168,7 +168,7 @@ namespace PriteNor
         /// Pads only strings shorter than 2 characters, so "7" becomes "07" and an empty string
         /// becomes "0".
         /// </summary>
-        public static string CreateSMTPFormattedTime(string time)
+        public static string CreateSMPTEFormattedTime(string time)
         {
             if (time.Length < 2)
             {
@@ -182,8 +182,8 @@ namespace PriteNor
         public static string TimecodeRepresentationForDate(DateTime time)
         {
             // The frame field is always 00.
-            return string.Format("{0}:{1}:{2}:00", CreateSMTPFormattedTime(time.Hour),
-                                 CreateSMTPFormattedTime(time.Minute), CreateSMTPFormattedTime(time.Second));
+            return string.Format("{0}:{1}:{2}:00", CreateSMPTEFormattedTime(time.Hour),
+                                 CreateSMPTEFormattedTime(time.Minute), CreateSMPTEFormattedTime(time.Second));
         }
 	}
 }
