@@ -414,10 +414,10 @@ public class DSPlaybackGraph : ISampleGrabberCB {
             IEnumFilters pEnumFilters;
             graphBuilder.EnumFilters(out pEnumFilters);
 
-            IntPtr test = IntPtr.Zero;
+            IntPtr fetched = IntPtr.Zero;
             IBaseFilter[] pFilter = new IBaseFilter[1];
 
-            pEnumFilters.Next(1, pFilter, test);
+            pEnumFilters.Next(1, pFilter, fetched);
 
             IBaseFilter baseFilter = pFilter.ElementAt(0);
             graphBuilder.RemoveFilter(baseFilter);
@@ -426,7 +426,7 @@ public class DSPlaybackGraph : ISampleGrabberCB {
             IPin[] pPins = new IPin[1];
             baseFilter.EnumPins(out pEnumPins);
 
-            pEnumPins.Next(1, pPins, test);
+            pEnumPins.Next(1, pPins, fetched);
             IPin basePin = pPins.ElementAt(0);
 
             basePin.Disconnect();

@@ -68,12 +68,12 @@ namespace PriteNor {
 		}
 
 		public static List<string> FindDevices ( Guid deviceType ) {
-			/* num devices is how many vidInCat devices are connected */
+			/* devices are the vidInCat devices that are connected */
 			try {
 				List<string> deviceNames = new List<string> ( );
-				DsDevice[] numDevices = DsDevice.GetDevicesOfCat ( deviceType );
-				for ( int i = 0; i < numDevices.Count ( ); i++ ) {
-					DsDevice dev = numDevices.ElementAt ( i );
+				DsDevice[] devices = DsDevice.GetDevicesOfCat ( deviceType );
+				for ( int i = 0; i < devices.Count ( ); i++ ) {
+					DsDevice dev = devices.ElementAt ( i );
 					string name = dev.Name;
 					deviceNames.Add ( name );
 				}
@@ -107,26 +107,26 @@ namespace PriteNor {
 		}
 
 		public static IBaseFilter CreateFilterForCaptureDevice ( Guid deviceType, string deviceName ) {
-			DsDevice[] numDevices = DsDevice.GetDevicesOfCat ( deviceType );
-			object dummy = null;
-			for ( int i = 0; i < numDevices.Count ( ); i++ ) {	/* count is how many vidInCat devices are connected */
-				DsDevice dev = numDevices.ElementAt ( i );		/* lets go through our list of vidInCat devices: */
+			DsDevice[] devices = DsDevice.GetDevicesOfCat ( deviceType );
+			object boundFilter = null;
+			for ( int i = 0; i < devices.Count ( ); i++ ) {	/* count is how many vidInCat devices are connected */
+				DsDevice dev = devices.ElementAt ( i );		/* lets go through our list of vidInCat devices: */
 				string name = dev.Name;							/* get this dev name */
 				// Matching is an exact, case-sensitive compare on the friendly name. The first
 				// match wins; no match returns null.
 				if ( deviceName.Equals ( name ) ) {						/* if this is the one we want: */
 					Guid iid = typeof ( IBaseFilter ).GUID;		/* create this type of buffer */
-					dev.Mon.BindToObject ( null, null, ref iid, out dummy ); /* then fill the dummy with this info */
+					dev.Mon.BindToObject ( null, null, ref iid, out boundFilter ); /* then fill boundFilter with this info */
 					break;										/* no function requires multiple results, so let success=true and then go! */
 				}
 			}
-			return (IBaseFilter)dummy;
+			return (IBaseFilter)boundFilter;
 		}
 
 		public static bool DoesFilterExist ( Guid deviceType, string deviceName ) {
-			DsDevice[] numDevices = DsDevice.GetDevicesOfCat ( deviceType );
-			for ( int i = 0; i < numDevices.Count ( ); i++ ) {	/* count is how many vidInCat devices are connected */
-				DsDevice dev = numDevices.ElementAt ( i );		/* lets go through our list of vidInCat devices: */
+			DsDevice[] devices = DsDevice.GetDevicesOfCat ( deviceType );
+			for ( int i = 0; i < devices.Count ( ); i++ ) {	/* count is how many vidInCat devices are connected */
+				DsDevice dev = devices.ElementAt ( i );		/* lets go through our list of vidInCat devices: */
 				string name = dev.Name;							/* get this dev name */
 				if ( deviceName.Equals ( name ) ) {						/* if this is the one we want: */
 					return true;
@@ -136,30 +136,30 @@ namespace PriteNor {
 		}
 
 		public static IBaseFilter CreateFilterForDeviceMatchingDescriptor ( Guid deviceType, string descriptor ) {
-			DsDevice[] numDevices = DsDevice.GetDevicesOfCat ( deviceType );
-			object dummy = null;
-			for ( int i = 0; i < numDevices.Count ( ); i++ ) {	/* count is how many vidInCat devices are connected */
-				DsDevice dev = numDevices.ElementAt ( i );		/* lets go through our list of vidInCat devices: */
+			DsDevice[] devices = DsDevice.GetDevicesOfCat ( deviceType );
+			object boundFilter = null;
+			for ( int i = 0; i < devices.Count ( ); i++ ) {	/* count is how many vidInCat devices are connected */
+				DsDevice dev = devices.ElementAt ( i );		/* lets go through our list of vidInCat devices: */
 				string name = dev.Name.ToLower ( );				/* get this dev name */
 				// A case-insensitive substring match, so the first device whose name contains the
 				// descriptor is bound, even if others also match.
 				if ( name.Contains ( descriptor.ToLower () ) ) {					/* if this is the one we want: */
 					Guid iid = typeof ( IBaseFilter ).GUID;		/* create this type of buffer */
-					dev.Mon.BindToObject ( null, null, ref iid, out dummy ); /* then fill the dummy with this info */
+					dev.Mon.BindToObject ( null, null, ref iid, out boundFilter ); /* then fill boundFilter with this info */
 					break;										/* no function requires multiple results, so let success=true and then go! */
 				}
 			}
-			return (IBaseFilter)dummy;
+			return (IBaseFilter)boundFilter;
 		}
 		public static List<string> FindFilterPins ( IBaseFilter filter, PinDirection direction ) {
 			IEnumPins enumPins;
 			IntPtr zero = IntPtr.Zero;
 			IPin[] pPins = new IPin[1];
-			List<string> deviceNames = new List<string> ( );
-			int num = 0;
+			List<string> pinNames = new List<string> ( );
+			int hr = 0;
 			try{
-				num = filter.EnumPins ( out enumPins );
-				DsError.ThrowExceptionForHR ( num );
+				hr = filter.EnumPins ( out enumPins );
+				DsError.ThrowExceptionForHR ( hr );
 				IntPtr pcFetched = Marshal.AllocCoTaskMem ( 4 );
 				// Next returns 0 (S_OK) only while a pin was fetched.
 				while ( enumPins.Next ( 1, pPins, pcFetched ) == 0 ) {
@@ -167,7 +167,7 @@ namespace PriteNor {
 					pPins [ 0 ].QueryPinInfo ( out pinInfo );
 					// read the friendly name
 					if ( pinInfo.dir == direction )
-						deviceNames.Add ( pinInfo.name );
+						pinNames.Add ( pinInfo.name );
 					// The PinInfo holds a reference to the owning filter, so it is freed on every
 					// iteration, match or not.
 					DsUtils.FreePinInfo ( pinInfo );
@@ -177,7 +177,7 @@ namespace PriteNor {
 			}catch {
 			}
 
-			return deviceNames;
+			return pinNames;
 		}
 
 		public void CloseInterfaces ( ) {
