@@ -85,7 +85,7 @@ namespace PriteNor
 			try {			
 				// Always works from the root of the card, whatever subfolder was passed in.
 				DriveInfo sourceDrive = new DriveInfo(new DirectoryInfo(drivePath).Root.Name);
-				DirectoryInfo sourceDirectory = new DirectoryInfo(sourceDrive.Name.ToString());
+				DirectoryInfo sourceDirectory = new DirectoryInfo(sourceDrive.Name);
 				
 				// Only files are removed, and only those whose path contains \DCIM\ in that exact
 				// case. Folders and files elsewhere stay. The first exception stops the loop and
@@ -194,7 +194,7 @@ namespace PriteNor
 		//-----------------------------------------------------------------------------
 		public override GraphFilter VideoFileSourceFilter()
 		{
-			GraphFilter filter = (GraphFilter)null;
+			GraphFilter filter = null;
 			return filter;
 		}
 

@@ -109,13 +109,13 @@ namespace PriteNor
 			}
 			
 			// null when no sibling qualifies.
-			return (string)null;
+			return null;
 		}
 
 		//-----------------------------------------------------------------------------
 		public override GraphFilter VideoFileSourceFilter()
 		{
-			GraphFilter filter = (GraphFilter)null;
+			GraphFilter filter = null;
 			
 			return filter;
 		}

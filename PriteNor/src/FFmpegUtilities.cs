@@ -642,7 +642,7 @@ namespace PriteNor
                     int max = sortedList.Count;
                     for (i = 0; i < max; i++)
                     {
-                        FileInfo fileInfo = (FileInfo)sortedList[i];
+                        FileInfo fileInfo = sortedList[i];
 
                         // Strict > keeps the sort stable, because a new file goes after any
                         // existing ones with the same number.
@@ -681,7 +681,7 @@ namespace PriteNor
                     int max = sortedList.Count;
                     for (i = 0; i < max; i++)
                     {
-                        FileInfo fileInfo = (FileInfo)sortedList[i];
+                        FileInfo fileInfo = sortedList[i];
 
                         if (RemoveNonNumericsFromString(fileInfo.Name) > RemoveNonNumericsFromString(fi.Name))
                         {
@@ -855,7 +855,7 @@ namespace PriteNor
                     int max = sortedList.Count;
                     for (i = 0; i < max; i++)
                     {
-                        FileInfo fileInfo = (FileInfo)sortedList[i];
+                        FileInfo fileInfo = sortedList[i];
 
                         if (RemoveNonNumericsFromString(fileInfo.Name) > RemoveNonNumericsFromString(fi.Name))
                         {

@@ -63,7 +63,7 @@ namespace PriteNor
             string seconds = CreateSMPTEFormattedTime(FindTimecodeComponent(timecode, 6));
             int currentFrames = FindTimecodeComponent(timecode, 9);
 
-            int newFrames = (int)((double)(currentFrames) * rateShift);
+            int newFrames = (int)(currentFrames * rateShift);
 
             return string.Format("{0}:{1}:{2}:{3}", hours, minutes, seconds,
                                  CreateSMPTEFormattedTime(newFrames));

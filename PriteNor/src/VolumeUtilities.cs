@@ -249,7 +249,7 @@ namespace PriteNor
             {
                 // drive.Name is the root path, for example "E:\\", so the search covers the whole
                 // card.
-                DirectoryInfo dir = new DirectoryInfo(drive.Name.ToString());
+                DirectoryInfo dir = new DirectoryInfo(drive.Name);
                 string[] files = System.IO.Directory.GetFiles(dir.FullName, "*.*", System.IO.SearchOption.AllDirectories);
                 foreach (string file in files)
                 {
