@@ -19,8 +19,7 @@ namespace PriteNor
 
         public new static AVCHDUtilities Utility()
         {
-            AVCHDUtilities returnUtility = new AVCHDUtilities();
-            return returnUtility;
+            return new AVCHDUtilities();
         }
 
         
@@ -197,7 +196,7 @@ namespace PriteNor
                 process.Start();
                 // Standard output is read to the end before waiting, so a full output pipe cannot
                 // block the child process.
-                string reply = process.StandardOutput.ReadToEnd();
+                process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
                 process.Dispose();
                 if (System.IO.File.Exists(outputLocation))

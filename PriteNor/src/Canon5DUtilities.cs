@@ -14,8 +14,7 @@ namespace PriteNor
 		
 		static public Canon5DUtilities Utility()
 		{
-			Canon5DUtilities utility = new Canon5DUtilities();
-			return utility;
+			return new Canon5DUtilities();
 		}
 		
 		#endregion
@@ -38,8 +37,7 @@ namespace PriteNor
 		public override bool VolumeDriveHasVideoFiles(string drivePath)
 		{
 			// Only .MOV files under a \DCIM\ folder count as video for this card type.
-			bool volumeHasFiles = DirectoryUtilities.RemovableDriveHasFilesContainingSubPath(drivePath, "\\DCIM\\", false, ".MOV");
-			return volumeHasFiles;
+			return DirectoryUtilities.RemovableDriveHasFilesContainingSubPath(drivePath, "\\DCIM\\", false, ".MOV");
 		}
 
 		//-----------------------------------------------------------------------------
@@ -194,15 +192,13 @@ namespace PriteNor
 		//-----------------------------------------------------------------------------
 		public override GraphFilter VideoFileSourceFilter()
 		{
-			GraphFilter filter = null;
-			return filter;
+			return null;
 		}
 
 		//-----------------------------------------------------------------------------
 		public override List<GraphFilter> FiltersForVideoPlayback()
 		{
-			List<GraphFilter> filters = new List<GraphFilter>();
-			return filters;
+			return new List<GraphFilter>();
 		}
 
 		//-----------------------------------------------------------------------------
@@ -225,8 +221,7 @@ namespace PriteNor
 			// ...\X_0012.THM.
 			thumbnailFilePath = Path.ChangeExtension(thumbnailFilePath, ".THM");
 			
-			FileInfo thumbnailFile = new FileInfo(thumbnailFilePath);
-			return thumbnailFile;
+			return new FileInfo(thumbnailFilePath);
 		}
 
 		//-----------------------------------------------------------------------------

@@ -12,8 +12,7 @@ namespace PriteNor
 		public CanonAVCHDUtilities() { }
 		
 		static public CanonAVCHDUtilities Utility() {
-			CanonAVCHDUtilities utility = new CanonAVCHDUtilities();
-			return utility;
+			return new CanonAVCHDUtilities();
 		}
 		
 		#endregion

@@ -14,8 +14,7 @@ namespace PriteNor
 		}
 		
 		static public CanonXFUtilities Utility() {
-			CanonXFUtilities utility = new CanonXFUtilities();
-			return utility;
+			return new CanonXFUtilities();
 		}
 		
 		#endregion
@@ -38,8 +37,7 @@ namespace PriteNor
 		public override bool VolumeDriveHasVideoFiles(string drivePath)
 		{
 			// Only .MXF files under a \CONTENTS\CLIPS path count as video for this card type.
-			bool volumeHasFiles = DirectoryUtilities.RemovableDriveHasFilesContainingSubPath(drivePath, "\\CONTENTS\\CLIPS", false, ".MXF");
-			return volumeHasFiles;
+			return DirectoryUtilities.RemovableDriveHasFilesContainingSubPath(drivePath, "\\CONTENTS\\CLIPS", false, ".MXF");
 		}
 
 		//-----------------------------------------------------------------------------
@@ -115,16 +113,13 @@ namespace PriteNor
 		//-----------------------------------------------------------------------------
 		public override GraphFilter VideoFileSourceFilter()
 		{
-			GraphFilter filter = null;
-			
-			return filter;
+			return null;
 		}
 
 		//-----------------------------------------------------------------------------
 		public override List<GraphFilter> FiltersForVideoPlayback()
 		{
-			List<GraphFilter> filters = new List<GraphFilter>();
-			return filters;
+			return new List<GraphFilter>();
 		}
 
 		//-----------------------------------------------------------------------------

@@ -56,13 +56,10 @@ public class DSPlaybackGraph : ISampleGrabberCB {
         captureGraphBuilder.SetFiltergraph(graphBuilder);
 
         Type comType        = null;
-        Object comObj       = null;
         // The sample grabber is created from its class id. It is kept here but never added to the
         // graph in this class.
         comType             = Type.GetTypeFromCLSID(typeof(SampleGrabber).GUID);
-        comObj              = Activator.CreateInstance(comType);
-        sampGrabber         = (ISampleGrabber)comObj;
-        comObj              = null;
+        sampGrabber         = (ISampleGrabber)Activator.CreateInstance(comType);
         grabberBaseFilter   = (IBaseFilter)sampGrabber;
 
         videoWindow         = (IVideoWindow) graphBuilder;
@@ -448,7 +445,6 @@ public class DSPlaybackGraph : ISampleGrabberCB {
 
     // Re-Initializes instances
     public   void GetInterfaces() {
-        Object comObj = null;
         try {
             this.graphBuilder           = (IGraphBuilder) new FilterGraph();
             this.captureGraphBuilder    = (ICaptureGraphBuilder2) new CaptureGraphBuilder2();
@@ -465,11 +461,6 @@ public class DSPlaybackGraph : ISampleGrabberCB {
 
         }
         catch(Exception e) {}
-
-        finally {
-            if (comObj != null) { Marshal.ReleaseComObject(comObj); }
-            comObj = null;
-        }
     }
 
     int ISampleGrabberCB.SampleCB(double SampleTime, IMediaSample pSample) {

@@ -58,9 +58,7 @@ namespace PriteNor {
 			// The sample grabber is created from its CLSID through COM activation and used both as
 			// ISampleGrabber and as an IBaseFilter.
 			Type type = Type.GetTypeFromCLSID ( typeof ( SampleGrabber ).GUID );
-			object obj = Activator.CreateInstance ( type );
-			sampGrabber = (ISampleGrabber)obj;
-			obj = null;
+			sampGrabber = (ISampleGrabber)Activator.CreateInstance ( type );
 			grabberBaseFilter = (IBaseFilter)sampGrabber;
 			videoWindow = (IVideoWindow)graphBuilder;
 			mediaSeeking = (IMediaSeeking)graphBuilder;
@@ -153,7 +151,6 @@ namespace PriteNor {
 		}
 		public static List<string> FindFilterPins ( IBaseFilter filter, PinDirection direction ) {
 			IEnumPins enumPins;
-			IntPtr zero = IntPtr.Zero;
 			IPin[] pPins = new IPin[1];
 			List<string> pinNames = new List<string> ( );
 			int hr = 0;
@@ -250,7 +247,6 @@ namespace PriteNor {
 			IntPtr pcFetched = Marshal.AllocCoTaskMem ( 4 );
 			AMMediaType [ ] pMediaTypes = new AMMediaType [ 1 ];
 			while ( enumtypes.Next ( 1, pMediaTypes, pcFetched ) == 0 ) {
-				var type = pMediaTypes[0].GetType ( );
 				var mediaType = pMediaTypes [ 0 ];
 				mediaTypes.Add ( mediaType.subType.ToString ( ) );
 				DsUtils.FreeAMMediaType ( mediaType );
@@ -422,7 +418,6 @@ namespace PriteNor {
 		}
 
 		public void GetInterfaces ( ) {
-			object theObj = null;
 			try {
 				// Replaces the graph without releasing the old COM objects; CloseInterfaces should
 				// run first.
@@ -437,11 +432,6 @@ namespace PriteNor {
 				videoHeader = null;
 				videoPin = null;
 			} catch {
-			} finally {
-				if ( theObj != null ) {
-					Marshal.ReleaseComObject ( theObj );
-				}
-				theObj = null;
 			}
 		}
 

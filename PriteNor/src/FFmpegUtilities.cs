@@ -424,8 +424,7 @@ namespace PriteNor
                 char[] delimiterChars = { ',' };
                 string[] criteriaArray = criteriaValue.Split(delimiterChars);
 
-                string toTrim = criteriaArray[0];
-                return toTrim;
+                return criteriaArray[0];
             }
             catch { }
 
@@ -957,9 +956,7 @@ namespace PriteNor
                 return 0;
             }
 
-            String comp = timeCode.Substring(startIndex, 2);
-
-            return Int32.Parse(comp);
+            return Int32.Parse(timeCode.Substring(startIndex, 2));
         }
 
         public static void AssemblePicturesIntoMovie(String outputFile, String pictureDirectory, String pictureExtension)

@@ -104,7 +104,6 @@ namespace PriteNor
                 {
                     break;
                 }
-                string value = "";
                 string byteValue = "";
                 byte[] newBytes = new byte[patternLength];
                 try
@@ -112,7 +111,6 @@ namespace PriteNor
                     for (int offset = 0; offset < patternLength; offset++)
                     {
                         newBytes[offset] = bytes[valueIndex + offset];
-                        value += bytes[valueIndex + offset].ToString();
                         byteValue += string.Format("_{0}", bytes[valueIndex + offset].ToString());
                     }
 

@@ -202,10 +202,7 @@ namespace PriteNor
                 double rateWithDecimalPoint = StringUtilities.RemoveNonNumericsFromStringWithDecimalPlace(rateString);
                 // Rounding "59.94i" gives 60, because the non-numeric characters are stripped
                 // first.
-                double returnVal = Math.Round(rateWithDecimalPoint);
-
-                int returnInt = (int)returnVal;
-                return returnInt;
+                return (int)Math.Round(rateWithDecimalPoint);
             }
             catch
             {

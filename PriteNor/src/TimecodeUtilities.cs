@@ -36,8 +36,7 @@ namespace PriteNor
             if (timeCode.Length != 11)
                 return 0;
 
-            string returnString = timeCode.Substring(startIndex, 2);
-            return int.Parse(returnString);
+            return int.Parse(timeCode.Substring(startIndex, 2));
         }
 
 

@@ -26,8 +26,7 @@ namespace PriteNor
 
         public static VolumeUtilities Utility()
         {
-            VolumeUtilities returnUtility = new VolumeUtilities();
-            return returnUtility;
+            return new VolumeUtilities();
         }
 
         public virtual string VolumeTitle {
@@ -143,8 +142,7 @@ namespace PriteNor
         public virtual string UniqueIdentifierForVideoFile(string videoFilePath)
         {
             FileInfo file = new FileInfo(videoFilePath);
-            string id = file.Name;
-            return id;
+            return file.Name;
         }
 
         public virtual bool VideoFileIsDropFrame(string videoFilePath)
@@ -202,8 +200,7 @@ namespace PriteNor
 
         public static List<string> DirectShowSourceFileFilters()
         {
-            List<string> list = new List<string>();
-            return list;
+            return new List<string>();
         }
         
         #region Volume Utilities
