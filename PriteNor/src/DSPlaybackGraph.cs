@@ -360,8 +360,6 @@ public class DSPlaybackGraph : ISampleGrabberCB {
         media.formatType = FormatType.VideoInfo;
         hr              = sampGrabber.SetMediaType(media);
         DsError.ThrowExceptionForHR(hr);
-
-        DsError.ThrowExceptionForHR(hr);
     }
 
     public  void buildInputPin(IBaseFilter capFilter) {

@@ -341,7 +341,6 @@ namespace PriteNor {
 			media.formatType = FormatType.VideoInfo;
 			hr = sampGrabber.SetMediaType ( media );
 			DsError.ThrowExceptionForHR ( hr );
-			DsError.ThrowExceptionForHR ( hr );
 		}
 
 		public void buildInputPin ( IBaseFilter capFilter ) {
