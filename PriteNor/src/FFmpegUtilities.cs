@@ -433,15 +433,15 @@ namespace PriteNor
 
         public static Boolean FFmpegFilesHaveEqualDimensions(FileInfo file1, FileInfo file2)
         {
-            string f1Eqe = FFmpegUtilities.FFmpegDimensionsForFile(file1);
-            string f2Eqe = FFmpegUtilities.FFmpegDimensionsForFile(file2);
+            string f1Dimensions = FFmpegUtilities.FFmpegDimensionsForFile(file1);
+            string f2Dimensions = FFmpegUtilities.FFmpegDimensionsForFile(file2);
 
-            if (f1Eqe == null || f2Eqe == null)
+            if (f1Dimensions == null || f2Dimensions == null)
             {
                 return false;
             }
 
-            if (!f1Eqe.Equals(f2Eqe))
+            if (!f1Dimensions.Equals(f2Dimensions))
             {
                 return false;
             }
@@ -465,16 +465,16 @@ namespace PriteNor
 
                 char[] delimiterChars = { ',' };
                 string[] videoArray = videoString.Split(delimiterChars);
-                string eqeString = videoArray[2];
-                if (!eqeString.Contains("["))
+                string dimensionsString = videoArray[2];
+                if (!dimensionsString.Contains("["))
                 {
-                    return eqeString;
+                    return dimensionsString;
                 }
                 else
                 {
                     char[] delimiterChars2 = { '[' };
-                    string[] eqeArray = eqeString.Split(delimiterChars2);
-                    return eqeArray[0].Replace(" ", "");
+                    string[] dimensionsArray = dimensionsString.Split(delimiterChars2);
+                    return dimensionsArray[0].Replace(" ", "");
                 }
             }
             catch { }
@@ -702,7 +702,7 @@ namespace PriteNor
             int frame = FFmpegUtilities.FindTimeCodeComponent(writer.startTimeCode, 9);
             int startFrame = frame;
 
-            int i2 = 0;
+            int pictureIndex = 0;
             string divider = ":";
 
             try
@@ -735,9 +735,9 @@ namespace PriteNor
 
                 // Frames count on from the start frame; seconds advance each time they wrap the
                 // rate. For example, at 30 fps from frame 00, picture 30 shows SS+1 and frame 00.
-                frame = (startFrame + i2) % (writer.frameRate);
+                frame = (startFrame + pictureIndex) % (writer.frameRate);
                 // Hours are never wrapped, so they can pass 23.
-                if ((frame == 0) && (i2 != 0))
+                if ((frame == 0) && (pictureIndex != 0))
                 {
                     sec += 1;
 
@@ -764,7 +764,7 @@ namespace PriteNor
                 // heights. For example, 720 against 240 gives ×3, but 360 against 240 gives ×1,
                 // and 200 against 240 gives /1. The change is written back into the writer, so it
                 // persists for later calls.
-                if ((i2 == 0) && (curHeight != writer.frameHeight))
+                if ((pictureIndex == 0) && (curHeight != writer.frameHeight))
                 {//first frame and not the right height
                     if (curHeight > writer.frameHeight)
                     {
@@ -825,7 +825,7 @@ namespace PriteNor
                 scaledImage.Dispose();
                 g.Dispose();
                 timeCodeFont.Dispose();
-                i2++;
+                pictureIndex++;
             }
 
             if (overlayImage != null)
@@ -874,7 +874,7 @@ namespace PriteNor
             int frame = FFmpegUtilities.FindTimeCodeComponent(startTimeCode, 9);
             int startFrame = frame;
 
-            int i2 = 0;
+            int pictureIndex = 0;
             string divider = ":";
 
             try
@@ -891,8 +891,8 @@ namespace PriteNor
 
                 Graphics g = Graphics.FromImage(scaledImage);
 
-                frame = (startFrame + i2) % (framesPerSecond);
-                if ((frame == 0) && (i2 != 0))
+                frame = (startFrame + pictureIndex) % (framesPerSecond);
+                if ((frame == 0) && (pictureIndex != 0))
                 {
                     sec += 1;
 
@@ -915,7 +915,7 @@ namespace PriteNor
                 String wFrame = FFmpegUtilities.CreateSMPTEFormattedTime(frame);
 
                 int curHeight = scaledImage.Height;
-                if ((i2 == 0) && (curHeight != frameHeight))
+                if ((pictureIndex == 0) && (curHeight != frameHeight))
                 {//first frame and not the right height
                     if (curHeight > frameHeight)
                     {
@@ -941,7 +941,7 @@ namespace PriteNor
                 scaledImage.Dispose();
                 g.Dispose();
                 timeCodeFont.Dispose();
-                i2++;
+                pictureIndex++;
             }
         }
 
@@ -1011,11 +1011,11 @@ namespace PriteNor
 
                 List<FileInfo> sortedList = FFmpegUtilities.SortFilesByName(files);
                 int count = 0;
-                foreach (FileInfo fi2 in sortedList)
+                foreach (FileInfo fi in sortedList)
                 {
                     if (count > index)
                     {
-                        File.Delete(fi2.FullName);
+                        File.Delete(fi.FullName);
                     }
                     count++;
                 }
@@ -1053,12 +1053,12 @@ namespace PriteNor
                 }
 
                 int count = 0;
-                foreach (FileInfo fi2 in files)
+                foreach (FileInfo fi in files)
                 {
                     int modValue = count % patternBaseValue;
                     if (!indicesToKeep.Contains(modValue))
                     {
-                        File.Delete(fi2.FullName);
+                        File.Delete(fi.FullName);
                     }
 
                     count++;
@@ -1464,14 +1464,14 @@ namespace PriteNor
             DirectoryUtilities.RemoveAllDirectoryFiles(new DirectoryInfo(proxyDirectory));
 
             percentageCompleteFunction(0.05, this);
-            FileInfo outputFi2 = CreateIntermediateFFmpegFile(fileType, videoFileInfo, proxyDirectory, outputFi.Extension);
+            FileInfo baseFile = CreateIntermediateFFmpegFile(fileType, videoFileInfo, proxyDirectory, outputFi.Extension);
 
             percentageCompleteFunction(0.35, this);
 
             // A null or missing base file means the external tool produced nothing, usually
             // because the chosen audio and video options cannot go together. Later steps would
             // only fail on the missing input.
-            if (outputFi2 == null || !outputFi2.Exists)
+            if (baseFile == null || !baseFile.Exists)
             {
                 this.AddMessageToCreationLog("Could not create the base compression for " + videoFileInfo.Name + ".  The compression preset may not have compatible Audio/Video output selections\n");
                 return false;
@@ -1481,8 +1481,8 @@ namespace PriteNor
             {
                 // The merge and span copies are taken from the base compression before overlays
                 // are burned in, so they never carry timecode or watermark.
-                string mergeFileString = string.Format("{0}\\mergeFile{1}", outputFi2.Directory, outputFi.Extension);
-                File.Copy(outputFi2.FullName, mergeFileString, true);
+                string mergeFileString = string.Format("{0}\\mergeFile{1}", baseFile.Directory, outputFi.Extension);
+                File.Copy(baseFile.FullName, mergeFileString, true);
                 if (File.Exists(mergeFileString))
                 {
                     mergeFile = new FileInfo(mergeFileString);
@@ -1491,8 +1491,8 @@ namespace PriteNor
 
             if (createSpanFile)
             {
-                string spanFileString = string.Format("{0}\\spanFile{1}", outputFi2.Directory, outputFi.Extension);
-                File.Copy(outputFi2.FullName, spanFileString, true);
+                string spanFileString = string.Format("{0}\\spanFile{1}", baseFile.Directory, outputFi.Extension);
+                File.Copy(baseFile.FullName, spanFileString, true);
                 if (File.Exists(spanFileString))
                 {
                     spanFile = new FileInfo(spanFileString);
@@ -1503,12 +1503,12 @@ namespace PriteNor
             {
                 // On success the overlaid file replaces the base file. On failure the job goes on
                 // with the plain base file, so the proxy is still made, just without overlays.
-                FileInfo mwFile = CreateFullCompressionWithOverlays(outputFi2, true);
+                FileInfo overlaidFile = CreateFullCompressionWithOverlays(baseFile, true);
 
-                if (mwFile != null)
+                if (overlaidFile != null)
                 {
-                    File.Delete(outputFi2.FullName);
-                    outputFi2 = mwFile;
+                    File.Delete(baseFile.FullName);
+                    baseFile = overlaidFile;
                 }
                 else
                 {
@@ -1520,15 +1520,15 @@ namespace PriteNor
             // The final pass writes to a separate name, because the tool cannot read and write the
             // same path. The intermediate is deleted only afterwards, and the result, when the pass
             // made one, is then moved into place; without it the job is reported as failed below.
-            string outputFile3 = string.Format("{0}\\noOverlay2{1}", proxyDirectory, outputFi.Extension);
-            bool compressed = CreateFullCompressionWithoutOverlays(outputFi2, new FileInfo(outputFile3));
+            string finalPassFile = string.Format("{0}\\noOverlay2{1}", proxyDirectory, outputFi.Extension);
+            bool compressed = CreateFullCompressionWithoutOverlays(baseFile, new FileInfo(finalPassFile));
 
-            File.Delete(outputFi2.FullName);
+            File.Delete(baseFile.FullName);
             // File.Move throws if the target already exists, which the early return at the top
             // guards against for the case where it existed before the job started.
             if (compressed)
             {
-                File.Move(outputFile3, outputFi.FullName);
+                File.Move(finalPassFile, outputFi.FullName);
             }
 
             if (File.Exists(outputFi.FullName))
@@ -1622,14 +1622,14 @@ namespace PriteNor
                 return null;
             }
 
-            string aviFile = string.Format("{0}\\watermarkAvs.avs", inputFile.Directory.FullName);
+            string avsFile = string.Format("{0}\\watermarkAvs.avs", inputFile.Directory.FullName);
             string watermarkImageFile = Path.Combine(inputFile.Directory.FullName, "overlay.png");
             // The image is saved next to the input because the script refers to the image by path.
             WatermarkImage.Save(watermarkImageFile);
 
-            if (CreateWatermarkAVSFile(aviFile, baseAVI, watermarkImageFile, (int)WatermarkLocation.X, (int)WatermarkLocation.Y))
+            if (CreateWatermarkAVSFile(avsFile, baseAVI, watermarkImageFile, (int)WatermarkLocation.X, (int)WatermarkLocation.Y))
             {
-                FileInfo wmFileAVS = new FileInfo(aviFile);
+                FileInfo wmFileAVS = new FileInfo(avsFile);
                 FileInfo wmFileMP = new FileInfo(string.Format("{0}\\watermark.mpg", inputFile.Directory.FullName));
 
                 if (CreateAVSBaseCompression(wmFileAVS, wmFileMP))
@@ -1646,7 +1646,7 @@ namespace PriteNor
             }
 
             File.Delete(watermarkImageFile);
-            File.Delete(aviFile);
+            File.Delete(avsFile);
             File.Delete(baseAVI);
 
             if (mpFile == null)
@@ -1679,18 +1679,18 @@ namespace PriteNor
             {
                 // The timecode pass works on the watermarked file when there is one, otherwise on
                 // the original input.
-                FileInfo boFile = overlaidFileString == null ? inputFile : new FileInfo(overlaidFileString);
-                double frames = FFmpegUtilities.FFmpegFrameRateForFile(boFile);
+                FileInfo timecodeInput = overlaidFileString == null ? inputFile : new FileInfo(overlaidFileString);
+                double fileFrameRate = FFmpegUtilities.FFmpegFrameRateForFile(timecodeInput);
                 // When a separate timecode frame rate is set, the start timecode is converted from
                 // that rate to the file's measured rate before the series is built. This writes
                 // back into StartTimecode, so calling this again adjusts an already adjusted
                 // value.
                 if (TimecodeFrameRate != null)
                 {
-                    StartTimecode = TimecodeUtilities.AdjustTimecode(StartTimecode, System.Convert.ToDouble(TimecodeFrameRate), frames);
+                    StartTimecode = TimecodeUtilities.AdjustTimecode(StartTimecode, System.Convert.ToDouble(TimecodeFrameRate), fileFrameRate);
                 }
                
-                FileInfo tcFile = TimecodeOverlayFile(boFile, StartTimecode, frames);
+                FileInfo tcFile = TimecodeOverlayFile(timecodeInput, StartTimecode, fileFrameRate);
 
                 if (tcFile != null && tcFile.Exists)
                 {
