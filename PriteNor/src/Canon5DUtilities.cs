@@ -44,15 +44,15 @@ namespace PriteNor
 		public override bool FilePathMatchesVolumeStructure(string filePath)
 		{
 			// Upper-casing makes both tests case-insensitive.
-			string fileName = filePath.ToUpper().Replace(Path.DirectorySeparatorChar, '\\');
+			string upperPath = filePath.ToUpper().Replace(Path.DirectorySeparatorChar, '\\');
 			
 			// Canon+5D  sec/vid/mov files are under a directory called /DCIM
-			if (fileName.Contains("\\DCIM\\") == false) {
+			if (upperPath.Contains("\\DCIM\\") == false) {
 				return false;
 			}
 			
 			// Canon+5D  video ends in .MOV
-			if (fileName.EndsWith(".MOV") == false) {
+			if (upperPath.EndsWith(".MOV") == false) {
 				return false;
 			}
 			
@@ -63,15 +63,15 @@ namespace PriteNor
 		public override bool DriveMatchesVolumeStructure(DriveInfo drive)
 		{	
 			// Check to see if directory /DCIM exists under root
-			string directoryTwoPath = Path.Combine(drive.Name, "DCIM");
+			string dcimPath = Path.Combine(drive.Name, "DCIM");
 			// Both DCIM and MISC must exist at the root for the card to match.
-			if (Directory.Exists(directoryTwoPath) == false) {
+			if (Directory.Exists(dcimPath) == false) {
 				return false;
 			}
 			
 			// Check to see if directory /MISC exists under root
-			string directoryThreePath = Path.Combine(drive.Name, "MISC");
-			if (Directory.Exists(directoryThreePath) == false) {
+			string miscPath = Path.Combine(drive.Name, "MISC");
+			if (Directory.Exists(miscPath) == false) {
 				return false;
 			}
 			return true;
@@ -126,15 +126,15 @@ namespace PriteNor
 		public override string DataFilePathForVideoFile(string videoFilePath)
 		{
 			// Create file path for associated thumbnail file
-			FileInfo dataFilePath = CanonThumbnailFileForVideo(new FileInfo(videoFilePath));
+			FileInfo thumbnailFile = CanonThumbnailFileForVideo(new FileInfo(videoFilePath));
 			
 			// Check to see if thumbnail exists and give back null if it does not exist
-			if (File.Exists(dataFilePath.FullName) == false) {
+			if (File.Exists(thumbnailFile.FullName) == false) {
 				// The thumbnail path is always derived, so null here means that file is not on
 				// disk.
 				return null;
 			}
-			return dataFilePath.FullName;
+			return thumbnailFile.FullName;
 		}
 
 		//-----------------------------------------------------------------------------

@@ -38,15 +38,15 @@ namespace PriteNor
 			// invalid path string.
 			FileInfo filePathInfo = new FileInfo(filePath);
 			
-			string fileName = filePathInfo.FullName.ToUpper().Replace(Path.DirectorySeparatorChar, '\\');
+			string upperPath = filePathInfo.FullName.ToUpper().Replace(Path.DirectorySeparatorChar, '\\');
 			
 			// AVCHD  sec/vid/mov files are under a directory called /PRIVATE/AVCHD/BDMV/STREAM
-			if (fileName.Contains("\\PRIVATE\\AVCHD\\BDMV\\STREAM") == false) {
+			if (upperPath.Contains("\\PRIVATE\\AVCHD\\BDMV\\STREAM") == false) {
 				return false;
 			}
 			
 			// AVCHD  video ends in .MTS
-			if (fileName.EndsWith(".MTS") == true) {
+			if (upperPath.EndsWith(".MTS") == true) {
 				return true;
 			}
 			

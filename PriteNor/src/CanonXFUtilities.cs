@@ -43,15 +43,15 @@ namespace PriteNor
 		//-----------------------------------------------------------------------------
 		public override bool FilePathMatchesVolumeStructure(string filePath)
 		{
-			string fileName = filePath.ToUpper().Replace(Path.DirectorySeparatorChar, '\\');
+			string upperPath = filePath.ToUpper().Replace(Path.DirectorySeparatorChar, '\\');
 			
 			// Canon+XF  sec/vid/mov files are under a directory called /CONTENTS/CLIPS
-			if (fileName.Contains("\\CONTENTS\\CLIPS") == false) {
+			if (upperPath.Contains("\\CONTENTS\\CLIPS") == false) {
 				return false;
 			}
 			
 			// Canon+XF  video ends in .MXF
-			if (fileName.EndsWith(".MXF") == false) {
+			if (upperPath.EndsWith(".MXF") == false) {
 				return false;
 			}
 			

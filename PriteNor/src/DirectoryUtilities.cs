@@ -40,33 +40,33 @@ namespace PriteNor {
 			// list the files that contain this substring:
 
 			FileInfo[] files = folderInfo.GetFiles ( "*.*", SearchOption.AllDirectories );
-			List<string> resultString = new List<string> ( );
+			List<string> matchingPaths = new List<string> ( );
 			foreach ( FileInfo fInfo in files ) {
 				parentInfo = fInfo.Directory;
 				if (subPathIsSuffix) {
 					if ( fInfo.FullName.EndsWith ( subPath, true, null ) )
-						resultString.Add ( fInfo.FullName );
+						matchingPaths.Add ( fInfo.FullName );
 					else if ( parentInfo.FullName.EndsWith ( subPath, true, null ) ) {
 						// For a folder suffix match, both the file and its folder are kept, so the
 						// extension test below can match either one.
-						resultString.Add ( fInfo.FullName );
-						resultString.Add ( parentInfo.FullName );
+						matchingPaths.Add ( fInfo.FullName );
+						matchingPaths.Add ( parentInfo.FullName );
 						}
 				} else if ( fInfo.FullName.Contains ( subPath ) )
-					resultString.Add ( fInfo.FullName );
+					matchingPaths.Add ( fInfo.FullName );
 				else if ( parentInfo.FullName.Contains ( subPath ) )
-					resultString.Add ( parentInfo.FullName );
+					matchingPaths.Add ( parentInfo.FullName );
 				}
 			// A folder with no files never matches, even if its name fits, because only files
 			// drive the loop.
-			if ( resultString.Count < 1 ) {
+			if ( matchingPaths.Count < 1 ) {
 				return false;
 				}
 			if ( extension == null ) {
 				return true;
 				}
 			// extension is specified: see that at least one contains it:
-			foreach ( string filename in resultString ) {
+			foreach ( string filename in matchingPaths ) {
 				if ( filename.EndsWith ( extension, true, null ) ) {
 					return true;
 					}

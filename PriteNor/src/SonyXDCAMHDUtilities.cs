@@ -191,12 +191,12 @@ namespace PriteNor
 
            try
             {
-                XmlNode rootNode = XmlUtilities.FindXmlTagNode(xmlFile, "VideoFormat");
+                XmlNode videoFormatNode = XmlUtilities.FindXmlTagNode(xmlFile, "VideoFormat");
                 // This depends on position: it takes the second child of VideoFormat and that
                 // child's second attribute, so a change in element or attribute order breaks it or
                 // reads another value.
-                XmlNode firstNode = rootNode.ChildNodes[1];
-                XmlAttributeCollection attributes = firstNode.Attributes;
+                XmlNode secondChild = videoFormatNode.ChildNodes[1];
+                XmlAttributeCollection attributes = secondChild.Attributes;
                 string rateString = attributes[1].Value;
 
                 double rateWithDecimalPoint = StringUtilities.RemoveNonNumericsFromStringWithDecimalPlace(rateString);

@@ -830,12 +830,12 @@ namespace PriteNor
             {
                 return true;
             }
-            bool bothArePanasonicFormat = ((type1 == VolumeType.PANASONIC_AVCHD) || (type2 == VolumeType.PANASONIC_AVCHD));
-            bool bothAreCanonFormat = ((type1 == VolumeType.CANON_AVCHD) || (type2 == VolumeType.CANON_AVCHD));
+            bool eitherIsPanasonicFormat = ((type1 == VolumeType.PANASONIC_AVCHD) || (type2 == VolumeType.PANASONIC_AVCHD));
+            bool eitherIsCanonFormat = ((type1 == VolumeType.CANON_AVCHD) || (type2 == VolumeType.CANON_AVCHD));
             
-            if (bothAreCanonFormat)
+            if (eitherIsCanonFormat)
             {
-                if (bothArePanasonicFormat)
+                if (eitherIsPanasonicFormat)
                 {
                     return true;
                 }
