@@ -1786,7 +1786,7 @@ namespace PriteNor
                 return FFmpegUtilities.FFmpegFrameRateForFile(sourceFile);
             }
 
-			return 30;
+			return defaultFrameRate;
 		}
 
         public static FileInfo CreateHighQualityIntermediateFile(String sourceFile, String outputFile, int frameRate)
