@@ -14,8 +14,7 @@ namespace PriteNor
 		
 		static public Canon5DUtilities Utility()
 		{
-			Canon5DUtilities utility = new Canon5DUtilities();
-			return utility;
+			return new Canon5DUtilities();
 		}
 		
 		#endregion
@@ -38,23 +37,22 @@ namespace PriteNor
 		public override bool VolumeDriveHasVideoFiles(string drivePath)
 		{
 			// Only .MOV files under a \DCIM\ folder count as video for this card type.
-			bool volumeHasFiles = DirectoryUtilities.RemovableDriveHasFilesContainingSubPath(drivePath, "\\DCIM\\", false, ".MOV");
-			return volumeHasFiles;
+			return DirectoryUtilities.RemovableDriveHasFilesContainingSubPath(drivePath, "\\DCIM\\", false, ".MOV");
 		}
 
 		//-----------------------------------------------------------------------------
 		public override bool FilePathMatchesVolumeStructure(string filePath)
 		{
 			// Upper-casing makes both tests case-insensitive.
-			string fileName = filePath.ToUpper().Replace(Path.DirectorySeparatorChar, '\\');
+			string upperPath = filePath.ToUpper().Replace(Path.DirectorySeparatorChar, '\\');
 			
 			// Canon+5D  sec/vid/mov files are under a directory called /DCIM
-			if (fileName.Contains("\\DCIM\\") == false) {
+			if (upperPath.Contains("\\DCIM\\") == false) {
 				return false;
 			}
 			
 			// Canon+5D  video ends in .MOV
-			if (fileName.EndsWith(".MOV") == false) {
+			if (upperPath.EndsWith(".MOV") == false) {
 				return false;
 			}
 			
@@ -65,15 +63,15 @@ namespace PriteNor
 		public override bool DriveMatchesVolumeStructure(DriveInfo drive)
 		{	
 			// Check to see if directory /DCIM exists under root
-			string directoryTwoPath = Path.Combine(drive.Name, "DCIM");
+			string dcimPath = Path.Combine(drive.Name, "DCIM");
 			// Both DCIM and MISC must exist at the root for the card to match.
-			if (Directory.Exists(directoryTwoPath) == false) {
+			if (Directory.Exists(dcimPath) == false) {
 				return false;
 			}
 			
 			// Check to see if directory /MISC exists under root
-			string directoryThreePath = Path.Combine(drive.Name, "MISC");
-			if (Directory.Exists(directoryThreePath) == false) {
+			string miscPath = Path.Combine(drive.Name, "MISC");
+			if (Directory.Exists(miscPath) == false) {
 				return false;
 			}
 			return true;
@@ -85,7 +83,7 @@ namespace PriteNor
 			try {			
 				// Always works from the root of the card, whatever subfolder was passed in.
 				DriveInfo sourceDrive = new DriveInfo(new DirectoryInfo(drivePath).Root.Name);
-				DirectoryInfo sourceDirectory = new DirectoryInfo(sourceDrive.Name.ToString());
+				DirectoryInfo sourceDirectory = new DirectoryInfo(sourceDrive.Name);
 				
 				// Only files are removed, and only those whose path contains \DCIM\ in that exact
 				// case. Folders and files elsewhere stay. The first exception stops the loop and
@@ -128,15 +126,15 @@ namespace PriteNor
 		public override string DataFilePathForVideoFile(string videoFilePath)
 		{
 			// Create file path for associated thumbnail file
-			FileInfo dataFilePath = CanonThumbnailFileForVideo(new FileInfo(videoFilePath));
+			FileInfo thumbnailFile = CanonThumbnailFileForVideo(new FileInfo(videoFilePath));
 			
 			// Check to see if thumbnail exists and give back null if it does not exist
-			if (File.Exists(dataFilePath.FullName) == false) {
+			if (File.Exists(thumbnailFile.FullName) == false) {
 				// The thumbnail path is always derived, so null here means that file is not on
 				// disk.
 				return null;
 			}
-			return dataFilePath.FullName;
+			return thumbnailFile.FullName;
 		}
 
 		//-----------------------------------------------------------------------------
@@ -194,15 +192,13 @@ namespace PriteNor
 		//-----------------------------------------------------------------------------
 		public override GraphFilter VideoFileSourceFilter()
 		{
-			GraphFilter filter = (GraphFilter)null;
-			return filter;
+			return null;
 		}
 
 		//-----------------------------------------------------------------------------
 		public override List<GraphFilter> FiltersForVideoPlayback()
 		{
-			List<GraphFilter> filters = new List<GraphFilter>();
-			return filters;
+			return new List<GraphFilter>();
 		}
 
 		//-----------------------------------------------------------------------------
@@ -225,8 +221,7 @@ namespace PriteNor
 			// ...\X_0012.THM.
 			thumbnailFilePath = Path.ChangeExtension(thumbnailFilePath, ".THM");
 			
-			FileInfo thumbnailFile = new FileInfo(thumbnailFilePath);
-			return thumbnailFile;
+			return new FileInfo(thumbnailFilePath);
 		}
 
 		//-----------------------------------------------------------------------------

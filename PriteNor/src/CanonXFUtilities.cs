@@ -14,8 +14,7 @@ namespace PriteNor
 		}
 		
 		static public CanonXFUtilities Utility() {
-			CanonXFUtilities utility = new CanonXFUtilities();
-			return utility;
+			return new CanonXFUtilities();
 		}
 		
 		#endregion
@@ -38,22 +37,21 @@ namespace PriteNor
 		public override bool VolumeDriveHasVideoFiles(string drivePath)
 		{
 			// Only .MXF files under a \CONTENTS\CLIPS path count as video for this card type.
-			bool volumeHasFiles = DirectoryUtilities.RemovableDriveHasFilesContainingSubPath(drivePath, "\\CONTENTS\\CLIPS", false, ".MXF");
-			return volumeHasFiles;
+			return DirectoryUtilities.RemovableDriveHasFilesContainingSubPath(drivePath, "\\CONTENTS\\CLIPS", false, ".MXF");
 		}
 
 		//-----------------------------------------------------------------------------
 		public override bool FilePathMatchesVolumeStructure(string filePath)
 		{
-			string fileName = filePath.ToUpper().Replace(Path.DirectorySeparatorChar, '\\');
+			string upperPath = filePath.ToUpper().Replace(Path.DirectorySeparatorChar, '\\');
 			
 			// Canon+XF  sec/vid/mov files are under a directory called /CONTENTS/CLIPS
-			if (fileName.Contains("\\CONTENTS\\CLIPS") == false) {
+			if (upperPath.Contains("\\CONTENTS\\CLIPS") == false) {
 				return false;
 			}
 			
 			// Canon+XF  video ends in .MXF
-			if (fileName.EndsWith(".MXF") == false) {
+			if (upperPath.EndsWith(".MXF") == false) {
 				return false;
 			}
 			
@@ -109,22 +107,19 @@ namespace PriteNor
 			}
 			
 			// null when no sibling qualifies.
-			return (string)null;
+			return null;
 		}
 
 		//-----------------------------------------------------------------------------
 		public override GraphFilter VideoFileSourceFilter()
 		{
-			GraphFilter filter = (GraphFilter)null;
-			
-			return filter;
+			return null;
 		}
 
 		//-----------------------------------------------------------------------------
 		public override List<GraphFilter> FiltersForVideoPlayback()
 		{
-			List<GraphFilter> filters = new List<GraphFilter>();
-			return filters;
+			return new List<GraphFilter>();
 		}
 
 		//-----------------------------------------------------------------------------

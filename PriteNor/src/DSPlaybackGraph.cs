@@ -56,13 +56,10 @@ public class DSPlaybackGraph : ISampleGrabberCB {
         captureGraphBuilder.SetFiltergraph(graphBuilder);
 
         Type comType        = null;
-        Object comObj       = null;
         // The sample grabber is created from its class id. It is kept here but never added to the
         // graph in this class.
         comType             = Type.GetTypeFromCLSID(typeof(SampleGrabber).GUID);
-        comObj              = Activator.CreateInstance(comType);
-        sampGrabber         = (ISampleGrabber)comObj;
-        comObj              = null;
+        sampGrabber         = (ISampleGrabber)Activator.CreateInstance(comType);
         grabberBaseFilter   = (IBaseFilter)sampGrabber;
 
         videoWindow         = (IVideoWindow) graphBuilder;
@@ -363,8 +360,6 @@ public class DSPlaybackGraph : ISampleGrabberCB {
         media.formatType = FormatType.VideoInfo;
         hr              = sampGrabber.SetMediaType(media);
         DsError.ThrowExceptionForHR(hr);
-
-        DsError.ThrowExceptionForHR(hr);
     }
 
     public  void buildInputPin(IBaseFilter capFilter) {
@@ -414,10 +409,10 @@ public class DSPlaybackGraph : ISampleGrabberCB {
             IEnumFilters pEnumFilters;
             graphBuilder.EnumFilters(out pEnumFilters);
 
-            IntPtr test = IntPtr.Zero;
+            IntPtr fetched = IntPtr.Zero;
             IBaseFilter[] pFilter = new IBaseFilter[1];
 
-            pEnumFilters.Next(1, pFilter, test);
+            pEnumFilters.Next(1, pFilter, fetched);
 
             IBaseFilter baseFilter = pFilter.ElementAt(0);
             graphBuilder.RemoveFilter(baseFilter);
@@ -426,7 +421,7 @@ public class DSPlaybackGraph : ISampleGrabberCB {
             IPin[] pPins = new IPin[1];
             baseFilter.EnumPins(out pEnumPins);
 
-            pEnumPins.Next(1, pPins, test);
+            pEnumPins.Next(1, pPins, fetched);
             IPin basePin = pPins.ElementAt(0);
 
             basePin.Disconnect();
@@ -448,7 +443,6 @@ public class DSPlaybackGraph : ISampleGrabberCB {
 
     // Re-Initializes instances
     public   void GetInterfaces() {
-        Object comObj = null;
         try {
             this.graphBuilder           = (IGraphBuilder) new FilterGraph();
             this.captureGraphBuilder    = (ICaptureGraphBuilder2) new CaptureGraphBuilder2();
@@ -465,11 +459,6 @@ public class DSPlaybackGraph : ISampleGrabberCB {
 
         }
         catch(Exception e) {}
-
-        finally {
-            if (comObj != null) { Marshal.ReleaseComObject(comObj); }
-            comObj = null;
-        }
     }
 
     int ISampleGrabberCB.SampleCB(double SampleTime, IMediaSample pSample) {

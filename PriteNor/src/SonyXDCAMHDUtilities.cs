@@ -191,21 +191,18 @@ namespace PriteNor
 
            try
             {
-                XmlNode rootNode = XmlUtilities.FindXmlTagNode(xmlFile, "VideoFormat");
+                XmlNode videoFormatNode = XmlUtilities.FindXmlTagNode(xmlFile, "VideoFormat");
                 // This depends on position: it takes the second child of VideoFormat and that
                 // child's second attribute, so a change in element or attribute order breaks it or
                 // reads another value.
-                XmlNode firstNode = rootNode.ChildNodes[1];
-                XmlAttributeCollection attributes = firstNode.Attributes;
+                XmlNode secondChild = videoFormatNode.ChildNodes[1];
+                XmlAttributeCollection attributes = secondChild.Attributes;
                 string rateString = attributes[1].Value;
 
                 double rateWithDecimalPoint = StringUtilities.RemoveNonNumericsFromStringWithDecimalPlace(rateString);
                 // Rounding "59.94i" gives 60, because the non-numeric characters are stripped
                 // first.
-                double returnVal = Math.Round(rateWithDecimalPoint);
-
-                int returnInt = (int)returnVal;
-                return returnInt;
+                return (int)Math.Round(rateWithDecimalPoint);
             }
             catch
             {

@@ -26,8 +26,7 @@ namespace PriteNor
 
         public static VolumeUtilities Utility()
         {
-            VolumeUtilities returnUtility = new VolumeUtilities();
-            return returnUtility;
+            return new VolumeUtilities();
         }
 
         public virtual string VolumeTitle {
@@ -143,8 +142,7 @@ namespace PriteNor
         public virtual string UniqueIdentifierForVideoFile(string videoFilePath)
         {
             FileInfo file = new FileInfo(videoFilePath);
-            string id = file.Name;
-            return id;
+            return file.Name;
         }
 
         public virtual bool VideoFileIsDropFrame(string videoFilePath)
@@ -202,8 +200,7 @@ namespace PriteNor
 
         public static List<string> DirectShowSourceFileFilters()
         {
-            List<string> list = new List<string>();
-            return list;
+            return new List<string>();
         }
         
         #region Volume Utilities
@@ -249,7 +246,7 @@ namespace PriteNor
             {
                 // drive.Name is the root path, for example "E:\\", so the search covers the whole
                 // card.
-                DirectoryInfo dir = new DirectoryInfo(drive.Name.ToString());
+                DirectoryInfo dir = new DirectoryInfo(drive.Name);
                 string[] files = System.IO.Directory.GetFiles(dir.FullName, "*.*", System.IO.SearchOption.AllDirectories);
                 foreach (string file in files)
                 {
@@ -833,12 +830,12 @@ namespace PriteNor
             {
                 return true;
             }
-            bool bothArePanasonicFormat = ((type1 == VolumeType.PANASONIC_AVCHD) || (type2 == VolumeType.PANASONIC_AVCHD));
-            bool bothAreCanonFormat = ((type1 == VolumeType.CANON_AVCHD) || (type2 == VolumeType.CANON_AVCHD));
+            bool eitherIsPanasonicFormat = ((type1 == VolumeType.PANASONIC_AVCHD) || (type2 == VolumeType.PANASONIC_AVCHD));
+            bool eitherIsCanonFormat = ((type1 == VolumeType.CANON_AVCHD) || (type2 == VolumeType.CANON_AVCHD));
             
-            if (bothAreCanonFormat)
+            if (eitherIsCanonFormat)
             {
-                if (bothArePanasonicFormat)
+                if (eitherIsPanasonicFormat)
                 {
                     return true;
                 }
